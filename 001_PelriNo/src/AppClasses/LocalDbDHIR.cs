@@ -1,0 +1,6 @@
+namespace PelriNo.AppClasses
+{
+    class LocalDbDHIR
+    {
+    }
+}

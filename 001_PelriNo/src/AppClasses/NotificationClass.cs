@@ -1,0 +1,12 @@
+[assembly: Xamarin.Forms.Dependency(typeof(PelriNo.AppClasses.NotificationClass))]
+
+namespace PelriNo.AppClasses
+{
+    using Xamarin.Essentials;
+    using Xamarin.Forms;
+
+    class NotificationClass
+    {
+
+    }
+}

@@ -1,0 +1,6 @@
+namespace PelriNo.Assets
+{
+    class TripleDES_Decrypt
+    {
+    }
+}

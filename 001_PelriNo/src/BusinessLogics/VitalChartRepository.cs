@@ -1,0 +1,6 @@
+namespace PelriNo.BusinessLogics
+{
+    class VitalChartRepository
+    {
+    }
+}

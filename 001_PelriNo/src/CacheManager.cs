@@ -1,0 +1,8 @@
+using PelriNo.Models;
+
+namespace PelriNo.CommonClass
+{
+    public class CacheManager
+    {
+    }
+}

@@ -1,0 +1,12 @@
+namespace PelriNo.Models
+{
+    public class FMS_QS_QUESTIONS_OM
+    {
+        public string Q_ID { get; set; }
+        public string Q_DESC { get; set; }
+        public string Q_AR_DESC { get; set; }
+        public string ACTIVATE { get; set; }
+        public string CATEGORY { get; set; }
+        public string CORRECT_ANSWER { get; set; }
+    }
+}

@@ -1,0 +1,47 @@
+using System;
+
+namespace PelriNo.Models
+{
+   public class Get_APPOINTMENT_BY_CLINIC
+    {
+        public string PATNO { get; set; }
+        public string CLINIC_ID { get; set; }
+        public string SYSTEM_NO { get; set; }
+        public string HEALTH_CENTER_CODE { get; set; }
+        public string CLINIC_CODE { get; set; }
+        public string CLINIC_NAME { get; set; }
+        public Nullable<DateTime> APPT_DATE { get; set; }
+        public string DOCTOR_CODE { get; set; }
+        public string DOCTOR_NAME { get; set; }
+        public string APPT_TYPE { get; set; }
+        public string SESSION_NO { get; set; }
+        public string SESSION_TYPE { get; set; }
+        public string ARRIVAL_CODE { get; set; }
+        public string DISPOSAL_CODE { get; set; }
+        public string APPT_TIME { get; set; }
+        public string ARRIVAL_TIME { get; set; }
+        public string ENTRY_TIME { get; set; }
+        public string EXIT_TIME { get; set; }
+        public string REFER_SOURCE { get; set; }
+        public string ELIGIBILITY { get; set; }
+        public string ELIG_EXPIRY { get; set; }
+        public string SPONSOR { get; set; }
+        public string APPT_MADE_ON { get; set; }
+        public string APPT_MADE_BY { get; set; }
+        public string SEEN_BY_DOCTOR { get; set; }
+        public string TEMPORARY_PATNO { get; set; }
+        public string APPT_YEAR { get; set; }
+        public string APPT_YRMON { get; set; }
+        public Nullable<DateTime> LOAD_UPD_DATE { get; set; }
+        public Nullable<DateTime> OAPPT_DATE { get; set; }
+        public string DAILY_DOCTOR_SES { get; set; }
+        public string APPT_TIME_ID { get; set; }
+        public string SERIAL_NO { get; set; }
+        public string NO_OF_SLOTS { get; set; }
+        public string HEALTH_CNTR_NAME { get; set; }
+        public string FAMILY_NAME { get; set; }
+        public string GIVEN_NAME { get; set; }
+        public string FATHER_NAME { get; set; }
+        public string SEX { get; set; }
+    }
+}

@@ -1,0 +1,21 @@
+using System;
+
+namespace PelriNo.Models
+{
+    public class OBR_OBX
+    {
+        public Nullable<int> REQ_ID { get; set; }
+        public string PLACER_ORDNO_IDEN { get; set; }
+        public string ORD_PROVIDER_ID { get; set; }
+        public string FILLER_FIELD_1 { get; set; }
+        public string OBS_DATETIME { get; set; }
+        public string RESULT_STATUS { get; set; }
+        public string MRN { get; set; }
+        public string OBS_TEXT { get; set; }
+        public string OBS_VALUE { get; set; }
+        public string UNITS_NAME { get; set; }
+        public string REF_RANGE { get; set; }
+        public string ABNORMAL_FLAGS { get; set; }
+        public string VALUE_TYPE { get; set; }
+    }
+}

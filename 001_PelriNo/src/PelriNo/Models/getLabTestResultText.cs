@@ -1,0 +1,7 @@
+namespace PelriNo.Models
+{
+    public  class getLabTestResultText
+    {
+        public string TEXT { get; set; }
+    }
+}

@@ -1,0 +1,145 @@
+using PelriNo.Models;
+using System;
+using System.IO;
+using System.Net;
+using System.Net.Http;
+using System.Threading.Tasks;
+using PelriNo;
+using Xamarin.Forms;
+using Xamarin.Forms.Xaml;
+using PelriNo.CommonClass;
+using Newtonsoft.Json;
+using Xamarin.Essentials;
+
+namespace PelriNo.Views
+{
+    [XamlCompilation(XamlCompilationOptions.Compile)]
+    public partial class ViewAppointmentSlipPDF : ContentPage
+    {
+        CookieContainer Cookies;
+        HttpClient Apiclient;
+        MemoryStream PdfDocumentStream;
+        byte[] Pdfbytes;
+        public string MSG_CONTROL { get; private set; }
+        public ViewAppointmentSlipPDF(string MSG_CONTROL_ID)
+        {
+            InitializeComponent();
+            this.pdfViewerControl.Toolbar.SetToolbarItemVisibility("save", false);
+            this.pdfViewerControl.Toolbar.SetToolbarItemVisibility("bookmark", false);
+            IHttpClientService service = DependencyService.Get<IHttpClientService>();
+            Cookies = service.Cookies;
+            Apiclient = service.Client;
+            MSG_CONTROL = MSG_CONTROL_ID;
+        }
+        protected async override void OnAppearing()
+        {
+            base.OnAppearing();
+            if ( NetworkCheckClass.NetworkStatus())
+            {
+                if (App.IsDummyPat)
+                {
+                    GetClinicalVisitDummy();
+                }
+                else
+                {
+                    await GetClinicalVisit();
+                }
+            }
+            else
+            {
+                await DisplayAlert(Messages.AlertMessage, Messages.InternetConnection, Messages.OK);
+            }
+        }
+
+        protected override bool OnBackButtonPressed()
+        {
+            return true;
+        }
+
+        public async Task GetClinicalVisit()
+        {
+            try
+            {
+                LoderClass.showloader(new MyPopupPage());
+                var uri = new Uri(App.BaseUrl + "/api/Common/GetAppointmentSlipPDF?MSG_CONTROL=" + this.MSG_CONTROL);
+                var response = await Apiclient.GetAsync(uri);
+                LoderClass.closeloader(new MyPopupPage());
+                if (response.IsSuccessStatusCode)
+                {
+                    var content = await response.Content.ReadAsStringAsync();
+                    string base64String = JsonConvert.DeserializeObject<string>(content);
+                    if (!string.IsNullOrEmpty(base64String))
+                    {
+                        Device.BeginInvokeOnMainThread(() =>
+                        {
+                            try
+                            {
+                                byte[] bytes = Convert.FromBase64String(base64String);
+                                this.Pdfbytes = bytes;
+                                this.PdfDocumentStream = new MemoryStream(bytes);
+                                this.pdfViewerControl.LoadDocument(this.PdfDocumentStream);
+                                this.PdfDocumentStream.Flush();
+                            }
+                            catch (Exception ex)
+                            {
+
+
+                            }
+                        });
+                    }
+                }
+                else
+                {
+                    LoderClass.closeloader(new MyPopupPage());
+                    await DisplayAlert(Messages.AlertMessage, Messages.UnexpectedError, Messages.OK);
+                }
+
+            }
+            catch
+            {
+                LoderClass.closeloader(new MyPopupPage());
+                await DisplayAlert(Messages.AlertMessage, Messages.connectionErrorDescr, Messages.OK);
+            }
+        }
+
+        public void GetClinicalVisitDummy()
+        {
+            var Data = CommonClass.Constants.cvaprint;
+            string base64String = JsonConvert.DeserializeObject<string>(Data);
+            if (!string.IsNullOrEmpty(base64String))
+            {
+                Device.BeginInvokeOnMainThread(() =>
+                {
+                    try
+                    {
+                        byte[] bytes = Convert.FromBase64String(base64String);
+                        this.Pdfbytes = bytes;
+                        this.PdfDocumentStream = new MemoryStream(bytes);
+                        this.pdfViewerControl.LoadDocument(this.PdfDocumentStream);
+                        this.PdfDocumentStream.Flush();
+                    }
+                    catch (Exception ex)
+                    {
+
+
+                    }
+                });
+            }
+        }
+
+        private async void ToolbarItem_Clicked(object sender, EventArgs e)
+        {
+            if (Pdfbytes == null)
+                return;
+
+            string filename = "filename" + DateTime.Now.ToString("yyyyMMddHHmmss") + ".pdf";
+            var fileName = Path.Combine(FileSystem.CacheDirectory, filename);
+            File.WriteAllBytes(fileName, Pdfbytes);
+            await Share.RequestAsync(new ShareFileRequest
+            {
+                Title = this.Title,
+                File = new ShareFile(fileName)
+            });
+        }
+    }
+}

@@ -1,0 +1,10 @@
+namespace PelriNo.Models
+{
+    public class Faq
+    {
+        public Faq()
+        {
+
+        }
+    }
+}

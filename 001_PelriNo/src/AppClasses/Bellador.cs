@@ -2,11 +2,9 @@ namespace PelriNo.Views
 {
     using PelriNo.AppClasses;
     using PelriNo.Assets;
-    using PelriNo.ClassFiles;
     using Newtonsoft.Json;
     using System.Net.Http;
     using System.Net.Http.Headers;
-    using System.Web.Services;
     using Xamarin.Essentials;
     using Xamarin.Forms;
     using Xamarin.Forms.Xaml;

@@ -1,7 +1,4 @@
 using System;
-using PelriNo.Managers;
-using PelriNo.Resx;
-using Xamarin.Forms;
 
 namespace PelriNo.Models
 {

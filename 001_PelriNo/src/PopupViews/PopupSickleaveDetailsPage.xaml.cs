@@ -1,6 +1,5 @@
 using PelriNo.CommonClass;
 using PelriNo.Models;
-using PelriNo.ViewModel;
 using PelriNo.Views;
 using Rg.Plugins.Popup.Services;
 using System;

@@ -17,9 +17,26 @@ namespace PelriNo.Views
     [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class AccountLoginPage : ContentPage
     {
+        private Image Logo;
+        private Span lblPatientPortal;
+        private Entry IqamaNo, Password, ForgotCaptchaLogin, RegPatno, RegIquamaNo, RegEmail, RegPassword, RegPasswordConfirm, ForgotPatno, ForgotIquamaNo, ForgotCaptcha;
+        private Label lblcaptchaLogin, lblForgotPassword, lblRestorePassword, lblAgreeTnc, lblViewTnc, lblAlreadyAccount, lblSignIn, lblcaptcha;
+        private Button BtnForgotRefreshLogin, nafath, BtnRegister, BtnForgotRefresh, BtnForgotSubmit, BtnForgotCancel;
+        private Xamarin.Forms.CheckBox chktnc;
+        private Frame FrameLogin, FrameRegister, FrameForgotPassword;
+
         public AccountLoginPage()
         {
             InitializeComponent();
+            Apiclient = DependencyService.Get<IHttpClientService>().Client;
+            BtnForgotRefreshLogin_Clicked(null, null);
+            BtnForgotRefresh_Clicked(null, null);
+        }
+
+        protected override async void OnAppearing()
+        {
+            base.OnAppearing();
+            await FrameLogin.TranslateTo(0, 0, 500);
         }
 
         private void InitializeComponent()

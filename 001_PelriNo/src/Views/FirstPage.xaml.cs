@@ -56,6 +56,7 @@ namespace PelriNo.Views
                 else
                 {
                     await BindPatientList(App.PATNO);
+                    await IsMedicalREportLive();
                    
                 }
             }
@@ -308,9 +309,129 @@ namespace PelriNo.Views
                 DisplayAlert(Messages.AlertMessage, Messages.PatientFileExpiry, Messages.OK);
                 return;
             }
-            if (Navigation.NavigationStack.Count == 0 || Navigation.NavigationStack.Last().GetType() != typeof(FutureApptPageRabet))
+            if (Navigation.NavigationStack.Count == 0 || Navigation.NavigationStack.Last().GetType() != typeof(FutureApptPageCer))
             {
-                Navigation.PushAsync(new FutureApptPageRabet(lblMRN.Text, lblName.Text, lblHosptalCode.Text, lblRABET_CODE.Text), true);
+                Navigation.PushAsync(new FutureApptPageCer(lblMRN.Text, lblName.Text, lblHosptalCode.Text, lblRABET_CODE.Text), true);
+            }
+        }
+        private async Task OpenPatientPage<T>(Func<T> page) where T : Page
+        {
+            if (!NetworkCheckClass.NetworkStatus())
+            {
+                await DisplayAlert(Messages.AlertMessage, Messages.InternetConnection, Messages.OK);
+                return;
+            }
+            if (Navigation.NavigationStack.Count == 0 || Navigation.NavigationStack.Last().GetType() != typeof(T))
+            {
+                await Navigation.PushAsync(page(), true);
+            }
+        }
+        private void BtnDependent_Clicked(object sender, EventArgs e)
+        {
+            PickerPatient.Focus();
+        }
+        private async void BtnChildVacination_Clicked(object sender, EventArgs e)
+        {
+            await OpenPatientPage(() => new ChildVaccination(PatientList.Where(x => x.PATNO == lblMRN.Text).FirstOrDefault()));
+        }
+        private async void BtnRadiologyCerner_Clicked(object sender, EventArgs e)
+        {
+            await OpenPatientPage(() => new RadiologyPageCerner(lblMRN.Text, lblName.Text));
+        }
+        private async void BtnMedicationCer_Clicked(object sender, EventArgs e)
+        {
+            await OpenPatientPage(() => new MedicationPageCer(lblMRN.Text, lblName.Text));
+        }
+        private async void BtnNewLab_Clicked(object sender, EventArgs e)
+        {
+            await OpenPatientPage(() => new NewLabPage(lblMRN.Text, lblName.Text));
+        }
+        private async void BtnSickleaveON_Clicked(object sender, EventArgs e)
+        {
+            await OpenPatientPage(() => new SickleaveON(lblMRN.Text, lblName.Text));
+        }
+        private async void BtnClinicalON_Clicked(object sender, EventArgs e)
+        {
+            await OpenPatientPage(() => new ClinicalON(lblMRN.Text, lblName.Text));
+        }
+        private async void BtnAdmission_Clicked(object sender, EventArgs e)
+        {
+            await OpenPatientPage(() => new AdmissionON(lblMRN.Text, lblName.Text));
+        }
+        private async void BtnPrintCvaAll_Clicked(object sender, EventArgs e)
+        {
+            await OpenPatientPage(() => new CvaPrintAllPDFCer(lblMRN.Text));
+        }
+        private async void BtnWatcher_Clicked(object sender, EventArgs e)
+        {
+            await OpenPatientPage(() => new Watcher(lblMRN.Text, lblName.Text, lblAge.Text));
+        }
+        private async void BtnMedicalReport_Clicked(object sender, EventArgs e)
+        {
+            await OpenPatientPage(() => new MedicalRequestNew(lblMRN.Text, lblName.Text, lblAge.Text));
+        }
+        private async void BtnTransportForm_Clicked(object sender, EventArgs e)
+        {
+            await OpenPatientPage(() => new TransportForm(lblMRN.Text, lblName.Text));
+        }
+        private async void BtnMedicalAlert_Clicked(object sender, EventArgs e)
+        {
+            if (!NetworkCheckClass.NetworkStatus())
+            {
+                await DisplayAlert(Messages.AlertMessage, Messages.InternetConnection, Messages.OK);
+                return;
+            }
+            LoderClass.showloader(new MyPopupPage());
+            Uri requestUri = new Uri(App.BaseUrl + "/api/Common/Get_ALL_MedRequest?PATNO=" + lblMRN.Text);
+            var responsemsg = await Apiclient.GetAsync(requestUri);
+            LoderClass.closeloader(new MyPopupPage());
+            if (!responsemsg.IsSuccessStatusCode)
+            {
+                await DisplayAlert(Messages.AlertMessage, Messages.UnexpectedError, Messages.OK);
+                return;
+            }
+            var reports = JsonConvert.DeserializeObject<List<MedReport_REQUEST>>(await responsemsg.Content.ReadAsStringAsync()) ?? new List<MedReport_REQUEST>();
+            var report = reports.Where(x => x.STATUS_ID == (long)ReportRequestStatus.Completed).OrderByDescending(x => x.REQ_DATE).ThenByDescending(x => x.SEQID).FirstOrDefault();
+            if (report == null)
+            {
+                await DisplayAlert(Messages.AlertMessage, Messages.BlankData, Messages.OK);
+                return;
+            }
+            if (Navigation.NavigationStack.Count == 0 || Navigation.NavigationStack.Last().GetType() != typeof(MedicalAlertPdfPage))
+            {
+                await Navigation.PushAsync(new MedicalAlertPdfPage(report.SEQID.ToString()), true);
+            }
+        }
+        private async void BtnRefillMatrixCer_Clicked(object sender, EventArgs e)
+        {
+            if (!NetworkCheckClass.NetworkStatus())
+            {
+                await DisplayAlert(Messages.AlertMessage, Messages.InternetConnection, Messages.OK);
+                return;
+            }
+            if (App.IsDummyPat)
+            {
+                await DisplayAlert(Messages.AlertMessage, Messages.BlankData, Messages.OK);
+                return;
+            }
+            if (!await IsRefillTiming())
+            {
+                await DisplayAlert(Messages.AlertMessage, "This service is available between 8:00 AM to 11:59 PM only", Messages.OK);
+                return;
+            }
+            if (lblHosptalCode.Text != "50")
+            {
+                await DisplayAlert(Messages.AlertMessage, Messages.DentalAlkharjNotAllow, Messages.OK);
+                return;
+            }
+            if (App.TODAYSERVERDATE.Date.Subtract(HelperClass.convertoDate(lblFileExpiry.Text, "dd/MM/yyyy").Date).TotalDays >= 0)
+            {
+                await DisplayAlert(Messages.AlertMessage, Messages.PatientFileExpiry, Messages.OK);
+                return;
+            }
+            if (Navigation.NavigationStack.Count == 0 || Navigation.NavigationStack.Last().GetType() != typeof(RefillMasterPageMatrixCer))
+            {
+                await Navigation.PushAsync(new RefillMasterPageMatrixCer(lblMRN.Text, lblName.Text), true);
             }
         }
         public async Task HealthCenterSelection(Get_Available_ApptSlots_Bussiness AppointmentInfo, string PATNO)

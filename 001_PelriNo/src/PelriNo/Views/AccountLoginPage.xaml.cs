@@ -1,6 +1,7 @@
 using PelriNo.CommonClass;
 using PelriNo.Models;
 using Newtonsoft.Json;
+using Plugin.Settings;
 using Rg.Plugins.Popup.Services;
 using Xamarin.Auth;
 using Xamarin.Essentials;
@@ -16,6 +17,202 @@ namespace PelriNo.Views
 {
   public partial class AccountLoginPage : ContentPage
   {
+    private const string iOS = "iOS";
+    private const string Android = "Android";
+    private static readonly Random CaptchaRandom = new Random();
+    private HttpClient Apiclient;
+    private WebAuthenticatorResult WebAuthResult { get; set; }
+    private string AndroidAppStoreLink => CrossSettings.Current.GetValueOrDefault("AndroidAppStoreLink", "market://search?q=PelriNo");
+    private string IphoneAppStoreLink => CrossSettings.Current.GetValueOrDefault("IphoneAppStoreLink", "itms-apps://itunes.apple.com/search?term=PelriNo");
+    private string authenticationUrl => App.BaseUrl + "/api/Jallaza/NafathLogin";
+    private string redirectUrl => App.BaseUrl + "/api/Jallaza/NafathRedirect";
+
+    private void BtnForgotRefreshLogin_Clicked(object sender, EventArgs e)
+    {
+      lblcaptchaLogin.Text = CaptchaRandom.Next(1000, 10000).ToString();
+      ForgotCaptchaLogin.Text = "";
+    }
+
+    private void BtnForgotRefresh_Clicked(object sender, EventArgs e)
+    {
+      lblcaptcha.Text = CaptchaRandom.Next(1000, 10000).ToString();
+      ForgotCaptcha.Text = "";
+    }
+
+    private void ShowFrame(Frame frame)
+    {
+      FrameLogin.IsVisible = frame == FrameLogin;
+      FrameRegister.IsVisible = frame == FrameRegister;
+      FrameForgotPassword.IsVisible = frame == FrameForgotPassword;
+    }
+
+    private void TapGestureRecognizer_Tapped_Register(object sender, EventArgs e)
+    {
+      ShowFrame(FrameRegister);
+    }
+
+    private void TapGestureRecognizer_Tapped_SignIn(object sender, EventArgs e)
+    {
+      ShowFrame(FrameLogin);
+    }
+
+    private void TapGestureRecognizer_Tapped_ForgotPassword(object sender, EventArgs e)
+    {
+      BtnForgotRefresh_Clicked(sender, e);
+      ShowFrame(FrameForgotPassword);
+    }
+
+    private void BtnForgotCancel_Clicked(object sender, EventArgs e)
+    {
+      ShowFrame(FrameLogin);
+    }
+
+    private async void TapGestureRecognizer_Tapped_Tnc(object sender, EventArgs e)
+    {
+      await Navigation.PushModalAsync(new NavigationPage(new TermsAndConditionPage()));
+    }
+
+    private void Password_Completed(object sender, EventArgs e)
+    {
+      Login_Clicked(sender, e);
+    }
+
+    private async void Login_Clicked(object sender, EventArgs e)
+    {
+      if (string.IsNullOrEmpty(IqamaNo.Text) || string.IsNullOrEmpty(Password.Text) || string.IsNullOrEmpty(ForgotCaptchaLogin.Text))
+      {
+        await this.DisplayAlert(Messages.AlertMessage, Messages.FillAllFields, Messages.OK);
+      }
+      else if (ForgotCaptchaLogin.Text.Trim() != lblcaptchaLogin.Text)
+      {
+        BtnForgotRefreshLogin_Clicked(sender, e);
+        await this.DisplayAlert(Messages.AlertMessage, Messages.Captcha, Messages.OK);
+      }
+      else if (!NetworkCheckClass.NetworkStatus())
+      {
+        await this.DisplayAlert(Messages.AlertMessage, Messages.InternetConnection, Messages.OK);
+      }
+      else
+      {
+        LoderClass.showloader(new MyPopupPage());
+        try
+        {
+          UserAccount data = new UserAccount() { NationalID = IqamaNo.Text.Trim(), Password = Security.Encrypt(Password.Text, "1234") };
+          StringContent strData = new StringContent(JsonConvert.SerializeObject(data), Encoding.UTF8, "application/json");
+          await this.LoginResult(await this.Apiclient.PostAsync(new Uri(App.BaseUrl + "/api/Jallaza/AuthenticateJallazaUser"), strData));
+        }
+        catch (Exception)
+        {
+          LoderClass.closeloader(new MyPopupPage());
+          await this.DisplayAlert(Messages.AlertMessage, Messages.connectionErrorDescr, Messages.OK);
+        }
+      }
+    }
+
+    public async Task ValidatePatSuccessByNationalIdToken(string encToken, string encPassword)
+    {
+      LoderClass.showloader(new MyPopupPage());
+      try
+      {
+        await this.LoginResult(await this.Apiclient.GetAsync(new Uri(App.BaseUrl + "/api/Jallaza/ValidatePatSuccessByNationalIdToken?TOKEN=" + HttpUtility.UrlEncode(encToken) + "&PASSWORD=" + HttpUtility.UrlEncode(encPassword))));
+      }
+      catch (Exception)
+      {
+        LoderClass.closeloader(new MyPopupPage());
+        await this.DisplayAlert(Messages.AlertMessage, Messages.connectionErrorDescr, Messages.OK);
+      }
+    }
+
+    private async Task LoginResult(HttpResponseMessage response)
+    {
+      LoderClass.closeloader(new MyPopupPage());
+      if (!response.IsSuccessStatusCode)
+      {
+        await this.DisplayAlert(Messages.AlertMessage, Messages.connectionErrorDescr, Messages.OK);
+        return;
+      }
+      AUTHENTICATION_RESPONSE result = JsonConvert.DeserializeObject<AUTHENTICATION_RESPONSE>(await response.Content.ReadAsStringAsync());
+      if (result.ISAUTHENTICATED)
+        await PopupNavigation.Instance.PushAsync(new PelriNo.PopupViews.PopUpOtpPage(result), true);
+      else if (result.STATUS == "iqamanotexist")
+        await this.DisplayAlert(Messages.AlertMessage, Messages.iqamanotexist, Messages.OK);
+      else if (result.STATUS == "PatientNotRegistered")
+        await this.DisplayAlert(Messages.AlertMessage, Messages.PatientNotRegistered, Messages.OK);
+      else if (result.STATUS == "EligibilityExpired")
+        await this.DisplayAlert(Messages.AlertMessage, Messages.EligibilityExpired, Messages.OK);
+      else
+        await this.DisplayAlert(Messages.AlertMessage, Messages.patientNIdPassword, Messages.OK);
+    }
+
+    private async void BtnRegister_Clicked(object sender, EventArgs e)
+    {
+      if (string.IsNullOrEmpty(RegIquamaNo.Text) || string.IsNullOrEmpty(RegEmail.Text) || string.IsNullOrEmpty(RegPassword.Text) || string.IsNullOrEmpty(RegPasswordConfirm.Text))
+        await this.DisplayAlert(Messages.AlertMessage, Messages.FillAllFields, Messages.OK);
+      else if (RegPassword.Text != RegPasswordConfirm.Text)
+        await this.DisplayAlert(Messages.AlertMessage, Messages.PasswordConfirmPasswordMismatch, Messages.OK);
+      else if (RegPassword.Text.Length < 4)
+        await this.DisplayAlert(Messages.AlertMessage, Messages.PasswordLength, Messages.OK);
+      else if (!chktnc.IsChecked)
+        await this.DisplayAlert(Messages.AlertMessage, Messages.checktermcondition, Messages.OK);
+      else
+        await this.JallazaUserRegistration(new UserAccount() { PatientID = RegPatno.Text, NationalID = RegIquamaNo.Text.Trim(), Password = Security.Encrypt(RegPassword.Text, "1234"), Email = RegEmail.Text.Trim(), RegistrationDate = DateTime.Now });
+    }
+
+    private void ClearRegistrationControls()
+    {
+      RegPatno.Text = RegIquamaNo.Text = RegEmail.Text = RegPassword.Text = RegPasswordConfirm.Text = "";
+      chktnc.IsChecked = false;
+    }
+
+    private async void BtnForgotSubmit_Clicked(object sender, EventArgs e)
+    {
+      if (string.IsNullOrEmpty(ForgotPatno.Text) || string.IsNullOrEmpty(ForgotIquamaNo.Text) || string.IsNullOrEmpty(ForgotCaptcha.Text))
+      {
+        await this.DisplayAlert(Messages.AlertMessage, Messages.FillAllFields, Messages.OK);
+      }
+      else if (ForgotCaptcha.Text.Trim() != lblcaptcha.Text)
+      {
+        BtnForgotRefresh_Clicked(sender, e);
+        await this.DisplayAlert(Messages.AlertMessage, Messages.Captcha, Messages.OK);
+      }
+      else if (!NetworkCheckClass.NetworkStatus())
+      {
+        await this.DisplayAlert(Messages.AlertMessage, Messages.InternetConnection, Messages.OK);
+      }
+      else
+      {
+        LoderClass.showloader(new MyPopupPage());
+        try
+        {
+          HttpResponseMessage response = await this.Apiclient.GetAsync(new Uri(App.BaseUrl + "/api/Jallaza/JallazaForgotPassword?PATNO=" + HttpUtility.UrlEncode(ForgotPatno.Text.Trim()) + "&NATIONALID=" + HttpUtility.UrlEncode(ForgotIquamaNo.Text.Trim())));
+          LoderClass.closeloader(new MyPopupPage());
+          if (!response.IsSuccessStatusCode)
+          {
+            await this.DisplayAlert(Messages.AlertMessage, Messages.connectionErrorDescr, Messages.OK);
+            return;
+          }
+          AUTHENTICATION_RESPONSE result = JsonConvert.DeserializeObject<AUTHENTICATION_RESPONSE>(await response.Content.ReadAsStringAsync());
+          if (result.ISAUTHENTICATED)
+          {
+            ForgotPatno.Text = ForgotIquamaNo.Text = "";
+            ShowFrame(FrameLogin);
+            await PopupNavigation.Instance.PushAsync(new PelriNo.PopupViews.PopUpRestorePassword(result), true);
+          }
+          else if (result.STATUS == "patnumbernotexist")
+            await this.DisplayAlert(Messages.AlertMessage, Messages.patnumbernotexist, Messages.OK);
+          else if (result.STATUS == "PatientNotRegistered")
+            await this.DisplayAlert(Messages.AlertMessage, Messages.PatientNotRegistered, Messages.OK);
+          else
+            await this.DisplayAlert(Messages.AlertMessage, Messages.IquamaMRNMismatch, Messages.OK);
+        }
+        catch (Exception)
+        {
+          LoderClass.closeloader(new MyPopupPage());
+          await this.DisplayAlert(Messages.AlertMessage, Messages.connectionErrorDescr, Messages.OK);
+        }
+      }
+    }
+
     public async Task JallazaUserRegistration(UserAccount data)
     {
       if (NetworkCheckClass.NetworkStatus())

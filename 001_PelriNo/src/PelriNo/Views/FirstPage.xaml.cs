@@ -1,7 +1,6 @@
 using Newtonsoft.Json;
 
 using PelriNo.CommonClass;
-using PelriNo.ES_Service;
 using PelriNo.Models;
 using PelriNo.ViewModels;
 
@@ -322,7 +321,11 @@ namespace PelriNo.Views
         {
             await GeneralAppointmentAll();
         }
-        public async Task GeneralAppointmentAll()
+        private async void BtnGeneralApptAllHCOnline_Clicked(object sender, EventArgs e)
+        {
+            await GeneralAppointmentAll(true);
+        }
+        public async Task GeneralAppointmentAll(bool Online = false)
         {
             if (!NetworkCheckClass.NetworkStatus())
             {
@@ -391,7 +394,14 @@ namespace PelriNo.Views
                 {
                     if (AppointmentInfoCerner != null)
                     {
-                        if (AppointmentInfoCerner.Status == "Success")
+                        if (AppointmentInfoCerner.Status == "Success" && Online)
+                        {
+                            if (Navigation.NavigationStack.Count == 0 || Navigation.NavigationStack.Last().GetType() != typeof(GeneralAppointmentPageAllOnline))
+                            {
+                                await Navigation.PushAsync(new GeneralAppointmentPageAllOnline(AppointmentInfoCerner, lblName.Text.Trim(), PATNO, lblAge.Text.Trim()));
+                            }
+                        }
+                        else if (AppointmentInfoCerner.Status == "Success")
                         {
                             if (Navigation.NavigationStack.Count == 0 ||
                                 Navigation.NavigationStack.Last().GetType() !=
@@ -544,10 +554,10 @@ namespace PelriNo.Views
                         if (
                         Navigation.NavigationStack.Count == 0 ||
                         Navigation.NavigationStack.Last().GetType() !=
-                         typeof(DentalAppointmentPageAll))
+                         typeof(DentalAppointmentPageCer))
                         {
 
-                          await Navigation.PushAsync(new DentalAppointmentPageAll(DentalPatientInfo, lblMRN.Text.Trim(), lblName.Text.Trim(), lblAge.Text.Trim(), lblSex.Text.Trim(), lblHIS_CODE.Text, lblRABET_CODE.Text));
+                          await Navigation.PushAsync(new DentalAppointmentPageCer(DentalPatientInfo, lblMRN.Text.Trim(), lblName.Text.Trim(), lblAge.Text.Trim(), lblSex.Text.Trim(), lblHIS_CODE.Text, lblRABET_CODE.Text));
                         }
                     }
                 }

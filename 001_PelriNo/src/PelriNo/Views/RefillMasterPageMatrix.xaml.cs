@@ -1,12 +1,13 @@
 using PelriNo.CommonClass;
-using PelriNo.Converters;
 using PelriNo.Models;
 using Newtonsoft.Json;
 using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using System.Linq;
+using System.Net;
 using System.Net.Http;
+using System.Text;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 
@@ -14,6 +15,208 @@ namespace PelriNo.Views
 {
     public partial class RefillMasterPageMatrix : TabbedPage
     {
+        public ServerDatesandTime _ServerDatesandTime { get; private set; }
+        public List<MEDICATION_REFILL_ORDER_Info> RefillStatusList { get; private set; }
+        public REFILL_ORDERS_DETLS Refill_Order_Detls { get; private set; }
+        public ObservableCollection<OP_RX_DETL> LifeDemandList { get; set; }
+        private ObservableCollection<OP_RX_DETL> selectedList = new ObservableCollection<OP_RX_DETL>();
+        public List<INSIDEOUTSIDELOCATION> LocationList { get; private set; }
+        public List<LOOKUP_CITY_OM> LookupCityList { get; private set; }
+        public List<MEDICATION_PICKUP_LOCATION> PrimarycareList { get; private set; }
+        public List<MEDICATION_PICKUP_LOCATION> PrimarycareListAll { get; private set; }
+        public List<MEDICATION_PICKUP_LOCATION> PickupLocationList { get; private set; }
+        public List<MEDICATION_PICKUP_LOCATION> PickupLocationListAll { get; private set; }
+        public string PATNO { get; private set; }
+        CookieContainer Cookies;
+        HttpClient Apiclient;
+
+        public RefillMasterPageMatrix(string PatNo, string Name)
+        {
+            InitializeComponent();
+            Cookies = DependencyService.Get<IHttpClientService>().Cookies;
+            Apiclient = DependencyService.Get<IHttpClientService>().Client;
+            PlaceOrder.IsEnabled = false;
+            lblName.Text = Name;
+            PATNO = PatNo;
+            if (NetworkCheckClass.NetworkStatus())
+            {
+                GetRefillOrderList(PATNO);
+                BindRefillLocation();
+                BindRefillCity();
+                BindPickUpPlace();
+                BindCollectionDate();
+            }
+            else
+            {
+                DisplayAlert(Messages.AlertMessage, Messages.InternetConnection, Messages.OK);
+            }
+        }
+
+        private void TabbedPage_CurrentPageChanged(object sender, EventArgs e)
+        {
+        }
+
+        public async void GetRefillOrderList(string PATNO)
+        {
+            LoderClass.showloader(new MyPopupPage());
+            HttpResponseMessage response = await Apiclient.GetAsync(new Uri(App.BaseUrl + "/api/Refill/MEDICATION_REFILL_ORDER?PATNO=" + PATNO));
+            LoderClass.closeloader(new MyPopupPage());
+            if (response.IsSuccessStatusCode)
+            {
+                RefillStatusList = JsonConvert.DeserializeObject<List<MEDICATION_REFILL_ORDER_Info>>(await response.Content.ReadAsStringAsync()).OrderByDescending(s => s.REQUEST_ID).ToList();
+                foreach (var item in RefillStatusList)
+                {
+                    item.ARROW_DIR = Messages.Culture.ToString() == "en" ? FontAwesome.Solid.Chevron_Right : FontAwesome.Solid.Chevron_Left;
+                }
+                Device.BeginInvokeOnMainThread(() =>
+                {
+                    ListviewRefillOrder.Header = RefillStatusList.Count > 0 ? "" : Messages.BlankData;
+                    ListviewRefillOrder.ItemsSource = null;
+                    ListviewRefillOrder.ItemsSource = RefillStatusList;
+                });
+            }
+            else
+            {
+                await DisplayAlert(Messages.AlertMessage, Messages.UnexpectedError, Messages.OK);
+            }
+        }
+
+        private void SearchRefillOrder_TextChanged(object sender, TextChangedEventArgs e)
+        {
+            ListviewRefillOrder.ItemsSource = null;
+            ListviewRefillOrder.ItemsSource = string.IsNullOrEmpty(SearchRefillOrder.Text) ? RefillStatusList : RefillStatusList.Where(x => x.REQUEST_ID.ToString().Contains(SearchRefillOrder.Text)).ToList();
+        }
+
+        private async void ListviewRefillOrder_ItemTapped(object sender, ItemTappedEventArgs e)
+        {
+            await Navigation.PushAsync(new RefillOrderStatus(e.Item as MEDICATION_REFILL_ORDER_Info));
+        }
+
+        private void CheckBox_CheckedChanged(object sender, CheckedChangedEventArgs e)
+        {
+            selectedList = new ObservableCollection<OP_RX_DETL>(LifeDemandList.Where(x => x.IsChecked).ToList());
+            EnableOrderButton();
+        }
+
+        public void EnableOrderButton()
+        {
+            PlaceOrder.IsEnabled = false;
+            if (PickerLocation.SelectedIndex == -1 || selectedList.Count == 0 || !IsMobile_Valid(TxtMob1.Text) || !IsMobile_Valid(TxtMob2.Text))
+                return;
+            if (LocationList[PickerLocation.SelectedIndex].LocationName == Messages.InSideRiyadh)
+            {
+                if (PickerPickupLocation.SelectedIndex != -1 && (PrimarycareList[PickerPickupLocation.SelectedIndex].LOC_ID != "2" || PickerPrimarycare.SelectedIndex != -1))
+                    PlaceOrder.IsEnabled = true;
+            }
+            else if (PickeSamsaCity.SelectedIndex != -1)
+            {
+                PlaceOrder.IsEnabled = true;
+            }
+        }
+
+        public void VisibilityOutsideRiyadh()
+        {
+            PickeSamsaCity.IsVisible = true;
+            PickeSamsaCity.SelectedIndex = -1;
+            CollectionDate.IsVisible = false;
+            PickerPickupLocation.IsVisible = false;
+            PickerPrimarycare.IsVisible = false;
+        }
+
+        public void VisibilityInsideRiyadh()
+        {
+            CollectionDate.IsVisible = true;
+            PickerPickupLocation.IsVisible = true;
+            PickerPickupLocation.SelectedIndex = -1;
+            PickeSamsaCity.IsVisible = false;
+            PickerPrimarycare.IsVisible = false;
+        }
+
+        public bool IsMobile_Valid(string mob)
+        {
+            return (mob != null && mob.IndexOf("05") == 0 && mob.Length == 10);
+        }
+
+        private void TxtMob1_Unfocused(object sender, FocusEventArgs e)
+        {
+            TxtMob1_Completed(sender, e);
+        }
+
+        private void TxtMob2_Unfocused(object sender, FocusEventArgs e)
+        {
+            TxtMob2_Completed(sender, e);
+        }
+
+        private void TxtMob1_Completed(object sender, EventArgs e)
+        {
+            ErrorMob1.IsVisible = !IsMobile_Valid(TxtMob1.Text);
+            if (ErrorMob1.IsVisible)
+                TxtMob1.Text = "";
+            EnableOrderButton();
+        }
+
+        private void TxtMob2_Completed(object sender, EventArgs e)
+        {
+            ErrorMob2.IsVisible = !IsMobile_Valid(TxtMob2.Text);
+            if (ErrorMob2.IsVisible)
+                TxtMob2.Text = "";
+            EnableOrderButton();
+        }
+
+        private async void PlaceOrder_Clicked(object sender, EventArgs e)
+        {
+            if (!NetworkCheckClass.NetworkStatus())
+            {
+                await DisplayAlert(Messages.AlertMessage, Messages.InternetConnection, Messages.OK);
+                return;
+            }
+            LoderClass.showloader(new MyPopupPage());
+            try
+            {
+                MEDICATION_REFILL_ORDER_OM Odr = new MEDICATION_REFILL_ORDER_OM();
+                Odr.PATNO = PATNO;
+                Odr.ORDER_STATUS = 1;
+                Odr.COLLECTION_DATE = CollectionDate.IsVisible ? (DateTime?)CollectionDate.Date : null;
+                Odr.MOBILE_NO_1 = TxtMob1.Text;
+                Odr.MOBILE_NO_2 = TxtMob2.Text;
+                Odr.CITY = PickeSamsaCity.SelectedIndex == -1 ? 0 : LookupCityList[PickeSamsaCity.SelectedIndex].CITY_ID;
+                Odr.LOCATION = LocationList[PickerLocation.SelectedIndex].LocationValue == "1" ? "Inside Riyadh" : "Outside Riyadh";
+                Odr.PICKUP_LOCATION = "0";
+                if (Odr.LOCATION == "Inside Riyadh")
+                {
+                    Odr.PICKUP_LOCATION = PrimarycareList[PickerPickupLocation.SelectedIndex].LOC_ID == "2" ? PickupLocationList[PickerPrimarycare.SelectedIndex].LOC_ID : PrimarycareList[PickerPickupLocation.SelectedIndex].LOC_ID;
+                }
+                Odr.REQUEST_ID = Convert.ToInt64(DateTime.Now.ToString("yyyyMMdd"));
+                Odr.SOURCE_REFILL = 2;
+                Submit_Medication_OrderandDrug submit = new Submit_Medication_OrderandDrug();
+                submit.MEDICATION_REFILL_ORDER = Odr;
+                submit.REFILL_DRUG = selectedList.Select(x => new REFILL_DRUG_OM() { PRESCRIPTION_ID = x.RX_ID, DRUG_CODE = x.DRUG_CODE, ITEM_ID = x.RX_ITEM_ID, DRUG_RABET_DESCRIPTION = x.DRUG_DESC }).ToList();
+                var json = new StringContent(JsonConvert.SerializeObject(submit), Encoding.UTF8, "application/json");
+                HttpResponseMessage response = await Apiclient.PostAsync(new Uri(App.BaseUrl + "/api/Common/SubmitRefillOrder"), json);
+                LoderClass.closeloader(new MyPopupPage());
+                if (!response.IsSuccessStatusCode)
+                {
+                    await DisplayAlert(Messages.AlertMessage, Messages.UnexpectedError, Messages.OK);
+                }
+                else if (JsonConvert.DeserializeObject<string>(await response.Content.ReadAsStringAsync()) == "Success")
+                {
+                    await DisplayAlert(Messages.successalert, Messages.TransactionSuccess, Messages.OK);
+                    PlaceOrder.IsEnabled = false;
+                    Load_Refill(PATNO, "");
+                    GetRefillOrderList(PATNO);
+                }
+                else
+                {
+                    await DisplayAlert(Messages.AlertMessage, Messages.TransactionFailed, Messages.OK);
+                }
+            }
+            catch (Exception)
+            {
+                LoderClass.closeloader(new MyPopupPage());
+                await DisplayAlert(Messages.AlertMessage, Messages.UnexpectedError, Messages.OK);
+            }
+        }
+
         public void SetDropdownLIst(string FLAG, string PRIMARYCARERX_START_DISTINCT_CODE)
         {
             if (FLAG == "0001")
@@ -437,5 +640,68 @@ namespace PelriNo.Views
             }
             EnableOrderButton();
         }
+
+        #region matrix table
+        private DataTemplate RefillMatrixItemTemplate()
+        {
+            return new DataTemplate(() =>
+            {
+                Grid RowGrid = new Grid()
+                {
+                    Padding = new Thickness(1),
+                    ColumnDefinitions =
+                    {
+                        new ColumnDefinition { Width =  new GridLength (2, GridUnitType.Star)  },
+                         new ColumnDefinition { Width =  new GridLength (1, GridUnitType.Star)  },
+                         new ColumnDefinition { Width =  GridLength.Auto },
+                         new ColumnDefinition { Width =  GridLength.Auto }
+                    }
+
+                };
+
+                StackLayout stackLayout1 = new StackLayout { BackgroundColor = Color.White, HorizontalOptions = LayoutOptions.StartAndExpand, VerticalOptions = LayoutOptions.CenterAndExpand };
+                stackLayout1.SetValue(Grid.ColumnProperty, 0);
+                Label label1 = new Label() { HorizontalOptions = LayoutOptions.StartAndExpand, FontSize = 14, FontAttributes = FontAttributes.Bold, VerticalOptions = LayoutOptions.FillAndExpand, TextColor = Color.Black };
+                label1.SetBinding(Label.TextProperty, "DRUG_DESC");
+                stackLayout1.Children.Add(label1);
+                RowGrid.Children.Add(stackLayout1);
+
+                StackLayout stackLayout2 = new StackLayout { BackgroundColor = Color.White, HorizontalOptions = LayoutOptions.StartAndExpand, VerticalOptions = LayoutOptions.CenterAndExpand };
+                stackLayout2.SetValue(Grid.ColumnProperty, 1);
+                Label label2 = new Label() { HorizontalOptions = LayoutOptions.StartAndExpand, FontSize = 14, FontAttributes = FontAttributes.Bold, VerticalOptions = LayoutOptions.FillAndExpand, TextColor = Color.Black };
+                label2.SetBinding(Label.TextProperty, "EXPIRY_DATE_2");
+                stackLayout2.Children.Add(label2);
+                RowGrid.Children.Add(stackLayout2);
+
+                StackLayout stackLayout3 = new StackLayout { BackgroundColor = Color.White, HorizontalOptions = LayoutOptions.StartAndExpand, VerticalOptions = LayoutOptions.CenterAndExpand };
+                stackLayout3.SetValue(Grid.ColumnProperty, 2);
+                Label label3 = new Label() { HorizontalOptions = LayoutOptions.StartAndExpand, FontSize = 14, FontAttributes = FontAttributes.Bold, VerticalOptions = LayoutOptions.FillAndExpand };
+                label3.SetBinding(Label.TextColorProperty, "Color");
+                label3.SetBinding(Label.TextProperty, "REFILLVALIDITY");
+                stackLayout3.Children.Add(label3);
+                RowGrid.Children.Add(stackLayout3);
+
+                StackLayout stackLayout4 = new StackLayout { BackgroundColor = Color.White, HorizontalOptions = LayoutOptions.StartAndExpand, VerticalOptions = LayoutOptions.CenterAndExpand };
+                stackLayout4.SetValue(Grid.ColumnProperty, 3);
+
+                CheckBox chkbox = new CheckBox();
+                chkbox.SetBinding(CheckBox.IsCheckedProperty, new Binding() { Mode = BindingMode.TwoWay, Path = "IsChecked" });
+                chkbox.CheckedChanged += CheckBox_CheckedChanged;
+                chkbox.SetBinding(CheckBox.IsEnabledProperty, new Binding() { Path = "IsCheckboxEnabled" });
+
+                chkbox.Color = Color.SeaGreen;
+
+                stackLayout4.Children.Add(chkbox);
+                RowGrid.Children.Add(stackLayout4);
+
+                StackLayout st = new StackLayout { IsVisible = true, BackgroundColor = Color.White, Orientation = StackOrientation.Vertical };
+                st.Children.Add(RowGrid);
+
+                var cellDataTemplate = new ViewCell { View = st };
+
+                return cellDataTemplate;
+            });
+        }
+        #endregion
     }
 }

@@ -1,10 +1,7 @@
 using Newtonsoft.Json;
 using PelriNo.CommonClass;
 using PelriNo.Models;
-using PelriNo.PopupsPages;
 using PelriNo.Services;
-using PelriNo.Services.Impelementation;
-using PelriNo.TextLocalization;
 using Rg.Plugins.Popup.Contracts;
 using Rg.Plugins.Popup.Extensions;
 using System;

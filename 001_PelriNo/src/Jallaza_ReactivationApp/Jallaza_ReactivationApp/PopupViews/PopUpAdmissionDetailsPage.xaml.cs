@@ -51,7 +51,7 @@ namespace PelriNo.PopupViews
                 return;
             }
 
-            List<Page> pages = ((MasterPage)Application.Current.MainPage).Detail.Navigation.NavigationStack;
+            IReadOnlyList<Page> pages = ((MasterPage)Application.Current.MainPage).Detail.Navigation.NavigationStack;
             Type page = (Type)pages[pages.Count - 1].GetType();
             if (page != typeof(ViewAdmissionPDF))
             {

@@ -1,4 +1,3 @@
-using FontAwesome;
 using Newtonsoft.Json;
 using PelriNo.CommonClass;
 using PelriNo.Models;

@@ -5,7 +5,43 @@ namespace PelriNo.Views
 {
     public partial class RefillMasterPageMatrix : TabbedPage
     {
-        private sealed partial class RequestCellTemplate
+        private ContentPage OrderStatus, OrderStatus3;
+        private StackLayout FrameMedInfo, FrameMedInfo1, FrameHeaderRefillOrderContent, FrameListView, FrameButtonOrder;
+        private Frame FrameRefillHeaderMsg, FrameNoMedication, FrameRefillHeader, FrameHeader3, FrameHeader2;
+        private Label lbl, lblNoMedication, ErrorMob1, ErrorMob2, lbl1, lblListLab, lblName;
+        private Picker PickerLocation, PickerPickupLocation, PickerPrimarycare, PickeSamsaCity;
+        private DatePicker CollectionDate;
+        private Entry TxtMob1, TxtMob2;
+        private Span SpanTxtMob1, SpanTxtMob2;
+        private ListView lDemandView, ListviewRefillOrder;
+        private Button PlaceOrder;
+        private SearchBar SearchRefillOrder;
+
+        // Medication row of the order tab (RefillMatrixItemTemplate).
+        private sealed class DemandItemTemplateLoader
+        {
+            internal object[] parentValues;
+            internal RefillMasterPageMatrix root;
+
+            internal object LoadDataTemplate()
+            {
+                return root.RefillMatrixItemTemplate().CreateContent();
+            }
+        }
+
+        // Order row of the status tab (RequestCellTemplate).
+        private sealed class RefillStatusTemplateLoader
+        {
+            internal object[] parentValues;
+            internal RefillMasterPageMatrix root;
+
+            internal object LoadDataTemplate()
+            {
+                return new RequestCellTemplate().LoadDataTemplate();
+            }
+        }
+
+        internal sealed partial class RequestCellTemplate
         {
             internal object LoadDataTemplate()
             {

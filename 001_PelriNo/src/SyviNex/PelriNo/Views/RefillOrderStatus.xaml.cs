@@ -6,7 +6,6 @@ using Xamarin.Auth;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 using PelriNo.Models;
-using PelriNo.Syncfusion.Library;
 using PelriNo.CommonClass;
 using Newtonsoft.Json;
 using System.Net;

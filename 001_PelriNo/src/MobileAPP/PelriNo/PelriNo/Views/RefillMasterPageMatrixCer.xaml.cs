@@ -1,5 +1,3 @@
-using DataSync;
-using DataSync.Data;
 using PelriNo.Services;
 using PelriNo.Views;
 using System;
@@ -10,6 +8,100 @@ namespace PelriNo.Views
 {
     public partial class RefillMasterPageMatrixCer : TabbedPage
     {
+        private ContentPage OrderStatus, OrderStatus3;
+        private StackLayout FrameMedInfo, FrameHeaderRefillOrderContent, FrameListView, FrameButtonOrder, FrameMedInfo1;
+        private Label lbl, lbl12, lblNoMedication, ErrorMob1, ErrorMob2, lbl1, lblListLab, lblName;
+        private Frame FrameRefillHeaderMsg, FrameRefillHeaderMsg1, FrameNoMedication, FrameRefillHeader, FrameHeader3, FrameHeader2;
+        private Picker PickerLocation, PickerPickupLocation, PickerPrimarycare, PickeSamsaCity;
+        private DatePicker CollectionDate;
+        private Entry TxtMob1, TxtMob2;
+        private Span SpanTxtMob1, SpanTxtMob2;
+        private ListView lDemandView, ListviewRefillOrder;
+        private Button PlaceOrder;
+        private SearchBar SearchRefillOrder;
+
+        // Medication row of the order tab (CreateRefillItemTemplate).
+        private sealed class lz
+        {
+            internal object[] parentValues;
+            internal RefillMasterPageMatrixCer root;
+
+            internal object LoadDataTemplate()
+            {
+                return root.CreateRefillItemTemplate().CreateContent();
+            }
+        }
+
+        // Order row of the status tab: "View file" button (SEQID), request id, order date, arrow and status.
+        private sealed class ma
+        {
+            internal object[] parentValues;
+            internal RefillMasterPageMatrixCer root;
+
+            internal object LoadDataTemplate()
+            {
+                double smallLabel = Device.GetNamedSize(NamedSize.Small, typeof(Label));
+                var grid = new Grid { Padding = new Thickness(5), RowSpacing = 0 };
+                grid.RowDefinitions.Add(new RowDefinition { Height = GridLength.Auto });
+                grid.RowDefinitions.Add(new RowDefinition { Height = GridLength.Star });
+                grid.RowDefinitions.Add(new RowDefinition { Height = GridLength.Star });
+                grid.ColumnDefinitions.Add(new ColumnDefinition { Width = GridLength.Auto });
+                grid.ColumnDefinitions.Add(new ColumnDefinition { Width = GridLength.Star });
+                grid.ColumnDefinitions.Add(new ColumnDefinition { Width = GridLength.Auto });
+
+                var viewFile = new Button
+                {
+                    HorizontalOptions = LayoutOptions.FillAndExpand,
+                    Margin = new Thickness(0, 5, 0, 0),
+                    Text = Messages.ViewFile,
+                    HeightRequest = 35,
+                    BackgroundColor = Color.SeaGreen,
+                    FontSize = Device.GetNamedSize(NamedSize.Caption, typeof(Button)),
+                    TextColor = Color.White
+                };
+                viewFile.SetBinding(Button.CommandParameterProperty, "SEQID");
+                viewFile.Clicked += root.Button_Clicked;
+                Grid.SetRowSpan(viewFile, 3);
+                grid.Children.Add(viewFile);
+
+                var requestLabel = new Label { HorizontalTextAlignment = TextAlignment.Start, FontAttributes = FontAttributes.Bold, FontSize = smallLabel, TextColor = Color.Black };
+                requestLabel.SetBinding(Label.TextProperty, "REQUEST_ID");
+                Grid.SetColumn(requestLabel, 1);
+                Grid.SetColumnSpan(requestLabel, 2);
+                grid.Children.Add(requestLabel);
+
+                var dateLabel = new Label { FontSize = smallLabel, TextColor = Color.Black };
+                dateLabel.SetBinding(Label.TextProperty, new Binding("ORDER_DATE_TIME", stringFormat: "{0:dd/MM/yyyy HH:mm}"));
+                Grid.SetRow(dateLabel, 1);
+                Grid.SetColumn(dateLabel, 1);
+                grid.Children.Add(dateLabel);
+
+                var arrowLabel = new Label
+                {
+                    FontAttributes = FontAttributes.Bold,
+                    HorizontalOptions = LayoutOptions.End,
+                    VerticalOptions = LayoutOptions.Center,
+                    HorizontalTextAlignment = TextAlignment.End,
+                    TextColor = Color.Black,
+                    FontFamily = Device.RuntimePlatform == Device.Android ? "Font Awesome 5 Free-Solid-900.otf#Font Awesome 5 Free Solid"
+                        : Device.RuntimePlatform == Device.iOS ? "Font Awesome 5 Free" : null
+                };
+                arrowLabel.SetBinding(Label.TextProperty, "ARROW_DIR");
+                Grid.SetRow(arrowLabel, 1);
+                Grid.SetColumn(arrowLabel, 2);
+                grid.Children.Add(arrowLabel);
+
+                var statusLabel = new Label { HorizontalTextAlignment = TextAlignment.Start, FontSize = smallLabel, TextColor = Color.Black };
+                statusLabel.SetBinding(Label.TextProperty, "STATUS");
+                Grid.SetRow(statusLabel, 2);
+                Grid.SetColumn(statusLabel, 1);
+                Grid.SetColumnSpan(statusLabel, 2);
+                grid.Children.Add(statusLabel);
+
+                return new ViewCell { View = grid };
+            }
+        }
+
         private void InitializeComponent()
         {
             Color messageBackground = Color.FromHex("#FBF1CA");

@@ -5,7 +5,6 @@ using Xamarin.Forms.Xaml;
 
 namespace PelriNo.Views
 {
-    [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class RefillMasterPage : TabbedPage
     {
         // Row template for the refill list: drug, expiry date, refill validity and a selection checkbox.

@@ -1,0 +1,7 @@
+namespace PelriNo.ViewModels
+{
+    // Created by the side menu (MenuPageNew); the complaints entry opens App.ComplaintUrl.
+    public class ComplaintsViewModel
+    {
+    }
+}

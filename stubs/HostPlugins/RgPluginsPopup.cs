@@ -110,8 +110,10 @@ namespace Rg.Plugins.Popup.Services
                 {
                     if (stack.Count == 0) throw new IndexOutOfRangeException("No Page in PopupStack");
                     page = stack[stack.Count - 1];
+                    stack.RemoveAt(stack.Count - 1);
                 }
-                return RemovePageAsync(page, animate);
+                page.SendDisappearing();
+                return Task.CompletedTask;
             }
 
             public Task PopAllAsync(bool animate = true)

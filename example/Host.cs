@@ -1,0 +1,101 @@
+// The phone host's part (what Xamarin.Forms on a device does around the app): settings, the version service,
+// the app's start, alerts and action sheets, and reading what the current page shows.
+using System.Threading.Channels;
+using Plugin.Settings;
+using Rg.Plugins.Popup.Services;
+using Xamarin.Forms;
+using Xamarin.Forms.Internals;
+
+namespace PelriNo.Example;
+
+/// <summary>The phone's version service, as the Android/iOS host registers it.</summary>
+public class AppVersionAndBuild : IAppVersionAndBuild
+{
+    public string GetVersionNumber() => typeof(App).Assembly.GetName().Version.ToString(2);
+}
+
+public sealed class Host
+{
+    readonly object subscriber = new object();
+
+    /// <summary>Alerts and action sheets as they come (AlertArguments or ActionSheetArguments), unanswered.</summary>
+    public Channel<object> Dialogs { get; } = Channel.CreateUnbounded<object>();
+    public App App { get; private set; }
+
+    /// <summary>Points the app at the API, registers the host services and starts the app as the phone would.</summary>
+    public static Host Start(string baseUrl)
+    {
+        var host = new Host();
+        CrossSettings.Current.AddOrUpdateValue("BaseUrl", baseUrl.TrimEnd('/'));
+        DependencyService.Register<IAppVersionAndBuild, AppVersionAndBuild>();
+        MessagingCenter.Subscribe<Page, AlertArguments>(host.subscriber, Page.AlertSignalName, (p, a) => host.Dialogs.Writer.TryWrite(a));
+        MessagingCenter.Subscribe<Page, ActionSheetArguments>(host.subscriber, Page.ActionSheetSignalName, (p, a) => host.Dialogs.Writer.TryWrite(a));
+        host.App = new App();
+        host.App.SendStart();
+        return host;
+    }
+
+    public void Stop()
+    {
+        MessagingCenter.Unsubscribe<Page, AlertArguments>(subscriber, Page.AlertSignalName);
+        MessagingCenter.Unsubscribe<Page, ActionSheetArguments>(subscriber, Page.ActionSheetSignalName);
+    }
+
+    /// <summary>The page on screen: the top popup, else the top modal page, else the main page's current page.</summary>
+    public Page Shown
+    {
+        get
+        {
+            var popups = PopupNavigation.Instance.PopupStack;
+            if (popups.Count > 0) return popups[popups.Count - 1];
+            var modals = App.MainPage?.Navigation.ModalStack;
+            return Current(modals?.Count > 0 ? modals[modals.Count - 1] : App.MainPage);
+        }
+    }
+
+    static Page Current(Page page) => page switch
+    {
+        NavigationPage n => Current(n.CurrentPage),
+        MasterDetailPage m => Current(m.Detail),
+        TabbedPage t when t.CurrentPage != null => Current(t.CurrentPage),
+        _ => page,
+    };
+
+    /// <summary>What a page shows: its title and the visible labels, entries, pickers, buttons and list rows.</summary>
+    public static List<string> Describe(Page page)
+    {
+        var lines = new List<string> { "== " + page.GetType().Name + (string.IsNullOrEmpty(page.Title) ? "" : ": " + page.Title) };
+        Walk(page, lines, "  ");
+        return lines;
+    }
+
+    static void Walk(Element element, List<string> lines, string indent)
+    {
+        if (element is VisualElement v && !v.IsVisible) return;
+        switch (element)
+        {
+            case Label l:
+                var text = l.FormattedText != null ? string.Concat(l.FormattedText.Spans.Select(s => s.Text)) : l.Text;
+                if (!string.IsNullOrWhiteSpace(text)) lines.Add(indent + text.Trim());
+                return;
+            case Entry e:
+                lines.Add(indent + "[" + e.Placeholder + ": " + (e.IsPassword && !string.IsNullOrEmpty(e.Text) ? "****" : e.Text) + "]");
+                return;
+            case Picker p:
+                lines.Add(indent + "<" + p.Title + ": " + (p.SelectedIndex >= 0 && p.SelectedIndex < p.Items.Count ? p.Items[p.SelectedIndex] : "") + ">");
+                return;
+            case Button b:
+                lines.Add(indent + "(" + b.Text + ")" + (b.IsEnabled ? "" : " disabled"));
+                return;
+            case ListView list when list.ItemsSource != null:
+                foreach (var item in list.ItemsSource)
+                {
+                    lines.Add(indent + "- row");
+                    if (list.CreateCell(item) is ViewCell cell) Walk(cell.View, lines, indent + "    ");
+                }
+                return;
+        }
+        foreach (var child in element.LogicalChildren)
+            if (child is not Page) Walk(child, lines, indent);
+    }
+}

@@ -14,9 +14,39 @@ public class AppVersionAndBuild : IAppVersionAndBuild
     public string GetVersionNumber() => typeof(App).Assembly.GetName().Version.ToString(2);
 }
 
+/// <summary>The main thread's context, as a phone host has one: the app's async work runs on it, and an exception
+/// that escapes an event handler is reported (Errors) instead of ending the process.</summary>
+public sealed class MainThreadContext : SynchronizationContext
+{
+    readonly Host host;
+    public MainThreadContext(Host host) { this.host = host; }
+
+    public override void Post(SendOrPostCallback d, object state) => ThreadPool.QueueUserWorkItem(_ => Run(d, state));
+
+    public override void Send(SendOrPostCallback d, object state) => Run(d, state);
+
+    void Run(SendOrPostCallback d, object state)
+    {
+        var previous = Current;
+        SetSynchronizationContext(this);
+        try { d(state); }
+        catch (Exception e) { host.Report(e); }
+        finally { SetSynchronizationContext(previous); }
+    }
+}
+
 public sealed class Host
 {
     readonly object subscriber = new object();
+
+    /// <summary>Exceptions that escaped the app's handlers.</summary>
+    public List<Exception> Errors { get; } = new();
+
+    internal void Report(Exception e)
+    {
+        lock (Errors) Errors.Add(e);
+        Console.Error.WriteLine("APP ERROR: " + e.GetBaseException().Message);
+    }
 
     /// <summary>Alerts and action sheets as they come (AlertArguments or ActionSheetArguments), unanswered.</summary>
     public Channel<object> Dialogs { get; } = Channel.CreateUnbounded<object>();
@@ -26,6 +56,7 @@ public sealed class Host
     public static Host Start(string baseUrl)
     {
         var host = new Host();
+        SynchronizationContext.SetSynchronizationContext(new MainThreadContext(host));
         CrossSettings.Current.AddOrUpdateValue("BaseUrl", baseUrl.TrimEnd('/'));
         DependencyService.Register<IAppVersionAndBuild, AppVersionAndBuild>();
         MessagingCenter.Subscribe<Page, AlertArguments>(host.subscriber, Page.AlertSignalName, (p, a) => host.Dialogs.Writer.TryWrite(a));

@@ -12,7 +12,7 @@ using Xunit;
 
 namespace PelriNo.Tests;
 
-public sealed class AppSession : IAsyncDisposable
+public sealed partial class AppSession : IAsyncDisposable
 {
     public static readonly TimeSpan Timeout = TimeSpan.FromSeconds(15);
     public RunningServer Server { get; private set; }

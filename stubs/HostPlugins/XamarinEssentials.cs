@@ -77,7 +77,8 @@ namespace Xamarin.Essentials
 
     public static class WebAuthenticator
     {
-        // Host hook: every sign-in the app started, oldest first. The stand-in signs nobody in: the result has no properties (no token).
+        // Host hook: every sign-in the app started, oldest first. The stand-in signs nobody in: the task ends cancelled (no token),
+        // as Xamarin.Essentials' does when the user closes the sign-in page (await throws TaskCanceledException).
         public static readonly List<WebAuthenticatorOptions> Requests = new List<WebAuthenticatorOptions>();
 
         public static Task<WebAuthenticatorResult> AuthenticateAsync(Uri url, Uri callbackUrl) =>
@@ -87,7 +88,7 @@ namespace Xamarin.Essentials
         {
             if (webAuthenticatorOptions == null) throw new ArgumentNullException(nameof(webAuthenticatorOptions));
             lock (Requests) Requests.Add(webAuthenticatorOptions);
-            return Task.FromResult(new WebAuthenticatorResult());
+            return Task.FromCanceled<WebAuthenticatorResult>(new System.Threading.CancellationToken(true));
         }
     }
 

@@ -290,7 +290,8 @@ public static partial class Api
             return PdfResult(military ? "Military Sick Leave Report" : "Sick Leave Report", lines);
         }
 
-        // Cerner route: ?ID=; legacy route: ?ECODE=&patno=&va_id= (the leave must be that patient's; ECODE, when sent, must be the leave's).
+        // Cerner route: ?ID= (civil leaves; the app sends military ones to GetMilitarySickLeavePDF); legacy route: ?ECODE=&patno=&va_id=
+        // (the leave must be that patient's; ECODE, when sent, must be the leave's).
         app.MapGet("/api/Common/GetSickLeavePDF", (HttpRequest r) =>
         {
             lock (s.Gate)
@@ -302,6 +303,8 @@ public static partial class Api
                     return Refuse(404, "Sick leave not found");
                 if (legacy && Q(r, "ECODE") is { Length: > 0 } ecode && ecode != l.ELIG_CODE)
                     return Refuse(400, "Eligibility code does not match the sick leave");
+                if (!legacy && l.IsMilitary)
+                    return Refuse(400, "Military sick leave: print it through GetMilitarySickLeavePDF");
                 return SickLeavePdf(l, l.IsMilitary);
             }
         });

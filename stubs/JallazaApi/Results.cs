@@ -171,19 +171,17 @@ public static partial class Api
         }
 
         // Cerner results of one order (NewLabDetlPage, RadiologyDatailPageCerner): DETL_LAB_OBX rows.
-        // The lab route also answers radiology orders (RadiologyPageCerner's list tap opens the lab detail page).
-        IResult OrderResults(HttpRequest r, params List<ResultOrder>[] lists)
+        IResult OrderResults(List<ResultOrder> all, HttpRequest r)
         {
-            foreach (var all in lists)
-                if (OrderOf(all, Q(r, "PATNO"), Q(r, "ORDER_NO"), Q(r, "ACCESSION_NO")) is { } o)
-                    return Results.Json(Obx(o, all.IndexOf(o) + 1).ToList());
+            if (OrderOf(all, Q(r, "PATNO"), Q(r, "ORDER_NO"), Q(r, "ACCESSION_NO")) is { } o)
+                return Results.Json(Obx(o, all.IndexOf(o) + 1).ToList());
             return Results.NotFound();
         }
 
         app.MapGet("/api/Common/getNewPATLAB_NOLABDETL", (HttpRequest r) => OrderList(s.Results.Lab, r));
         app.MapGet("/api/Common/getNewPATRAD_NOLABDETL", (HttpRequest r) => OrderList(s.Results.Radiology, r));
-        app.MapGet("/api/Common/getNewPATLAB_DET_NOREQ_ID", (HttpRequest r) => OrderResults(r, s.Results.Lab, s.Results.Radiology));
-        app.MapGet("/api/Common/getNewPATRAD_DET_NOREQ_ID", (HttpRequest r) => OrderResults(r, s.Results.Radiology));
+        app.MapGet("/api/Common/getNewPATLAB_DET_NOREQ_ID", (HttpRequest r) => OrderResults(s.Results.Lab, r));
+        app.MapGet("/api/Common/getNewPATRAD_DET_NOREQ_ID", (HttpRequest r) => OrderResults(s.Results.Radiology, r));
 
         // Older CDR lab list (LabPage): OBR_CDR rows; ORDER_STATUS upper case ("COMPLETED").
         app.MapGet("/api/Common/getPATLAB", (HttpRequest r) =>

@@ -1,4 +1,5 @@
 // Test harness: the API stand-in in-process on a free loopback port, and the app started by the example's host.
+using System.Globalization;
 using System.Reflection;
 using JallazaApi;
 using PelriNo.Example;
@@ -20,16 +21,20 @@ public sealed partial class AppSession : IAsyncDisposable
     public Host Host { get; private set; }
     public Page Shown => Host.Shown;
 
-    /// <summary>Starts a fresh API stand-in (arrange may pin its clock or change its data), then the app.</summary>
-    public static async Task<AppSession> StartAsync(Action<State> arrange = null)
+    /// <summary>Starts a fresh API stand-in (arrange may pin its clock or change its data), then the app.
+    /// Not async: the host's main-thread context set here stays on the test's thread, so the test's own awaits
+    /// and the app's handlers run in it (an exception the app leaves unhandled is reported, not fatal).</summary>
+    public static Task<AppSession> StartAsync(Action<State> arrange = null)
     {
         MessagingCenter.ClearSubscribers();
         CrossSettings.Current.Clear();
-        if (PopupNavigation.Instance.PopupStack.Count > 0) await PopupNavigation.Instance.PopAllAsync(false);
-        var session = new AppSession { Server = await Api.StartAsync() };
+        if (PopupNavigation.Instance.PopupStack.Count > 0) PopupNavigation.Instance.PopAllAsync(false);
+        var session = new AppSession { Server = Task.Run(() => Api.StartAsync()).GetAwaiter().GetResult() };
         arrange?.Invoke(session.State);
+        var culture = (CultureInfo.CurrentCulture, CultureInfo.CurrentUICulture);
         session.Host = Host.Start(session.Server.Url);
-        return session;
+        (CultureInfo.CurrentCulture, CultureInfo.CurrentUICulture) = culture;
+        return Task.FromResult(session);
     }
 
     /// <summary>The API stand-in stays up until the test process ends, so work the app left running finishes against it.</summary>

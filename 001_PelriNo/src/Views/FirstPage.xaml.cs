@@ -434,6 +434,7 @@ namespace PelriNo.Views
                 await Navigation.PushAsync(new RefillMasterPageMatrixCer(lblMRN.Text, lblName.Text), true);
             }
         }
+        public Task HealthCenterSelection(GeneralApptSlotsSechedule AppointmentInfo, string PATNO) => HealthCenterSelection(new Get_Available_ApptSlots_Bussiness { HealthCenterList = AppointmentInfo.HealthCenterList }, PATNO);
         public async Task HealthCenterSelection(Get_Available_ApptSlots_Bussiness AppointmentInfo, string PATNO)
         {
             if (!NetworkCheckClass.NetworkStatus())

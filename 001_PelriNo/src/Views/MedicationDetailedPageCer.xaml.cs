@@ -17,7 +17,7 @@ namespace PelriNo.Views
 
             this.FlowDirection = Xamarin.Forms.Localization.Current.FlowDirection;
 
-            lblDose.Text = SelectedMedication.DOS_DESC == null ? "" : SelectedMedication.COMMENTS;
+            lblDose.Text = SelectedMedication.DOS_DESC == null ? "" : SelectedMedication.DOS_DESC;
             lblFormularyName.Text = SelectedMedication.FORMULARY_NAME;
             lblPeriod.Text = SelectedMedication.PERIOD.ToString();
             lblStatus.Text = SelectedMedication.ORD_STATUS;

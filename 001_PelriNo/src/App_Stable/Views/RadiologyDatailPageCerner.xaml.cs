@@ -108,7 +108,7 @@ namespace PelriNo.Views
             string ordno = LAB_DETLSR.PLACER_ORDNO_IDEN;
             string AccessionNo = LAB_DETLSR.ACCESSION_NO;
 
-            var jsondata = PelriNo.CommonClass.Constants.LabCernerDetails;
+            var jsondata = PelriNo.CommonClass.Constants.RadiologyCernerDetails;
             if(ordno == "868721381")
             {
                 jsondata = PelriNo.CommonClass.Constants.LabCernerDetailstwo;
@@ -172,7 +172,7 @@ namespace PelriNo.Views
                 Button prmrtble = (Button)sender;
                 string Report = LABDETLRECEIVED.Where(x => x.SET_ID.ToString() == prmrtble.CommandParameter.ToString()).FirstOrDefault().OBS_VALUE;
                 Report = HelperClass.ReplaceBRwithNewLine(Report);
-                DisplayAlert(Messages.Text_Comment, Report, Messages.OK);
+                DisplayAlert(Messages.Report, Report, Messages.OK);
             }
         }
 

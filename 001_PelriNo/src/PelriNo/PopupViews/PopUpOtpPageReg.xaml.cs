@@ -102,7 +102,6 @@ namespace PelriNo.PopupViews
                         VM.PAT_PASSWORD = PASSCODE;
                         if (NetworkCheckClass.NetworkStatus() == true)
                         {
-                            LoderClass.showloader(new MyPopupPage());
                             Uri apiURL1 = new Uri(App.BaseUrl + "/api/Jallaza/PATDETL_WEB__Insert");
                             try
                             {
@@ -121,6 +120,7 @@ namespace PelriNo.PopupViews
                                             DisplayAlert(Messages.AlertMessage,
                                            Messages.registrationsuccess, Messages.OK);
                                             LoderClass.closeloader(new MyPopupPage());
+                                            LoderClass.closeloader(this);
                                         });
                                     }
                                     else if (_response == "0")

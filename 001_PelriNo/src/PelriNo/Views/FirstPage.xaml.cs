@@ -175,7 +175,7 @@ namespace PelriNo.Views
                             bool answer = await DisplayAlert(Messages.AlertMessage, Messages.UnRegisteredHealthCenter, Messages.dentalyes, Messages.dentalno);
                             if (answer)
                             {
-                                await HealthCenterSelection(AppointmentInfo, PATNO);
+                                await HealthCenterSelection(AppointmentInfoCerner, PATNO);
                             }
                         }
                         else if (AppointmentInfoCerner.Status.Contains("error"))
@@ -425,7 +425,7 @@ namespace PelriNo.Views
                             bool answer = await DisplayAlert(Messages.AlertMessage, Messages.UnRegisteredHealthCenter, Messages.dentalyes, Messages.dentalno);
                             if (answer)
                             {
-                                await HealthCenterSelection(AppointmentInfo, PATNO);
+                                await HealthCenterSelection(AppointmentInfoCerner, PATNO);
                             }
                         }
                         else if (AppointmentInfoCerner.Status.Contains("error"))

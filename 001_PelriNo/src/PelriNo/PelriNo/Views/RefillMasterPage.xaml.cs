@@ -59,7 +59,7 @@ namespace PelriNo.Views
                     if (PickerLocation.Items[PickerLocation.SelectedIndex] == "Inside Riyadh")
                     {
                         pickupLId = PrimarycareList[PickerPickupLocation.SelectedIndex].LOC_ID.ToString() == "2" ?
-                            PickupLocationList[PickerPickupLocation.SelectedIndex].LOC_ID :
+                            PickupLocationList[PickerPrimarycare.SelectedIndex].LOC_ID :
                             PrimarycareList[PickerPickupLocation.SelectedIndex].LOC_ID.ToString();
                     }
                     MedicationRefillOrder.PICKUP_LOCATION = pickupLId;

@@ -55,7 +55,7 @@ namespace PelriNo.Views
 
                 Device.BeginInvokeOnMainThread(async () =>
                 {
-                    if (await IsRefillTiming())
+                    if (!await IsRefillTiming())
                     {
                         await DisplayAlert(Messages.AlertMessage, Messages.RefillTimeC, Messages.OK);
                     }

@@ -54,7 +54,7 @@ namespace PelriNo.Views
         public void getPatientlabReportsDummy(string PATNO, string Name)
         {
             lblName.Text = Name;
-            string JsonString = Constants.LabCerner;
+            string JsonString = Constants.RadiologyCerner;
             LabratoryList = JsonConvert.DeserializeObject<List<MAIN_LAB_OBR>>(JsonString);
 
             if (LabratoryList.Count > 0)
@@ -159,7 +159,7 @@ namespace PelriNo.Views
 
             if (Navigation.ModalStack.Count == 0)
             {
-                await Navigation.PushModalAsync(new NavigationPage(new NewLabDetlPage(model)));
+                await Navigation.PushModalAsync(new NavigationPage(new RadiologyDatailPageCerner(model)));
             }
         }
         private void ListviewLab_ItemSelected(object sender, SelectedItemChangedEventArgs e)

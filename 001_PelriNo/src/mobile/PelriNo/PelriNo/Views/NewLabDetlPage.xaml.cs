@@ -159,7 +159,7 @@ namespace PelriNo.Views
 
             Xamarin.Forms.Button item = (Xamarin.Forms.Button)sender;
             var report = HelperClass.ReplaceBRwithNewLine(LABDETLRECEIVED.Where(x => x.SET_ID.ToString() == item.CommandParameter.ToString()).FirstOrDefault().OBS_VALUE);
-            DisplayAlert(Messages.Text_Comment, report, Messages.OK);
+            DisplayAlert(Messages.Report, report, Messages.OK);
         }
         void DetailReport_Clicked(object sender, EventArgs e)
         {

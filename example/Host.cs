@@ -21,9 +21,21 @@ public sealed class MainThreadContext : SynchronizationContext
     readonly Host host;
     public MainThreadContext(Host host) { this.host = host; }
 
-    public override void Post(SendOrPostCallback d, object state) => ThreadPool.QueueUserWorkItem(_ => Run(d, state));
+    /// <summary>Callbacks posted and not yet finished (0 = the app has nothing to run).</summary>
+    public int Pending => pending;
+    int pending;
 
-    public override void Send(SendOrPostCallback d, object state) => Run(d, state);
+    public override void Post(SendOrPostCallback d, object state)
+    {
+        Interlocked.Increment(ref pending);
+        ThreadPool.QueueUserWorkItem(_ => Run(d, state));
+    }
+
+    public override void Send(SendOrPostCallback d, object state)
+    {
+        Interlocked.Increment(ref pending);
+        Run(d, state);
+    }
 
     void Run(SendOrPostCallback d, object state)
     {
@@ -31,7 +43,7 @@ public sealed class MainThreadContext : SynchronizationContext
         SetSynchronizationContext(this);
         try { d(state); }
         catch (Exception e) { host.Report(e); }
-        finally { SetSynchronizationContext(previous); }
+        finally { SetSynchronizationContext(previous); Interlocked.Decrement(ref pending); }
     }
 }
 
@@ -51,12 +63,14 @@ public sealed class Host
     /// <summary>Alerts and action sheets as they come (AlertArguments or ActionSheetArguments), unanswered.</summary>
     public Channel<object> Dialogs { get; } = Channel.CreateUnbounded<object>();
     public App App { get; private set; }
+    public MainThreadContext MainThread { get; private set; }
 
     /// <summary>Points the app at the API, registers the host services and starts the app as the phone would.</summary>
     public static Host Start(string baseUrl)
     {
         var host = new Host();
-        SynchronizationContext.SetSynchronizationContext(new MainThreadContext(host));
+        host.MainThread = new MainThreadContext(host);
+        SynchronizationContext.SetSynchronizationContext(host.MainThread);
         CrossSettings.Current.AddOrUpdateValue("BaseUrl", baseUrl.TrimEnd('/'));
         DependencyService.Register<IAppVersionAndBuild, AppVersionAndBuild>();
         MessagingCenter.Subscribe<Page, AlertArguments>(host.subscriber, Page.AlertSignalName, (p, a) => host.Dialogs.Writer.TryWrite(a));

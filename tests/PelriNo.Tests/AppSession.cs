@@ -37,11 +37,17 @@ public sealed partial class AppSession : IAsyncDisposable
         return Task.FromResult(session);
     }
 
-    /// <summary>The API stand-in stays up until the test process ends, so work the app left running finishes against it.</summary>
-    public ValueTask DisposeAsync()
+    /// <summary>Waits until the app is idle (nothing to run, no request open, for a while), so that nothing it left
+    /// running reaches the next test; the API stand-in stays up until the test process ends.</summary>
+    public async ValueTask DisposeAsync()
     {
+        var end = DateTime.UtcNow + Timeout;
+        for (int idle = 0; idle < 10 && DateTime.UtcNow < end; )
+        {
+            await Task.Delay(20);
+            idle = Host.MainThread.Pending <= 1 && Volatile.Read(ref State.InFlight) == 0 ? idle + 1 : 0;
+        }
         Host?.Stop();
-        return ValueTask.CompletedTask;
     }
 
     /// <summary>Waits until the page on screen is a T (and the condition holds).</summary>

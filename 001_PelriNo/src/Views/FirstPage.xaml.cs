@@ -243,31 +243,8 @@ namespace PelriNo.Views
 
         private async void BtnRefillMatrix_Clicked(object sender, EventArgs e)
         {
-            if (!NetworkCheckClass.NetworkStatus())
-            {
-                await DisplayAlert(Messages.AlertMessage, Messages.InternetConnection, Messages.OK);
+            if (!await RefillAllowed())
                 return;
-            }
-            if (App.IsDummyPat)
-            {
-                await DisplayAlert(Messages.AlertMessage, Messages.BlankData, Messages.OK);
-                return;
-            }
-            if (!await IsRefillTiming())
-            {
-                await DisplayAlert(Messages.AlertMessage, "This service is available between 8:00 AM to 11:59 PM only", Messages.OK);
-                return;
-            }
-            if (lblHosptalCode.Text != "50")
-            {
-                await DisplayAlert(Messages.AlertMessage, Messages.DentalAlkharjNotAllow, Messages.OK);
-                return;
-            }
-            if (App.TODAYSERVERDATE.Date.Subtract(HelperClass.convertoDate(lblFileExpiry.Text, "dd/MM/yyyy").Date).TotalDays >= 0)
-            {
-                await DisplayAlert(Messages.AlertMessage, Messages.PatientFileExpiry, Messages.OK);
-                return;
-            }
             if (Navigation.NavigationStack.Count == 0 || Navigation.NavigationStack.Last().GetType() != typeof(RefillMasterPageMatrix))
             {
                 await Navigation.PushAsync(new RefillMasterPageMatrix(lblMRN.Text, lblName.Text), true);
@@ -402,33 +379,40 @@ namespace PelriNo.Views
                 await Navigation.PushAsync(new MedicalAlertPdfPage(report.SEQID.ToString()), true);
             }
         }
-        private async void BtnRefillMatrixCer_Clicked(object sender, EventArgs e)
+        // The checks in front of the refill pages: network, demo patient, service hours, hospital, file expiry.
+        private async Task<bool> RefillAllowed()
         {
             if (!NetworkCheckClass.NetworkStatus())
             {
                 await DisplayAlert(Messages.AlertMessage, Messages.InternetConnection, Messages.OK);
-                return;
+                return false;
             }
             if (App.IsDummyPat)
             {
                 await DisplayAlert(Messages.AlertMessage, Messages.BlankData, Messages.OK);
-                return;
+                return false;
             }
             if (!await IsRefillTiming())
             {
                 await DisplayAlert(Messages.AlertMessage, "This service is available between 8:00 AM to 11:59 PM only", Messages.OK);
-                return;
+                return false;
             }
             if (lblHosptalCode.Text != "50")
             {
                 await DisplayAlert(Messages.AlertMessage, Messages.DentalAlkharjNotAllow, Messages.OK);
-                return;
+                return false;
             }
             if (App.TODAYSERVERDATE.Date.Subtract(HelperClass.convertoDate(lblFileExpiry.Text, "dd/MM/yyyy").Date).TotalDays >= 0)
             {
                 await DisplayAlert(Messages.AlertMessage, Messages.PatientFileExpiry, Messages.OK);
-                return;
+                return false;
             }
+            return true;
+        }
+        private async void BtnRefillMatrixCer_Clicked(object sender, EventArgs e)
+        {
+            if (!await RefillAllowed())
+                return;
             if (Navigation.NavigationStack.Count == 0 || Navigation.NavigationStack.Last().GetType() != typeof(RefillMasterPageMatrixCer))
             {
                 await Navigation.PushAsync(new RefillMasterPageMatrixCer(lblMRN.Text, lblName.Text), true);

@@ -45,14 +45,17 @@ public sealed partial class AppSession : IAsyncDisposable
         for (int idle = 0; idle < 10 && DateTime.UtcNow < end; )
         {
             await Task.Delay(20);
-            idle = Host.MainThread.Pending <= 1 && Volatile.Read(ref State.InFlight) == 0 ? idle + 1 : 0;
+            idle = Idle ? idle + 1 : 0;
         }
         Host?.Stop();
     }
 
-    /// <summary>Waits until the page on screen is a T (and the condition holds).</summary>
+    /// <summary>The app runs nothing (but the test itself) and no request is open.</summary>
+    public bool Idle => Host.MainThread.Pending <= 1 && Volatile.Read(ref State.InFlight) == 0;
+
+    /// <summary>Waits until the app is idle and the page on screen is a T (and the condition holds).</summary>
     public Task<T> WaitFor<T>(Func<T, bool> condition = null) where T : Page =>
-        Until(() => Shown is T page && (condition == null || condition(page)) ? page : null, typeof(T).Name);
+        Until(() => Idle && Shown is T page && (condition == null || condition(page)) ? page : null, typeof(T).Name);
 
     /// <summary>Polls a condition until it gives a value, within the timeout.</summary>
     public static async Task<T> Until<T>(Func<T> probe, string what) where T : class

@@ -94,7 +94,7 @@ public class RefillTests
     {
         await using var s = await RefillStartAsync();
         s.Tap(Messages.TxtMedication);
-        var page = await s.WaitFor<MedicationPageCer>(p => p.MedicationList != null);
+        var page = await s.WaitFor<MedicationPageCer>(p => Field<ListView>(p, "ListviewMedication").ItemsSource != null);
         var list = Field<ListView>(page, "ListviewMedication");
         Assert.Equal(7, list.ItemsSource.Cast<PharmacyMedication>().Count());
         Field<SearchBar>(page, "SearchMedication").Text = "TABLET";

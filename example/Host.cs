@@ -1,5 +1,6 @@
 // The phone host's part (what Xamarin.Forms on a device does around the app): settings, the version service,
 // the app's start, alerts and action sheets, and reading what the current page shows.
+using System.Diagnostics;
 using System.Threading.Channels;
 using Plugin.Settings;
 using Rg.Plugins.Popup.Services;
@@ -47,6 +48,34 @@ public sealed class MainThreadContext : SynchronizationContext
     }
 }
 
+/// <summary>Counts the app's HTTP requests that have no answer yet (from the HTTP handler's diagnostic events).</summary>
+sealed class OpenRequests : IObserver<DiagnosticListener>, IObserver<KeyValuePair<string, object>>
+{
+    public static readonly OpenRequests Count = Start();
+    public int Open;
+
+    static OpenRequests Start()
+    {
+        var counter = new OpenRequests();
+        DiagnosticListener.AllListeners.Subscribe(counter);
+        return counter;
+    }
+
+    public void OnNext(DiagnosticListener listener)
+    {
+        if (listener.Name == "HttpHandlerDiagnosticListener") listener.Subscribe(this);
+    }
+
+    public void OnNext(KeyValuePair<string, object> e)
+    {
+        if (e.Key == "System.Net.Http.HttpRequestOut.Start") Interlocked.Increment(ref Open);
+        else if (e.Key == "System.Net.Http.HttpRequestOut.Stop") Interlocked.Decrement(ref Open);
+    }
+
+    public void OnCompleted() { }
+    public void OnError(Exception error) { }
+}
+
 public sealed class Host
 {
     readonly object subscriber = new object();
@@ -65,9 +94,13 @@ public sealed class Host
     public App App { get; private set; }
     public MainThreadContext MainThread { get; private set; }
 
+    /// <summary>The app runs nothing (but the caller itself) and waits for no answer of the API.</summary>
+    public bool Idle => MainThread.Pending <= 1 && Volatile.Read(ref OpenRequests.Count.Open) == 0;
+
     /// <summary>Points the app at the API, registers the host services and starts the app as the phone would.</summary>
     public static Host Start(string baseUrl)
     {
+        _ = OpenRequests.Count;
         var host = new Host();
         host.MainThread = new MainThreadContext(host);
         SynchronizationContext.SetSynchronizationContext(host.MainThread);

@@ -51,7 +51,7 @@ public sealed partial class AppSession : IAsyncDisposable
     }
 
     /// <summary>The app runs nothing (but the test itself) and no request is open.</summary>
-    public bool Idle => Host.MainThread.Pending <= 1 && Volatile.Read(ref State.InFlight) == 0;
+    public bool Idle => Host.Idle && Volatile.Read(ref State.InFlight) == 0;
 
     /// <summary>Waits until the app is idle and the page on screen is a T (and the condition holds).</summary>
     public Task<T> WaitFor<T>(Func<T, bool> condition = null) where T : Page =>
@@ -114,7 +114,7 @@ public sealed partial class AppSession : IAsyncDisposable
         button.SendClicked();
     }
 
-    /// <summary>Logs in through the login page and the OTP popup; returns the dashboard.</summary>
+    /// <summary>Logs in through the login page and the OTP popup; returns the dashboard once it has bound the family list.</summary>
     public async Task<PelriNo.Views.FirstPage> LoginAsync(string nationalId = "1012345678", string password = "Pass@123")
     {
         var login = await WaitFor<PelriNo.Views.AccountLoginPage>();
@@ -126,6 +126,6 @@ public sealed partial class AppSession : IAsyncDisposable
         var patno = State.Patients.First(p => p.P_ID_NO == nationalId).PATNO;
         Field<Entry>(otp, "OTPEntry").Text = State.LastOtp(patno, "login").CODE;
         Field<Button>(otp, "BtnSubmit").SendClicked();
-        return await WaitFor<PelriNo.Views.FirstPage>(f => PopupNavigation.Instance.PopupStack.Count == 0);
+        return await WaitFor<PelriNo.Views.FirstPage>(f => PopupNavigation.Instance.PopupStack.Count == 0 && Field<string>(f, "Flag") == "1");
     }
 }

@@ -17,7 +17,7 @@ public class DashboardTests
     public async Task Dashboard_shows_the_logged_in_patient_and_lists_the_family()
     {
         await using var s = await DashboardStartAsync();
-        var d = await s.DashboardLoginAsync("1012345678");
+        var d = await s.LoginAsync("1012345678");
         Assert.Equal(DashboardCard(s, "1001"), DashboardCard(d));
         Assert.Equal(new[] { "1001", "1002", "1003" }.Select(p => s.State.Patient(p).FullName), Field<Picker>(d, "PickerPatient").Items);
         Assert.Equal(new[] { "01", "50", "HC01", "Y", "GEN001", "R01", "H01" },
@@ -28,7 +28,7 @@ public class DashboardTests
     public async Task Picking_a_dependant_shows_its_card_and_the_buttons_open_its_pages()
     {
         await using var s = await DashboardStartAsync();
-        var d = await s.DashboardLoginAsync("1012345678");
+        var d = await s.LoginAsync("1012345678");
         Field<Picker>(d, "PickerPatient").SelectedIndex = 1;
         Assert.Equal(DashboardCard(s, "1002"), DashboardCard(d));
         s.Tap(Messages.HeaderSickLeave);
@@ -46,7 +46,7 @@ public class DashboardTests
     public async Task Patient_without_health_centre_chooses_one_and_it_sticks()
     {
         await using var s = await DashboardStartAsync();
-        var d = await s.DashboardLoginAsync("1055555555");
+        var d = await s.LoginAsync("1055555555");
         Assert.True(string.IsNullOrEmpty(Field<Label>(d, "lblPRIME_HC_CODE").Text));
         s.Tap(Messages.TxtGeneralAppt);
         await s.Alert(Messages.UnRegisteredHealthCenter);
@@ -58,7 +58,7 @@ public class DashboardTests
         Assert.Equal("HC03", s.State.Patient("1005").PRIME_HC_CODE);
 
         await s.DashboardSignOutAsync();
-        d = await s.DashboardLoginAsync("1055555555");
+        d = await s.LoginAsync("1055555555");
         Assert.Equal("HC03", Field<Label>(d, "lblPRIME_HC_CODE").Text);
         s.Tap(Messages.TxtGeneralAppt);
         Assert.Equal("1005", (await s.WaitFor<GeneralAppointmentPageAllOnline>()).PATNUMBER);
@@ -68,7 +68,7 @@ public class DashboardTests
     public async Task Centre_asked_by_the_scheduling_server_is_chosen_from_its_list()
     {
         await using var s = await DashboardStartAsync();
-        await s.DashboardLoginAsync("1012345678");
+        await s.LoginAsync("1012345678");
         s.State.Patient("1001").PRIME_HC_CODE = null; // cleared by the hospital after the dashboard loaded
         s.Tap(Messages.TxtGeneralAppt);
         await s.Alert(Messages.UnRegisteredHealthCenter);
@@ -81,7 +81,7 @@ public class DashboardTests
     public async Task Expired_file_gets_the_file_expiry_alert_from_the_buttons_that_check_it()
     {
         await using var s = await DashboardStartAsync();
-        await s.DashboardLoginAsync("1066666666");
+        await s.LoginAsync("1066666666");
         foreach (var button in new[] { Messages.TxtFutureAppt, Messages.TxtGeneralAppt, Messages.TxtDentalAppt, Messages.TxtRefill })
         {
             s.Tap(button);
@@ -94,7 +94,7 @@ public class DashboardTests
     public async Task Dependant_of_a_hospital_not_served_is_refused_by_the_appointment_and_refill_buttons()
     {
         await using var s = await DashboardStartAsync(arrange: st => st.Patient("1004").HEAD_PATNO = "1001");
-        var d = await s.DashboardLoginAsync("1012345678");
+        var d = await s.LoginAsync("1012345678");
         Field<Picker>(d, "PickerPatient").SelectedIndex = 3;
         foreach (var button in new[] { Messages.TxtGeneralAppt, Messages.TxtDentalAppt, Messages.TxtRefill })
         {
@@ -107,7 +107,7 @@ public class DashboardTests
     public async Task Refill_before_the_service_hours_gets_the_hours_alert()
     {
         await using var s = await DashboardStartAsync(hour: 7);
-        await s.DashboardLoginAsync("1012345678");
+        await s.LoginAsync("1012345678");
         s.Tap(Messages.TxtRefill);
         await s.Alert(RefillHours);
     }
@@ -116,7 +116,7 @@ public class DashboardTests
     public async Task Dummy_patient_sees_the_demo_family_without_the_hidden_buttons_and_gets_no_services()
     {
         await using var s = await DashboardStartAsync();
-        var d = await s.DashboardLoginAsync("1000000001", "Demo@123");
+        var d = await s.LoginAsync("1000000001", "Demo@123");
         Assert.Equal("9001", Field<Label>(d, "lblMRN").Text);
         Assert.Equal(new[] { "Demo Sample Patient", "Demo Sample Dependant" }, Field<Picker>(d, "PickerPatient").Items);
         Assert.All(new[] { "BtnWatcher", "BtnMedicalReport", "BtnPrintCvaAll" }, b => Assert.False(Field<Button>(d, b).IsVisible));
@@ -134,13 +134,6 @@ public sealed partial class AppSession
     {
         var today = DateTime.Today;
         return StartAsync(s => { s.Clock = () => today.AddHours(hour); arrange?.Invoke(s); });
-    }
-
-    /// <summary>Logs in and waits until the dashboard has bound the family list (the page sets Flag last).</summary>
-    public async Task<FirstPage> DashboardLoginAsync(string nationalId, string password = "Pass@123")
-    {
-        var d = await LoginAsync(nationalId, password);
-        return await Until(() => Field<string>(d, "Flag") == "1" && PopupNavigation.Instance.PopupStack.Count == 0 ? d : null, "the family list");
     }
 
     /// <summary>Name, MRN, sex, date of birth, age and file expiry as the card shows them.</summary>

@@ -191,7 +191,6 @@ public sealed partial class AppSession
     {
         var s = await StartAsync(st => { var now = st.Today.AddHours(10); st.Clock = () => now; arrange?.Invoke(st); });
         await s.LoginAsync();
-        await s.WaitFor<FirstPage>(f => Field<string>(f, "Flag") == "1" && Field<Button>(f, "BtnMedicalReport").IsVisible);
         s.DocSelect(patno);
         return s;
     }

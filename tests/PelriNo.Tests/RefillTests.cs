@@ -114,7 +114,6 @@ public sealed partial class AppSession
     {
         var s = await StartAsync(st => { var now = (day ?? (d => d))(st.Today).AddHours(10); st.Clock = () => now; });
         await s.LoginAsync();
-        await s.WaitFor<FirstPage>(f => Field<string>(f, "Flag") == "1" && Field<Button>(f, "BtnMedicalReport").IsVisible);
         return s;
     }
 

@@ -21,7 +21,7 @@ public class ResultsTests
     public async Task Lab_list_search_and_an_order_with_values_ranges_and_flags()
     {
         await using var s = await Start();
-        var dashboard = await s.ResultsLoginAsync();
+        var dashboard = await s.LoginAsync();
         AppSession.Field<Button>(dashboard, "BtnNewLab").SendClicked();
         var list = await s.WaitFor<NewLabPage>(p => AppSession.ResultsRows<MAIN_LAB_OBR>(p) != null);
         var orders = AppSession.ResultsRows<MAIN_LAB_OBR>(list);
@@ -49,7 +49,7 @@ public class ResultsTests
     public async Task Radiology_list_opens_the_study_report()
     {
         await using var s = await Start();
-        var dashboard = await s.ResultsLoginAsync();
+        var dashboard = await s.LoginAsync();
         AppSession.Field<Button>(dashboard, "BtnRadiologyCerner").SendClicked();
         var list = await s.WaitFor<RadiologyPageCerner>(p => AppSession.ResultsRows<MAIN_LAB_OBR>(p) != null);
         Assert.Equal(new[] { "US ABDOMEN", "Chest X-Ray PA View" }, AppSession.ResultsRows<MAIN_LAB_OBR>(list).Select(o => o.UNIVERSAL_SERV_IDEN_TEXT));
@@ -84,7 +84,7 @@ public class ResultsTests
             PATNO = "1005", ORDER_NO = "709901", ACCESSION_NO = "L-709901", CODE = "CD:9999", NAME = "Flag Panel", STATUS = "Completed", ORDERED = st.Today,
             Results = cases.Select((c, i) => new ResultRow { TEST = "T" + i, VALUE = c.Value, RANGE = c.Range }).ToList(),
         }));
-        var dashboard = await s.ResultsLoginAsync("1055555555");
+        var dashboard = await s.LoginAsync("1055555555");
         AppSession.Field<Button>(dashboard, "BtnNewLab").SendClicked();
         var list = await s.WaitFor<NewLabPage>(p => AppSession.ResultsRows<MAIN_LAB_OBR>(p) != null);
         AppSession.Field<ListView>(list, "ListviewLab").NotifyRowTapped(0);
@@ -96,7 +96,7 @@ public class ResultsTests
     public async Task A_patient_without_results_sees_the_no_record_text_in_both_lists()
     {
         await using var s = await Start();
-        var dashboard = await s.ResultsLoginAsync("1055555555");
+        var dashboard = await s.LoginAsync("1055555555");
         AppSession.Field<Button>(dashboard, "BtnNewLab").SendClicked();
         var lab = await s.WaitFor<NewLabPage>(AppSession.ResultsLoaded);
         AssertNoRecord(lab);
@@ -109,7 +109,7 @@ public class ResultsTests
     public async Task The_demo_patient_sees_the_radiology_demo_study_and_its_report()
     {
         await using var s = await Start();
-        var dashboard = await s.ResultsLoginAsync("1000000001", "Demo@123");
+        var dashboard = await s.LoginAsync("1000000001", "Demo@123");
         AppSession.Field<Button>(dashboard, "BtnRadiologyCerner").SendClicked();
         var list = await s.WaitFor<RadiologyPageCerner>(p => AppSession.ResultsRows<MAIN_LAB_OBR>(p) != null);
         Assert.Equal(new[] { "Chest X-Ray" }, AppSession.ResultsRows<MAIN_LAB_OBR>(list).Select(o => o.UNIVERSAL_SERV_IDEN_TEXT));
@@ -129,13 +129,6 @@ public class ResultsTests
 
 public sealed partial class AppSession
 {
-    /// <summary>Logs in and waits until the dashboard shows the patient (its buttons open that patient's pages).</summary>
-    public async Task<FirstPage> ResultsLoginAsync(string nationalId = "1012345678", string password = "Pass@123")
-    {
-        var dashboard = await LoginAsync(nationalId, password);
-        return await Until(() => string.IsNullOrEmpty(Field<Label>(dashboard, "lblMRN").Text) ? null : dashboard, "the dashboard's patient");
-    }
-
     /// <summary>The rows a results page's list shows (null until it has any).</summary>
     public static List<T> ResultsRows<T>(Page page) =>
         Field<ListView>(page, "ListviewLab").ItemsSource is IEnumerable rows ? rows.Cast<T>().ToList() : null;

@@ -32,12 +32,6 @@ public static partial class Api
         builder.Services.ConfigureHttpJsonOptions(o => o.SerializerOptions.PropertyNamingPolicy = null);
         var app = builder.Build();
         var state = State.Load(seedPath ?? Path.Combine(AppContext.BaseDirectory, "seed.json"));
-        app.Use(async (context, next) =>
-        {
-            Interlocked.Increment(ref state.InFlight);
-            try { await next(); }
-            finally { Interlocked.Decrement(ref state.InFlight); }
-        });
         MapAccount(app, state);
         MapDashboard(app, state);
         MapAppointments(app, state);

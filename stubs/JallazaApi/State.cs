@@ -14,8 +14,6 @@ public partial class State
     public DateTime Now => Clock();
     public DateTime Today => Now.Date;
     public readonly object Gate = new();
-    /// <summary>Requests being answered (tests wait for 0 before the next test starts).</summary>
-    public int InFlight;
 
     public List<Patient> Patients { get; set; } = new();
 

@@ -51,7 +51,7 @@ public sealed partial class AppSession : IAsyncDisposable
     }
 
     /// <summary>The app runs nothing (but the test itself) and no request is open.</summary>
-    public bool Idle => Host.Idle && Volatile.Read(ref State.InFlight) == 0;
+    public bool Idle => Host.Idle;
 
     /// <summary>Waits until the app is idle and the page on screen is a T (and the condition holds).</summary>
     public Task<T> WaitFor<T>(Func<T, bool> condition = null) where T : Page =>

@@ -69,7 +69,17 @@ namespace PelriNo.Views
             string AccessionNo = LAB_DETLSR.ACCESSION_NO;
 
             Uri uri = new Uri(App.BaseUrl + "/api/Common/getNewPATRAD_DET_NOREQ_ID?PATNO=" + patno + "&ORDER_NO=" + ordno + "&ACCESSION_NO="+ AccessionNo);
-            HttpResponseMessage responsetwo = await Apiclient.GetAsync(uri);
+            HttpResponseMessage responsetwo;
+            try
+            {
+                responsetwo = await Apiclient.GetAsync(uri);
+            }
+            catch (Exception)
+            {
+                LoderClass.closeloader(new MyPopupPage());
+                await DisplayAlert(Messages.AlertMessage, Messages.UnexpectedError, Messages.OK);
+                return;
+            }
             LoderClass.closeloader(new MyPopupPage());
             if (responsetwo.IsSuccessStatusCode)
             {
@@ -143,8 +153,7 @@ namespace PelriNo.Views
             {
                 DisplayAlert(Messages.AlertMessage, Messages.InternetConnection, Messages.OK);
             }
-            else
-                Navigation.PopModalAsync();
+            Navigation.PopModalAsync();
         }
 
         void Comment_Clicked(object sender, EventArgs e)

@@ -30,6 +30,8 @@ public class RefillTests
             (order.PICKUP_LOCATION, order.MOBILE_NO_1, order.MOBILE_NO_2, order.COLLECTION_DATE));
         await Until(() => RefillOffered(page).Count == 2 ? page : null, "the offer without the ordered drugs");
         Assert.Equal(new[] { Omeprazole, VitaminD }, RefillOffered(page));
+        RefillChoose(page, "0559876543");
+        Assert.False(Field<Button>(page, "PlaceOrder").IsEnabled);
 
         var orders = Field<ListView>(page, "ListviewRefillOrder");
         var row = await Until(() => (orders.ItemsSource as List<MEDICATION_REFILL_ORDER_Info>)?.FirstOrDefault(o => o.SEQID == 5002), "the new order in the list");

@@ -157,6 +157,7 @@ namespace PelriNo.Views
                         var rsltResult = JsonConvert.DeserializeObject<string>(result);
                         if (rsltResult == "Success")
                         {
+                            selectedList = new System.Collections.ObjectModel.ObservableCollection<PharmacyMedication>();
                             if (App.ISCORONA == "true")
                             {
                                 await DisplayAlert(Messages.successalert, Messages.CoronaMsg, Messages.OK);
@@ -233,7 +234,7 @@ namespace PelriNo.Views
         public bool IsMobile_Valid(string mob)
         {
 
-            return (mob.IndexOf("05") == 0 && mob.Length == 10);
+            return (mob != null && mob.IndexOf("05") == 0 && mob.Length == 10);
         }     
 
         private void TxtMob1_Unfocused(object sender, FocusEventArgs e)
@@ -296,7 +297,15 @@ namespace PelriNo.Views
         {
             bool IstimeOK = true;
             var IsRefillT = new Uri(App.BaseUrl + "/api/Common/IsRefillTiming");
-            HttpResponseMessage respo = await Apiclient.GetAsync(IsRefillT);
+            HttpResponseMessage respo;
+            try
+            {
+                respo = await Apiclient.GetAsync(IsRefillT);
+            }
+            catch (Exception)
+            {
+                return IstimeOK;
+            }
             if (respo.IsSuccessStatusCode)
             {
                 IstimeOK = JsonConvert.DeserializeObject<bool>(await respo.Content.ReadAsStringAsync());

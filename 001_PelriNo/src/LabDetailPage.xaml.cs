@@ -38,7 +38,17 @@ namespace PelriNo.Views
             StringBuilder builder = new StringBuilder();
             LoderClass.showloader(new MyPopupPage());
             Uri callUri = new Uri(App.BaseUrl + "/api/Common/getLabTestResultText?PATNO="+ PATNO + "&ORDER_NO="+ ORDER_NO);
-            var response = await Apiclient.GetAsync(callUri);
+            HttpResponseMessage response;
+            try
+            {
+                response = await Apiclient.GetAsync(callUri);
+            }
+            catch (Exception)
+            {
+                LoderClass.closeloader(new MyPopupPage());
+                await DisplayAlert(Messages.AlertMessage, Messages.UnexpectedError, Messages.OK);
+                return;
+            }
             LoderClass.closeloader(new MyPopupPage());
             if (response.IsSuccessStatusCode)
             {
@@ -69,7 +79,6 @@ namespace PelriNo.Views
             if (!NetworkCheckClass.NetworkStatus())
             {
                 await DisplayAlert(Messages.AlertMessage, Messages.InternetConnection, Messages.OK);
-                return;
             }
             await Navigation.PopModalAsync();
         }

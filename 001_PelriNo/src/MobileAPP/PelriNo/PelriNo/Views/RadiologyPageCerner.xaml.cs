@@ -91,7 +91,17 @@ namespace PelriNo.Views
             LoderClass.showloader(new MyPopupPage());
             var uri = new Uri(App.BaseUrl + "/api/Common/getNewPATRAD_NOLABDETL?PATNO=" + PATNO);
             lblName.Text = Name;
-            var response = await Apiclient.GetAsync(uri);
+            HttpResponseMessage response;
+            try
+            {
+                response = await Apiclient.GetAsync(uri);
+            }
+            catch (Exception)
+            {
+                LoderClass.closeloader(new MyPopupPage());
+                await DisplayAlert(Messages.AlertMessage, Messages.UnexpectedError, Messages.OK);
+                return;
+            }
             LoderClass.closeloader(new MyPopupPage());
             if (response.IsSuccessStatusCode)
             {
@@ -134,7 +144,7 @@ namespace PelriNo.Views
 
         private void SearchLab_TextChanged(object sender, TextChangedEventArgs e)
         {
-            if (!string.IsNullOrEmpty(SearchLab.Text))
+            if (LabratoryList != null && !string.IsNullOrEmpty(SearchLab.Text))
             {
                 var Keyword = SearchLab.Text.ToLower();
                 ListviewLab.ItemsSource = LabratoryList.Where(x => x.UNIVERSAL_SERV_IDEN_TEXT.ToLower().Contains(Keyword));

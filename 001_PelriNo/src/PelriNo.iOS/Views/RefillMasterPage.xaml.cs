@@ -69,7 +69,17 @@ namespace PelriNo.Views
             }
             LoderClass.showloader(new MyPopupPage());
             Uri uri = new Uri(App.BaseUrl + "/api/Refill/MEDICATION_REFILL_ORDER?PATNO=" + PATNO);
-            HttpResponseMessage response = await Apiclient.GetAsync(uri);
+            HttpResponseMessage response;
+            try
+            {
+                response = await Apiclient.GetAsync(uri);
+            }
+            catch (Exception)
+            {
+                LoderClass.closeloader(new MyPopupPage());
+                await DisplayAlert(Messages.AlertMessage, Messages.UnexpectedError, Messages.OK);
+                return;
+            }
             LoderClass.closeloader(new MyPopupPage());
             if (response.IsSuccessStatusCode)
             {
@@ -122,7 +132,17 @@ namespace PelriNo.Views
         {            
             LoderClass.showloader(new MyPopupPage());
             Uri uri = new Uri(App.BaseUrl + "/api/Refill/getLOOKUP_CITY");
-            HttpResponseMessage response = await Apiclient.GetAsync(uri);
+            HttpResponseMessage response;
+            try
+            {
+                response = await Apiclient.GetAsync(uri);
+            }
+            catch (Exception)
+            {
+                LoderClass.closeloader(new MyPopupPage());
+                await DisplayAlert(Messages.AlertMessage, Messages.UnexpectedError, Messages.OK);
+                return;
+            }
             LoderClass.closeloader(new MyPopupPage());
             if (response.IsSuccessStatusCode)
             {
@@ -151,7 +171,16 @@ namespace PelriNo.Views
         {
             LoderClass.showloader(new MyPopupPage());
             Uri uri = new Uri(App.BaseUrl + "/api/Refill/getUser_Location?MASTER_LOC=0");
-            HttpResponseMessage response = await Apiclient.GetAsync(uri);
+            HttpResponseMessage response;
+            try
+            {
+                response = await Apiclient.GetAsync(uri);
+            }
+            catch (Exception)
+            {
+                LoderClass.closeloader(new MyPopupPage());
+                return;
+            }
             LoderClass.closeloader(new MyPopupPage());
             if (response.IsSuccessStatusCode)
             {
@@ -175,7 +204,17 @@ namespace PelriNo.Views
         {
             LoderClass.showloader(new MyPopupPage());
             Uri uri = new Uri(App.BaseUrl + "/api/Refill/getUser_Location?MASTER_LOC=2");
-            HttpResponseMessage response = await Apiclient.GetAsync(uri);
+            HttpResponseMessage response;
+            try
+            {
+                response = await Apiclient.GetAsync(uri);
+            }
+            catch (Exception)
+            {
+                LoderClass.closeloader(new MyPopupPage());
+                await DisplayAlert(Messages.AlertMessage, Messages.UnexpectedError, Messages.OK);
+                return;
+            }
             LoderClass.closeloader(new MyPopupPage());
             if (response.IsSuccessStatusCode)
             {
@@ -204,7 +243,16 @@ namespace PelriNo.Views
         {
             LoderClass.showloader(new MyPopupPage());
             Uri uri = new Uri(App.BaseUrl + "/api/Common/ServerTimeDetails");
-            HttpResponseMessage response = await Apiclient.GetAsync(uri);
+            HttpResponseMessage response;
+            try
+            {
+                response = await Apiclient.GetAsync(uri);
+            }
+            catch (Exception)
+            {
+                LoderClass.closeloader(new MyPopupPage());
+                return;
+            }
             LoderClass.closeloader(new MyPopupPage());
             if (response.IsSuccessStatusCode)
             {
@@ -312,6 +360,7 @@ namespace PelriNo.Views
                     PickerPrimarycare.IsVisible = true;
                     PickerPrimarycare.SelectedIndex = -1;
                 }
+                selectedList = new System.Collections.ObjectModel.ObservableCollection<OP_RX_DETL>();
                 Load_Refill(this.PATNO, Location);
                 EnableOrderButton();
             }
@@ -323,6 +372,7 @@ namespace PelriNo.Views
             {
                 string Id = PickupLocationList[PickerPrimarycare.SelectedIndex].LOC_ID;
                 string LId = PrimarycareList[PickerPickupLocation.SelectedIndex].LOC_ID;
+                selectedList = new System.Collections.ObjectModel.ObservableCollection<OP_RX_DETL>();
                 if (Id == "9")
                 {
                     Load_Refill(this.PATNO, Id);

@@ -120,6 +120,7 @@ namespace PelriNo.PopupViews
             catch (Exception ex)
             {
                 ex.ToString();
+                LoderClass.closeloader(new MyPopupPage()); // Closing the Loader 
                 await DisplayAlert(Messages.AlertMessage, Messages.UnexpectedError, Messages.OK);
             }
         }

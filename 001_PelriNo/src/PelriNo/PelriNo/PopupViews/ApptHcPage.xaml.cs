@@ -94,8 +94,6 @@ namespace PelriNo.PopupViews
                     var jsonStr = await response.Content.ReadAsStringAsync();
                     string deserializedPerson = JsonConvert.DeserializeObject<string>(jsonStr);
 
-                    deserializedPerson = "Success";
-
                     if (deserializedPerson == "Success")
                     { 
                         await Navigation.PushAsync(new FutureApptPageCer(AppointmentReceived.PATNO, PATNAME, "", ""));

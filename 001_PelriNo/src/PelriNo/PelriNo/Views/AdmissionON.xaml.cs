@@ -51,7 +51,17 @@ namespace PelriNo.Views
                 LoderClass.showloader(new MyPopupPage());
                 var RestURL = App.BaseUrl + "/api/Common/GetAdmissions?PATNO=" + PATNO;
                 Uri uri = new Uri(RestURL);
-                HttpResponseMessage response = await Apiclient.GetAsync(uri);
+                HttpResponseMessage response;
+                try
+                {
+                    response = await Apiclient.GetAsync(uri);
+                }
+                catch (Exception ex) when (ex is HttpRequestException || ex is TaskCanceledException)
+                {
+                    LoderClass.closeloader(new MyPopupPage());
+                    await DisplayAlert(Messages.AlertMessage, Messages.UnexpectedError, Messages.OK);
+                    return;
+                }
                 LoderClass.closeloader(new MyPopupPage());
                 if (response.IsSuccessStatusCode)
                 {

@@ -46,7 +46,17 @@ namespace PelriNo.Views
         {
             LoderClass.showloader(new MyPopupPage());
             var uri = new Uri(App.BaseUrl + "/api/Common/CHILD_VACCINATION_INFO");
-            var response = await Apiclient.GetAsync(uri);
+            HttpResponseMessage response;
+            try
+            {
+                response = await Apiclient.GetAsync(uri);
+            }
+            catch
+            {
+                LoderClass.closeloader(new MyPopupPage());
+                await DisplayAlert(Messages.AlertMessage, Messages.UnexpectedError, Messages.OK);
+                return;
+            }
             LoderClass.closeloader(new MyPopupPage());
             if (response.IsSuccessStatusCode)
             {

@@ -51,9 +51,19 @@ namespace PelriNo.Views
                 LoderClass.showloader(new MyPopupPage());
                 var RestURL = App.BaseUrl + "/api/Common/GetClinicalVisits?PATNO=" + PATNO;
                 Uri uri = new Uri(RestURL);
-                HttpResponseMessage response = await Apiclient.GetAsync(uri);
+                HttpResponseMessage response = null;
+                try
+                {
+                    response = await Apiclient.GetAsync(uri);
+                }
+                catch (HttpRequestException)
+                {
+                }
+                catch (TaskCanceledException)
+                {
+                }
                 LoderClass.closeloader(new MyPopupPage());
-                if (response.IsSuccessStatusCode)
+                if (response != null && response.IsSuccessStatusCode)
                 {
                     var responseString = await response.Content.ReadAsStringAsync();
                     var ClinicalVisitsdata = JsonConvert.DeserializeObject<List<CVA_ClinicalVisit>>(responseString);

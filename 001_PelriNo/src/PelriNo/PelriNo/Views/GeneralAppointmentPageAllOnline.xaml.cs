@@ -93,8 +93,16 @@ namespace PelriNo.Views
                 
                 Device.BeginInvokeOnMainThread(async () =>
                 {
-                    await GetHealthCenters();
-                    await GetClinics();
+                    try
+                    {
+                        await GetHealthCenters();
+                        await GetClinics();
+                    }
+                    catch (Exception)
+                    {
+                        LoderClass.closeloader(new MyPopupPage());
+                        await DisplayAlert(Messages.AlertMessage, Messages.UnexpectedError, Messages.OK);
+                    }
 
                 });
             }
@@ -323,6 +331,8 @@ namespace PelriNo.Views
             }
             catch (Exception)
             {
+                LoderClass.closeloader(new MyPopupPage());
+                await DisplayAlert(Messages.AlertMessage, Messages.UnexpectedError, Messages.OK);
             }
         }
         public async Task RefreshAppointmentList()
@@ -389,7 +399,17 @@ namespace PelriNo.Views
 
             LoderClass.showloader(new MyPopupPage());
             Uri uri = new Uri(App.BaseUrl + "/api/Cerner/Get_SCHEDULING_SLOTS_GENERAL_APPT_BYFILTER?HOSPITAL=&APPDATEYYYYMMDD=" + ApptDate + "&REBETCODE=" + RebetCode+ "&CLINICTYPE=" + ClinicType);
-            HttpResponseMessage response = await Apiclient.GetAsync(uri);
+            HttpResponseMessage response;
+            try
+            {
+                response = await Apiclient.GetAsync(uri);
+            }
+            catch (Exception)
+            {
+                LoderClass.closeloader(new MyPopupPage());
+                await DisplayAlert(Messages.AlertMessage, Messages.UnexpectedError, Messages.OK);
+                return;
+            }
             LoderClass.closeloader(new MyPopupPage());
             if (response.IsSuccessStatusCode)
             {

@@ -38,7 +38,17 @@ namespace PelriNo.Views
             Uri getPatLabURl = new Uri(App.BaseUrl + "/api/Common/getPATLAB?PATNO="+ PATNO);
             lblName.Text = Name;  
 
-            HttpResponseMessage response = await Apiclient.GetAsync(getPatLabURl);
+            HttpResponseMessage response;
+            try
+            {
+                response = await Apiclient.GetAsync(getPatLabURl);
+            }
+            catch (Exception)
+            {
+                LoderClass.closeloader(new MyPopupPage());
+                await DisplayAlert(Messages.AlertMessage, Messages.UnexpectedError, Messages.OK);
+                return;
+            }
             LoderClass.closeloader(new MyPopupPage());
             if (response.IsSuccessStatusCode)
             {
@@ -79,6 +89,8 @@ namespace PelriNo.Views
                 return;
             }
             var item = e.SelectedItem as Models.OBR_CDR;
+            if (item == null)
+                return;
             if (Navigation.ModalStack.Count == 0)
                 await Navigation.PushModalAsync(new NavigationPage(new LabDetailPage(item)));
 

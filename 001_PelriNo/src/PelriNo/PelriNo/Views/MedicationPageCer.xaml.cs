@@ -68,7 +68,17 @@ namespace PelriNo.Views
             LoderClass.showloader(new MyPopupPage());
             var uri = new Uri(App.BaseUrl + "/api/Common/Get_Pharmacy_Medication?PATNO=" + PATNO);
             lblName.Text = Name;
-            HttpResponseMessage response = await Apiclient.GetAsync(uri);
+            HttpResponseMessage response;
+            try
+            {
+                response = await Apiclient.GetAsync(uri);
+            }
+            catch (Exception)
+            {
+                LoderClass.closeloader(new MyPopupPage());
+                await DisplayAlert(Messages.AlertMessage, Messages.UnexpectedError, Messages.OK);
+                return;
+            }
             LoderClass.closeloader(new MyPopupPage());
             if (response.IsSuccessStatusCode)
             {
@@ -96,7 +106,7 @@ namespace PelriNo.Views
         }
         void SearchMedication_TextChanged(object sender, TextChangedEventArgs e)
         {
-            if (!string.IsNullOrEmpty(SearchMedication.Text))
+            if (MedicationList != null && !string.IsNullOrEmpty(SearchMedication.Text))
             {
                 string Keyword = SearchMedication.Text.ToLower();
                 ListviewMedication.ItemsSource = MedicationList.Where(x => x.APPROVED.ToLower().Contains(Keyword));

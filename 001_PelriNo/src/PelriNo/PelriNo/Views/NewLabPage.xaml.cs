@@ -20,6 +20,8 @@ namespace PelriNo.Views
         private HttpClient Apiclient;
         public static string PATNO { get; set; }
         public static string PatName { get; set; }
+        private readonly string pagePatNo;
+        private readonly string pagePatName;
 
         private List<MAIN_LAB_OBR> LabratoryList { get; set; }
         public NewLabPage(string MRN, string Name)
@@ -29,6 +31,8 @@ namespace PelriNo.Views
             Apiclient = DependencyService.Get<IHttpClientService>().Client;
             PATNO = MRN;
             PatName = Name;
+            pagePatNo = MRN;
+            pagePatName = Name;
         }
         //Open the page after back from other pahe
         protected async override void OnAppearing()
@@ -41,11 +45,11 @@ namespace PelriNo.Views
                 {
                     if (App.IsDummyPat)
                     {
-                        getPatientlabReportsDummy(PATNO, PatName);
+                        getPatientlabReportsDummy(pagePatNo, pagePatName);
                     }
                     else
                     {
-                        await getPatientlabReports(PATNO, PatName);
+                        await getPatientlabReports(pagePatNo, pagePatName);
                     }
                 }
             }
@@ -95,7 +99,17 @@ namespace PelriNo.Views
             LoderClass.showloader(new MyPopupPage());
             Uri uri = new Uri(App.BaseUrl + "/api/Common/getNewPATLAB_NOLABDETL?PATNO=" + PATNO);
             lblName.Text = Name;
-            var response = await Apiclient.GetAsync(uri);
+            HttpResponseMessage response;
+            try
+            {
+                response = await Apiclient.GetAsync(uri);
+            }
+            catch (Exception)
+            {
+                LoderClass.closeloader(new MyPopupPage());
+                await DisplayAlert(Messages.AlertMessage, Messages.UnexpectedError, Messages.OK);
+                return;
+            }
             LoderClass.closeloader(new MyPopupPage());
             if (response.IsSuccessStatusCode)
             {
@@ -136,7 +150,7 @@ namespace PelriNo.Views
         //Text change on seadch bar
         private void SearchLab_TextChanged(object sender, TextChangedEventArgs e)
         {
-            if (!string.IsNullOrEmpty(SearchLab.Text))
+            if (!string.IsNullOrEmpty(SearchLab.Text) && LabratoryList != null)
             {
                 var Keyword = SearchLab.Text.ToLower();
                 ListviewLab.ItemsSource = LabratoryList.Where(x => x.UNIVERSAL_SERV_IDEN_TEXT.ToLower().Contains(Keyword));

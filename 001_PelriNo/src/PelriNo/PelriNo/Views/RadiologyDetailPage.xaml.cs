@@ -75,7 +75,17 @@ namespace PelriNo.Views
                 StringBuilder sb = new StringBuilder();
                 LoderClass.showloader(new MyPopupPage());
                 var jsonUri = new Uri(App.BaseUrl + "/api/Common/getRadTestResultsText?PATNO=" + PATNO + "&REPORT_KEY=" + REPORT_KEY);
-                var getLab = await Apiclient.GetAsync(jsonUri);
+                HttpResponseMessage getLab;
+                try
+                {
+                    getLab = await Apiclient.GetAsync(jsonUri);
+                }
+                catch (Exception)
+                {
+                    LoderClass.closeloader(new MyPopupPage());
+                    await DisplayAlert(Messages.AlertMessage, Messages.UnexpectedError, Messages.OK);
+                    return;
+                }
                 LoderClass.closeloader(new MyPopupPage());
                 if (getLab.IsSuccessStatusCode)
                 {
@@ -114,6 +124,7 @@ namespace PelriNo.Views
             else
             {
                 await DisplayAlert(Messages.AlertMessage, Messages.InternetConnection, Messages.OK);
+                await Navigation.PopModalAsync();
             }
 
         }

@@ -120,7 +120,8 @@ namespace PelriNo.Views
                 }
                 catch (Exception ex)
                 {
-                    await DisplayAlert(Messages.AlertMessage, ex.ToString(), Messages.OK);
+                    CommonClass.LoderClass.closeloader(new MyPopupPage());
+                    await DisplayAlert(Messages.AlertMessage, Messages.UnexpectedError, Messages.OK);
                 }
             }
             else

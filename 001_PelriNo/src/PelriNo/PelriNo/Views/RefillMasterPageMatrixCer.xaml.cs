@@ -93,6 +93,8 @@ namespace PelriNo.Views
             }
             else
             {
+                try
+                {
                 LoderClass.showloader(new MyPopupPage());
                 var Uri = new Uri(App.BaseUrl + "/api/Refill/MEDICATION_REFILL_ORDER?PATNO=" + PATNO);
                 HttpResponseMessage response = await Apiclient.GetAsync(Uri);
@@ -118,6 +120,12 @@ namespace PelriNo.Views
                     LoderClass.closeloader(new MyPopupPage());
                     await DisplayAlert(Messages.AlertMessage, Messages.UnexpectedError, Messages.OK);
                 }
+                }
+                catch (Exception)
+                {
+                    LoderClass.closeloader(new MyPopupPage());
+                    await DisplayAlert(Messages.AlertMessage, Messages.UnexpectedError, Messages.OK);
+                }
             }
         }
 
@@ -129,7 +137,7 @@ namespace PelriNo.Views
             if (!string.IsNullOrEmpty(SearchRefillOrder.Text))
             {
                 string Keyword = SearchRefillOrder.Text;
-                ListviewRefillOrder.ItemsSource = RefillStatusList.Where(x => x.REQUEST_ID.Value.ToString().Contains(Keyword));
+                ListviewRefillOrder.ItemsSource = RefillStatusList?.Where(x => x.REQUEST_ID.Value.ToString().Contains(Keyword));
             }
             else
             {
@@ -160,6 +168,8 @@ namespace PelriNo.Views
         #region bind city
         public async void BindRefillCity()
         {
+            try
+            {
             LoderClass.showloader(new MyPopupPage());
             var Uri = new Uri(App.BaseUrl + "/api/Refill/getLOOKUP_CITY");
             HttpResponseMessage response = await Apiclient.GetAsync(Uri);
@@ -187,6 +197,12 @@ namespace PelriNo.Views
                 LoderClass.closeloader(new MyPopupPage());
                 await DisplayAlert(Messages.AlertMessage, Messages.UnexpectedError, Messages.OK);
             }
+            }
+            catch (Exception)
+            {
+                LoderClass.closeloader(new MyPopupPage());
+                await DisplayAlert(Messages.AlertMessage, Messages.UnexpectedError, Messages.OK);
+            }
         }
 
         #endregion bind city
@@ -197,7 +213,7 @@ namespace PelriNo.Views
             {
                 LoderClass.showloader(new MyPopupPage());
                 var Uri = new Uri(App.BaseUrl + "/api/Refill/getUser_Location?MASTER_LOC=0");
-                HttpResponseMessage response = await Apiclient.GetAsync(Uri).ConfigureAwait(false);
+                HttpResponseMessage response = await Apiclient.GetAsync(Uri);
                 LoderClass.closeloader(new MyPopupPage());
                 if (response.IsSuccessStatusCode)
                 {
@@ -233,6 +249,8 @@ namespace PelriNo.Views
         }
         public async void BindPrimaryCare()
         {
+            try
+            {
             LoderClass.showloader(new MyPopupPage());
             var Uri = new Uri(App.BaseUrl + "/api/Refill/getUser_Location?MASTER_LOC=2");
             HttpResponseMessage response = await Apiclient.GetAsync(Uri);
@@ -257,6 +275,16 @@ namespace PelriNo.Views
                     });
                 }
             }
+            else
+            {
+                await DisplayAlert(Messages.AlertMessage, Messages.UnexpectedError, Messages.OK);
+            }
+            }
+            catch (Exception)
+            {
+                LoderClass.closeloader(new MyPopupPage());
+                await DisplayAlert(Messages.AlertMessage, Messages.UnexpectedError, Messages.OK);
+            }
 
         }
         #endregion bind refill place
@@ -264,6 +292,8 @@ namespace PelriNo.Views
         public async void BindCollectionDate()
         {
             DateTime mindate, maxdate;
+            try
+            {
             LoderClass.showloader(new MyPopupPage());
             var Uri = new Uri(App.BaseUrl + "/api/Common/ServerTimeDetails");
             HttpResponseMessage response = await Apiclient.GetAsync(Uri);
@@ -303,6 +333,12 @@ namespace PelriNo.Views
                 }
             }
             else
+            {
+                LoderClass.closeloader(new MyPopupPage());
+                await DisplayAlert(Messages.AlertMessage, Messages.UnexpectedError, Messages.OK);
+            }
+            }
+            catch (Exception)
             {
                 LoderClass.closeloader(new MyPopupPage());
                 await DisplayAlert(Messages.AlertMessage, Messages.UnexpectedError, Messages.OK);

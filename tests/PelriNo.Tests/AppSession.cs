@@ -28,6 +28,7 @@ public sealed partial class AppSession : IAsyncDisposable
     {
         MessagingCenter.ClearSubscribers();
         CrossSettings.Current.Clear();
+        Xamarin.Essentials.Connectivity.SetNetworkAccess(Xamarin.Essentials.NetworkAccess.Internet);
         if (PopupNavigation.Instance.PopupStack.Count > 0) PopupNavigation.Instance.PopAllAsync(false);
         var session = new AppSession { Server = Task.Run(() => Api.StartAsync()).GetAwaiter().GetResult() };
         arrange?.Invoke(session.State);
@@ -107,11 +108,11 @@ public sealed partial class AppSession : IAsyncDisposable
         return null;
     }
 
-    /// <summary>Taps the visible, enabled button with this text on the page on screen.</summary>
+    /// <summary>Taps the visible, enabled button with this text on the page on screen, in the app's main-thread context.</summary>
     public void Tap(string text)
     {
         var button = Find<Button>(Shown, b => b.Text == text && b.IsVisible) ?? throw new Xunit.Sdk.XunitException("no button '" + text + "' on " + Shown.GetType().Name);
-        button.SendClicked();
+        Host.MainThread.Send(_ => button.SendClicked(), null);
     }
 
     /// <summary>Logs in through the login page and the OTP popup; returns the dashboard once it has bound the family list.</summary>

@@ -35,6 +35,21 @@ public class DocumentTests
     }
 
     [Fact]
+    public async Task Sick_leave_list_reports_a_lost_connection()
+    {
+        await using var s = await DocStartAsync();
+        var closed = new System.Net.Sockets.TcpListener(System.Net.IPAddress.Loopback, 0);
+        closed.Start();
+        var address = "http://" + closed.LocalEndpoint;
+        closed.Stop();
+        Plugin.Settings.CrossSettings.Current.AddOrUpdateValue("BaseUrl", address);
+        s.Tap(Messages.HeaderSickLeave);
+        await s.Alert(Messages.UnexpectedError);
+        await s.WaitFor<SickleaveON>(p => PopupNavigation.Instance.PopupStack.Count == 0);
+        Assert.Empty(s.Host.Errors);
+    }
+
+    [Fact]
     public async Task Clinical_visit_opens_its_pdf_and_its_appointment_slip()
     {
         await using var s = await DocStartAsync();

@@ -52,6 +52,8 @@ namespace PelriNo.Views
             else
             {
                 LoderClass.showloader(new MyPopupPage());
+                try
+                {
                 var RestURL = App.BaseUrl + "/api/Common/GET_SICK_LEAVE_INTEGRATED_ENCOUNTER_BY_PAT_ID_ALL?PATNO=" + PATNO;
                 Uri uri = new Uri(RestURL);
                 HttpResponseMessage response = await Apiclient.GetAsync(uri);
@@ -73,6 +75,12 @@ namespace PelriNo.Views
                     });
                 }
                 else
+                {
+                    LoderClass.closeloader(new MyPopupPage());
+                    await DisplayAlert(Messages.AlertMessage, Messages.UnexpectedError, Messages.OK);
+                }
+                }
+                catch (Exception)
                 {
                     LoderClass.closeloader(new MyPopupPage());
                     await DisplayAlert(Messages.AlertMessage, Messages.UnexpectedError, Messages.OK);

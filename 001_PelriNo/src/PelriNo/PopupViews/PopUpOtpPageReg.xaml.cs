@@ -142,7 +142,7 @@ namespace PelriNo.PopupViews
                             catch (Exception ex)
                             {
                                 LoderClass.closeloader(new MyPopupPage());
-                                await DisplayAlert(Messages.AlertMessage, ex.ToString(), Messages.OK);
+                                await DisplayAlert(Messages.AlertMessage, Messages.UnexpectedError, Messages.OK);
                             }
                         }
                         else
@@ -172,6 +172,7 @@ namespace PelriNo.PopupViews
             catch (Exception ex)
             {
                 ex.ToString();
+                LoderClass.closeloader(new MyPopupPage());
                 await DisplayAlert(Messages.AlertMessage, Messages.UnexpectedError, Messages.OK);
             }
 

@@ -272,7 +272,7 @@ namespace PelriNo.Views
               {
                         "Success"
               }, StringSplitOptions.RemoveEmptyEntries);
-              if (strResultList.Count<string>() > 0)
+              if (strResultList.Count<string>() > 2)
                 await PopupNavigation.Instance.PushAsync(new PelriNo.PopupViews.PopUpOtpPageReg(strResultList[0].ToString(), strResultList[1].ToString(), strResultList[2].ToString(), data.Password, data.Email), true);
               else
                 await this.DisplayAlert(Messages.AlertMessage, Messages.patnumbernotexist, Messages.OK);
@@ -287,7 +287,7 @@ namespace PelriNo.Views
         catch (Exception ex)
         {
           LoderClass.closeloader(new MyPopupPage());
-          await this.DisplayAlert(Messages.AlertMessage, ex.ToString(), Messages.OK);
+          await this.DisplayAlert(Messages.AlertMessage, Messages.UnexpectedError, Messages.OK);
         }
       }
       else

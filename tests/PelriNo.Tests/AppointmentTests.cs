@@ -69,7 +69,7 @@ public class AppointmentTests
         var page = await s.WaitFor<DentalAppointmentPage>(p => AppSession.ApptIdle);
         var (day, slots) = await s.ApptDentalSlots<AppointmentSchedule>(page, 0);
         await s.Alert(Messages.SuccessBookedMsg);
-        await s.WaitFor<FirstPage>();
+        await s.WaitFor<FutureApptPageCer>(p => AppSession.ApptIdle);
         Assert.Contains(s.State.FutureBookings("1003"), b => b.CLINIC_ID == "34OLPD" && b.Day == day && b.APPT_TIME == slots[0].APPT_TIME);
     }
 

@@ -413,9 +413,9 @@ namespace PelriNo.Views
                             {
                                 if (DentalBookingResponse.Status == "Appointment booked successfully")
                                 {
-                                    await Navigation.PopAsync();
                                     await DisplayAlert(Messages.successalert, Messages.SuccessBookedMsg, Messages.OK);
                                     await Navigation.PushAsync(new FutureApptPageCer(lblMRN.Text,lblName.Text,HOSPITAL,RABET_CODE), true);
+                                    Navigation.RemovePage(this);
                                 }
                                 else
                                 {

@@ -68,13 +68,14 @@ public class DashboardTests
     public async Task Centre_asked_by_the_scheduling_server_is_chosen_from_its_list()
     {
         await using var s = await DashboardStartAsync();
-        await s.LoginAsync("1012345678");
+        var d = await s.LoginAsync("1012345678");
         s.State.Patient("1001").PRIME_HC_CODE = null; // cleared by the hospital after the dashboard loaded
         s.Tap(Messages.TxtGeneralAppt);
         await s.Alert(Messages.UnRegisteredHealthCenter);
         (await s.Next<ActionSheetArguments>()).SetResult("South Health Centre");
         await s.Alert(Messages.Lbl_HealthCenterUpdateSuccess);
         Assert.Equal("HC02", s.State.Patient("1001").PRIME_HC_CODE);
+        await Until(() => Field<Label>(d, "lblPRIME_HC_CODE").Text == "HC02" ? d : null, "the reload");
     }
 
     [Fact]

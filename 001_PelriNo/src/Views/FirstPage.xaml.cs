@@ -76,7 +76,15 @@ namespace PelriNo.Views
         {
             BtnMedicalReport.IsVisible = false;
             Uri uriSchedule = new Uri(string.Format(App.BaseUrl + "/api/Cerner/IsMedicalReportLive"));
-            var respnseSchedule = await Apiclient.GetAsync(uriSchedule);
+            HttpResponseMessage respnseSchedule;
+            try
+            {
+                respnseSchedule = await Apiclient.GetAsync(uriSchedule);
+            }
+            catch (Exception)
+            {
+                return;
+            }
             if (respnseSchedule.IsSuccessStatusCode)
             {
                 var result = await respnseSchedule.Content.ReadAsStringAsync();
@@ -90,7 +98,17 @@ namespace PelriNo.Views
         {
             LoderClass.showloader(new MyPopupPage());
             Uri uri = new Uri(string.Format(App.BaseUrl + "/api/Jallaza/PATIENT_INFO__Get_Patient_Family_Head_Child?PATNO=" + PATNO));
-            var respnse = await Apiclient.GetAsync(uri);
+            HttpResponseMessage respnse;
+            try
+            {
+                respnse = await Apiclient.GetAsync(uri);
+            }
+            catch (Exception)
+            {
+                LoderClass.closeloader(new MyPopupPage());
+                await DisplayAlert(Messages.AlertMessage, Messages.UnexpectedError, Messages.OK);
+                return;
+            }
             if (respnse.IsSuccessStatusCode)
             {
                 LoderClass.closeloader(new MyPopupPage());
@@ -232,7 +250,15 @@ namespace PelriNo.Views
         {
             bool IstimeOK = true;
             Uri uriSchedule = new Uri(string.Format(App.BaseUrl + "/api/Common/IsRefillTiming"));
-            var respnseSchedule = await Apiclient.GetAsync(uriSchedule);
+            HttpResponseMessage respnseSchedule;
+            try
+            {
+                respnseSchedule = await Apiclient.GetAsync(uriSchedule);
+            }
+            catch (Exception)
+            {
+                return IstimeOK;
+            }
             if (respnseSchedule.IsSuccessStatusCode)
             {
                 var content = await respnseSchedule.Content.ReadAsStringAsync();
@@ -360,7 +386,17 @@ namespace PelriNo.Views
             }
             LoderClass.showloader(new MyPopupPage());
             Uri requestUri = new Uri(App.BaseUrl + "/api/Common/Get_ALL_MedRequest?PATNO=" + lblMRN.Text);
-            var responsemsg = await Apiclient.GetAsync(requestUri);
+            HttpResponseMessage responsemsg;
+            try
+            {
+                responsemsg = await Apiclient.GetAsync(requestUri);
+            }
+            catch (Exception)
+            {
+                LoderClass.closeloader(new MyPopupPage());
+                await DisplayAlert(Messages.AlertMessage, Messages.UnexpectedError, Messages.OK);
+                return;
+            }
             LoderClass.closeloader(new MyPopupPage());
             if (!responsemsg.IsSuccessStatusCode)
             {
@@ -466,7 +502,17 @@ namespace PelriNo.Views
             }
             LoderClass.showloader(new MyPopupPage());
             Uri uri = new Uri(string.Format(App.BaseUrl + "/api/Common/UpdateHealthCenterCerner?PATNUM=" + PATNO + "&HC=" + HEALTH_CENTER));
-            var respnse = await Apiclient.GetAsync(uri);
+            HttpResponseMessage respnse;
+            try
+            {
+                respnse = await Apiclient.GetAsync(uri);
+            }
+            catch (Exception)
+            {
+                LoderClass.closeloader(new MyPopupPage());
+                await DisplayAlert(Messages.AlertMessage, Messages.UnexpectedError, Messages.OK);
+                return;
+            }
             LoderClass.closeloader(new MyPopupPage());
             if (respnse.IsSuccessStatusCode)
             {
@@ -494,7 +540,17 @@ namespace PelriNo.Views
             }
             LoderClass.showloader(new MyPopupPage());
             Uri uri = new Uri(string.Format(App.BaseUrl + "/api/Common/UpdateHealthCenter?PATNUM="+ PATNO+"&HC="+ HEALTH_CENTER));
-            var respnse = await Apiclient.GetAsync(uri);
+            HttpResponseMessage respnse;
+            try
+            {
+                respnse = await Apiclient.GetAsync(uri);
+            }
+            catch (Exception)
+            {
+                LoderClass.closeloader(new MyPopupPage());
+                await DisplayAlert(Messages.AlertMessage, Messages.UnexpectedError, Messages.OK);
+                return;
+            }
             LoderClass.closeloader(new MyPopupPage());
             if (respnse.IsSuccessStatusCode)
             {

@@ -28,7 +28,16 @@ namespace PelriNo.Views
             }
 
             var uri = new Uri(App.BaseUrl + "/api/Common/GetHealthCenter");
-            HttpResponseMessage response = await Apiclient.GetAsync(uri);
+            HttpResponseMessage response;
+            try
+            {
+                response = await Apiclient.GetAsync(uri);
+            }
+            catch (Exception)
+            {
+                await DisplayAlert(Messages.AlertMessage, Messages.UnexpectedError, Messages.OK);
+                return;
+            }
             if (response.IsSuccessStatusCode)
             {
                 List<APS_HEALTH_CENTER_M_OM> getHealthCenter;
@@ -128,7 +137,17 @@ namespace PelriNo.Views
 
             LoderClass.showloader(new MyPopupPage());
             var uri = new Uri(App.BaseUrl + uriExtn);
-            HttpResponseMessage response = await Apiclient.GetAsync(uri);
+            HttpResponseMessage response;
+            try
+            {
+                response = await Apiclient.GetAsync(uri);
+            }
+            catch (Exception)
+            {
+                LoderClass.closeloader(new MyPopupPage());
+                await DisplayAlert(Messages.AlertMessage, Messages.UnexpectedError, Messages.OK);
+                return;
+            }
             LoderClass.closeloader(new MyPopupPage());
             if (response.IsSuccessStatusCode)
             {
@@ -379,7 +398,17 @@ namespace PelriNo.Views
 
             LoderClass.showloader(new MyPopupPage());
             var uri = new Uri(App.BaseUrl + uriExtn);
-            HttpResponseMessage response = await Apiclient.GetAsync(uri);
+            HttpResponseMessage response;
+            try
+            {
+                response = await Apiclient.GetAsync(uri);
+            }
+            catch (Exception)
+            {
+                LoderClass.closeloader(new MyPopupPage());
+                await DisplayAlert(Messages.AlertMessage, Messages.UnexpectedError, Messages.OK);
+                return;
+            }
             LoderClass.closeloader(new MyPopupPage());
             if (response.IsSuccessStatusCode)
             {
@@ -524,7 +553,17 @@ namespace PelriNo.Views
 
             LoderClass.showloader(new MyPopupPage());
             var uri = new Uri(App.BaseUrl + "/api/Cerner/GetPatDentalInfo?PATNO=" + PATNO);
-            HttpResponseMessage response = await Apiclient.GetAsync(uri);
+            HttpResponseMessage response;
+            try
+            {
+                response = await Apiclient.GetAsync(uri);
+            }
+            catch (Exception)
+            {
+                LoderClass.closeloader(new MyPopupPage());
+                await DisplayAlert(Messages.AlertMessage, Messages.UnexpectedError, Messages.OK);
+                return;
+            }
             LoderClass.closeloader(new MyPopupPage());
             if (response.IsSuccessStatusCode)
             {

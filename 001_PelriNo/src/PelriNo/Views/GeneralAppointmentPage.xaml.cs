@@ -56,7 +56,17 @@ namespace PelriNo.Views
             Viewbookingslots.Header = Messages.GenApptHeader;
             LoderClass.showloader(new MyPopupPage());
             Uri RequestUri = new Uri(App.BaseUrl + ("/api/Common/Get_Available_ApptSlots_Mobile_New?PATNO=" + PATNO));
-            HttpResponseMessage response = await Apiclient.GetAsync(RequestUri);
+            HttpResponseMessage response;
+            try
+            {
+                response = await Apiclient.GetAsync(RequestUri);
+            }
+            catch (Exception)
+            {
+                LoderClass.closeloader(new MyPopupPage());
+                await DisplayAlert(Messages.AlertMessage, Messages.UnexpectedError, Messages.OK);
+                return;
+            }
             LoderClass.closeloader(new MyPopupPage());
             if (response.IsSuccessStatusCode)
             {

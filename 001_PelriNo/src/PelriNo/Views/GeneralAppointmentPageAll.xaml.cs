@@ -214,6 +214,8 @@ namespace PelriNo.Views
             }
             catch (Exception)
             {
+                LoderClass.closeloader(new MyPopupPage());
+                await DisplayAlert(Messages.AlertMessage, Messages.UnexpectedError, Messages.OK);
             }
         }
         public async Task RefreshAppointmentList()
@@ -268,7 +270,17 @@ namespace PelriNo.Views
             }
             LoderClass.showloader(new MyPopupPage());
             var GoUri = new Uri(App.BaseUrl + "/api/Cerner/Get_SCHEDULING_SLOTS_GENERAL_APPT_BYDAY?PATNO="+ PATNUMBER + "&APPDATEYYYYMMDD="+ ApptDate);
-            var response = await Apiclient.GetAsync(GoUri);
+            HttpResponseMessage response;
+            try
+            {
+                response = await Apiclient.GetAsync(GoUri);
+            }
+            catch (Exception)
+            {
+                LoderClass.closeloader(new MyPopupPage());
+                await DisplayAlert(Messages.AlertMessage, Messages.UnexpectedError, Messages.OK);
+                return;
+            }
             LoderClass.closeloader(new MyPopupPage());
             if (response.IsSuccessStatusCode)
             {

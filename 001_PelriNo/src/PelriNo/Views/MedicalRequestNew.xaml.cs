@@ -94,7 +94,17 @@ namespace PelriNo.Views
             {
                 LoderClass.showloader(new MyPopupPage());
                 Uri requestUri = new Uri(App.BaseUrl + "/api/Common/Get_MedReq_Types");
-                var responsemsg = await Apiclient.GetAsync(requestUri);
+                HttpResponseMessage responsemsg;
+                try
+                {
+                    responsemsg = await Apiclient.GetAsync(requestUri);
+                }
+                catch (Exception ex) when (ex is HttpRequestException || ex is TaskCanceledException)
+                {
+                    LoderClass.closeloader(new MyPopupPage());
+                    await DisplayAlert(Messages.AlertMessage, Messages.UnexpectedError, Messages.OK);
+                    return;
+                }
                 LoderClass.closeloader(new MyPopupPage());
                 if (responsemsg.IsSuccessStatusCode)
                 {
@@ -136,7 +146,17 @@ namespace PelriNo.Views
             {
                 LoderClass.showloader(new MyPopupPage());
                 Uri requestUri = new Uri(App.BaseUrl + "/api/Common/Get_MedReq_Reasons");
-                var responsemsg = await Apiclient.GetAsync(requestUri);
+                HttpResponseMessage responsemsg;
+                try
+                {
+                    responsemsg = await Apiclient.GetAsync(requestUri);
+                }
+                catch (Exception ex) when (ex is HttpRequestException || ex is TaskCanceledException)
+                {
+                    LoderClass.closeloader(new MyPopupPage());
+                    await DisplayAlert(Messages.AlertMessage, Messages.UnexpectedError, Messages.OK);
+                    return;
+                }
                 LoderClass.closeloader(new MyPopupPage());
                 if (responsemsg.IsSuccessStatusCode)
                 {
@@ -175,7 +195,17 @@ namespace PelriNo.Views
                 LoderClass.showloader(new MyPopupPage());
                 Uri requestUri = new Uri(App.BaseUrl + "/api/Common/Get_ALL_MedRequest?PATNO=" + PATNO);
                 lblName.Text = Name;
-                var responsemsg = await Apiclient.GetAsync(requestUri);
+                HttpResponseMessage responsemsg;
+                try
+                {
+                    responsemsg = await Apiclient.GetAsync(requestUri);
+                }
+                catch (Exception)
+                {
+                    LoderClass.closeloader(new MyPopupPage());
+                    await DisplayAlert(Messages.AlertMessage, Messages.UnexpectedError, Messages.OK);
+                    return;
+                }
                 LoderClass.closeloader(new MyPopupPage());
                 if (responsemsg.IsSuccessStatusCode)
                 {
@@ -233,7 +263,17 @@ namespace PelriNo.Views
             {
                 LoderClass.showloader(new MyPopupPage());
                 Uri requestUri = new Uri(App.BaseUrl + "/api/Common/Get_OP_Visit?PATNO=" + PATNO);
-                var responsemsg = await Apiclient.GetAsync(requestUri);
+                HttpResponseMessage responsemsg;
+                try
+                {
+                    responsemsg = await Apiclient.GetAsync(requestUri);
+                }
+                catch (Exception)
+                {
+                    LoderClass.closeloader(new MyPopupPage());
+                    await DisplayAlert(Messages.AlertMessage, Messages.UnexpectedError, Messages.OK);
+                    return;
+                }
                 LoderClass.closeloader(new MyPopupPage());
                 if (responsemsg.IsSuccessStatusCode)
                 {
@@ -270,7 +310,17 @@ namespace PelriNo.Views
             {
                 LoderClass.showloader(new MyPopupPage());
                 Uri requestUri = new Uri(App.BaseUrl + "/api/Common/Get_IP_Visit?PATNO=" + PATNO);
-                var responsemsg = await Apiclient.GetAsync(requestUri);
+                HttpResponseMessage responsemsg;
+                try
+                {
+                    responsemsg = await Apiclient.GetAsync(requestUri);
+                }
+                catch (Exception)
+                {
+                    LoderClass.closeloader(new MyPopupPage());
+                    await DisplayAlert(Messages.AlertMessage, Messages.UnexpectedError, Messages.OK);
+                    return;
+                }
                 LoderClass.closeloader(new MyPopupPage());
                 if (responsemsg.IsSuccessStatusCode)
                 {
@@ -386,7 +436,16 @@ namespace PelriNo.Views
                 };
                 StringContent httpContent = new StringContent(JsonConvert.SerializeObject(MR, jsonSerializerSettings), System.Text.Encoding.UTF8, "application/json");
                 HttpResponseMessage responsemsg = null;
-                responsemsg = await Apiclient.PostAsync(requestUri, httpContent);
+                try
+                {
+                    responsemsg = await Apiclient.PostAsync(requestUri, httpContent);
+                }
+                catch (Exception ex) when (ex is HttpRequestException || ex is TaskCanceledException)
+                {
+                    LoderClass.closeloader(new MyPopupPage());
+                    await DisplayAlert(Messages.AlertMessage, Messages.UnexpectedError, Messages.OK);
+                    return;
+                }
                 LoderClass.closeloader(new MyPopupPage());
                 if (responsemsg.IsSuccessStatusCode)
                 {

@@ -59,7 +59,17 @@ namespace PelriNo.Views
         public async void GetRefillOrderList(string PATNO)
         {
             LoderClass.showloader(new MyPopupPage());
-            HttpResponseMessage response = await Apiclient.GetAsync(new Uri(App.BaseUrl + "/api/Refill/MEDICATION_REFILL_ORDER?PATNO=" + PATNO));
+            HttpResponseMessage response;
+            try
+            {
+                response = await Apiclient.GetAsync(new Uri(App.BaseUrl + "/api/Refill/MEDICATION_REFILL_ORDER?PATNO=" + PATNO));
+            }
+            catch (Exception)
+            {
+                LoderClass.closeloader(new MyPopupPage());
+                await DisplayAlert(Messages.AlertMessage, Messages.UnexpectedError, Messages.OK);
+                return;
+            }
             LoderClass.closeloader(new MyPopupPage());
             if (response.IsSuccessStatusCode)
             {
@@ -84,7 +94,7 @@ namespace PelriNo.Views
         private void SearchRefillOrder_TextChanged(object sender, TextChangedEventArgs e)
         {
             ListviewRefillOrder.ItemsSource = null;
-            ListviewRefillOrder.ItemsSource = string.IsNullOrEmpty(SearchRefillOrder.Text) ? RefillStatusList : RefillStatusList.Where(x => x.REQUEST_ID.ToString().Contains(SearchRefillOrder.Text)).ToList();
+            ListviewRefillOrder.ItemsSource = RefillStatusList == null || string.IsNullOrEmpty(SearchRefillOrder.Text) ? RefillStatusList : RefillStatusList.Where(x => x.REQUEST_ID.ToString().Contains(SearchRefillOrder.Text)).ToList();
         }
 
         private async void ListviewRefillOrder_ItemTapped(object sender, ItemTappedEventArgs e)
@@ -202,6 +212,7 @@ namespace PelriNo.Views
                 {
                     await DisplayAlert(Messages.successalert, Messages.TransactionSuccess, Messages.OK);
                     PlaceOrder.IsEnabled = false;
+                    selectedList = new ObservableCollection<OP_RX_DETL>();
                     Load_Refill(PATNO, "");
                     GetRefillOrderList(PATNO);
                 }
@@ -380,7 +391,17 @@ namespace PelriNo.Views
             LoderClass.showloader(new MyPopupPage());
 
             Uri uri = new Uri(string.Concat(App.BaseUrl, "/api/Refill/getLOOKUP_CITY"));
-            HttpResponseMessage response = await Apiclient.GetAsync(uri);
+            HttpResponseMessage response;
+            try
+            {
+                response = await Apiclient.GetAsync(uri);
+            }
+            catch (Exception)
+            {
+                LoderClass.closeloader(new MyPopupPage());
+                await DisplayAlert(Messages.AlertMessage, Messages.UnexpectedError, Messages.OK);
+                return;
+            }
             LoderClass.closeloader(new MyPopupPage());
             if (response.IsSuccessStatusCode)
             {
@@ -413,7 +434,17 @@ namespace PelriNo.Views
             LoderClass.showloader(new MyPopupPage());
 
             Uri uri = new Uri(string.Concat(App.BaseUrl, "/api/Refill/getUser_Location?MASTER_LOC=0"));
-            HttpResponseMessage response = await Apiclient.GetAsync(uri);
+            HttpResponseMessage response;
+            try
+            {
+                response = await Apiclient.GetAsync(uri);
+            }
+            catch (Exception)
+            {
+                LoderClass.closeloader(new MyPopupPage());
+                await DisplayAlert(Messages.AlertMessage, Messages.UnexpectedError, Messages.OK);
+                return;
+            }
             LoderClass.closeloader(new MyPopupPage());
             if (response.IsSuccessStatusCode)
             {
@@ -449,7 +480,17 @@ namespace PelriNo.Views
             LoderClass.showloader(new MyPopupPage());
 
             Uri uri = new Uri(string.Concat(App.BaseUrl, "/api/Refill/getUser_Location?MASTER_LOC=2"));
-            HttpResponseMessage response = await Apiclient.GetAsync(uri);
+            HttpResponseMessage response;
+            try
+            {
+                response = await Apiclient.GetAsync(uri);
+            }
+            catch (Exception)
+            {
+                LoderClass.closeloader(new MyPopupPage());
+                await DisplayAlert(Messages.AlertMessage, Messages.UnexpectedError, Messages.OK);
+                return;
+            }
             LoderClass.closeloader(new MyPopupPage());
             if (response.IsSuccessStatusCode)
             {
@@ -478,7 +519,17 @@ namespace PelriNo.Views
             LoderClass.showloader(new MyPopupPage());
 
             Uri uri = new Uri(string.Concat(App.BaseUrl, "/api/Common/ServerTimeDetails"));
-            HttpResponseMessage response = await Apiclient.GetAsync(uri);
+            HttpResponseMessage response;
+            try
+            {
+                response = await Apiclient.GetAsync(uri);
+            }
+            catch (Exception)
+            {
+                LoderClass.closeloader(new MyPopupPage());
+                await DisplayAlert(Messages.AlertMessage, Messages.UnexpectedError, Messages.OK);
+                return;
+            }
             LoderClass.closeloader(new MyPopupPage());
             if (response.IsSuccessStatusCode)
             {

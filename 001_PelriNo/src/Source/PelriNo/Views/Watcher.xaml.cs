@@ -63,7 +63,17 @@ namespace PelriNo.Views
             Uri uri = new Uri(App.BaseUrl + "/api/Common/GetWatcherList?PATNO=" + PATNO);
             lblNoRecord.IsVisible = false;
             SearchWatcher.IsVisible = false;
-            HttpResponseMessage response = await Apiclient.GetAsync(uri);
+            HttpResponseMessage response;
+            try
+            {
+                response = await Apiclient.GetAsync(uri);
+            }
+            catch (Exception)
+            {
+                PelriNo.CommonClass.LoderClass.closeloader(new MyPopupPage());
+                await DisplayAlert(Messages.AlertMessage, Messages.UnexpectedError, Messages.OK);
+                return;
+            }
             PelriNo.CommonClass.LoderClass.closeloader(new MyPopupPage());
             if (response.IsSuccessStatusCode)
             {
@@ -120,9 +130,9 @@ namespace PelriNo.Views
             {
                 string Keyword = SearchWatcher.Text.ToLower();
                 ListviewWatcher.ItemsSource = WatcherList.Where(x =>
-                    x.ID_IQAMA_NO.ToLower().Contains(Keyword)
-                    || x.FROMDATE.Value.ToString().ToLower().Contains(Keyword)
-                    || x.TODATE.Value.ToString().ToLower().Contains(Keyword));
+                    x.ID_IQAMA_NO?.ToLower().Contains(Keyword) == true
+                    || x.FROMDATE?.ToString().ToLower().Contains(Keyword) == true
+                    || x.TODATE?.ToString().ToLower().Contains(Keyword) == true);
                 return;
             }
 

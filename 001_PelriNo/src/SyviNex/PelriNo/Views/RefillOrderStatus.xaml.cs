@@ -75,7 +75,17 @@ namespace PelriNo.Views
             LoderClass.showloader(new MyPopupPage());
             Uri uri = new Uri(App.BaseUrl + "/api/Refill/Get_REFILL_DRUG?SEQID=" + Item.SEQID.ToString());
 
-            var response = await Apiclient.GetAsync(uri);
+            HttpResponseMessage response;
+            try
+            {
+                response = await Apiclient.GetAsync(uri);
+            }
+            catch (Exception)
+            {
+                LoderClass.closeloader(new MyPopupPage());
+                await DisplayAlert(Messages.AlertMessage, Messages.UnexpectedError, Messages.OK);
+                return;
+            }
             LoderClass.closeloader(new MyPopupPage());
             if (response.IsSuccessStatusCode)
             {

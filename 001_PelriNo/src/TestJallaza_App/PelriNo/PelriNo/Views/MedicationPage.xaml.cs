@@ -40,7 +40,17 @@ namespace PelriNo.Views
             LoderClass.showloader(new MyPopupPage());
             Uri ApiUrl = new Uri(App.BaseUrl + "/api/Common/GetPrescreptions?PATNO=" + PATNO);
             lblName.Text = Name;
-            HttpResponseMessage response = await Apiclient.GetAsync(ApiUrl);
+            HttpResponseMessage response;
+            try
+            {
+                response = await Apiclient.GetAsync(ApiUrl);
+            }
+            catch (Exception)
+            {
+                LoderClass.closeloader(new MyPopupPage());
+                await DisplayAlert(Messages.AlertMessage, Messages.connectionErrorDescr, Messages.OK);
+                return;
+            }
             LoderClass.closeloader(new MyPopupPage());
             if (response.IsSuccessStatusCode)
             {

@@ -278,9 +278,9 @@ namespace PelriNo.Views
         }
         private void BtnFutureApptnew_Clicked(object sender, EventArgs e)
         {
-            if (Navigation.NavigationStack.Count == 0 || Navigation.NavigationStack.Last().GetType() != typeof(RefillMasterPageMatrix))
+            if (Navigation.NavigationStack.Count == 0 || Navigation.NavigationStack.Last().GetType() != typeof(FutureApptPageCer))
             {
-                Navigation.PushAsync(new RefillMasterPageMatrix(lblMRN.Text, lblName.Text), true);
+                Navigation.PushAsync(new FutureApptPageCer(lblMRN.Text, lblName.Text, lblHosptalCode.Text, lblRABET_CODE.Text), true);
             }
         }
         private void BtnFutureAppt_Clicked(object sender, EventArgs e)
@@ -454,8 +454,9 @@ namespace PelriNo.Views
                 await Navigation.PushAsync(new RefillMasterPageMatrixCer(lblMRN.Text, lblName.Text), true);
             }
         }
-        public Task HealthCenterSelection(GeneralApptSlotsSechedule AppointmentInfo, string PATNO) => HealthCenterSelection(new Get_Available_ApptSlots_Bussiness { HealthCenterList = AppointmentInfo.HealthCenterList }, PATNO);
-        public async Task HealthCenterSelection(Get_Available_ApptSlots_Bussiness AppointmentInfo, string PATNO)
+        public Task HealthCenterSelection(GeneralApptSlotsSechedule AppointmentInfo, string PATNO) => HealthCenterSelection(new Get_Available_ApptSlots_Bussiness { HealthCenterList = AppointmentInfo.HealthCenterList }, PATNO, UpdateHealthCenterCerner);
+        public Task HealthCenterSelection(Get_Available_ApptSlots_Bussiness AppointmentInfo, string PATNO) => HealthCenterSelection(AppointmentInfo, PATNO, UpdateHealthCenter);
+        private async Task HealthCenterSelection(Get_Available_ApptSlots_Bussiness AppointmentInfo, string PATNO, Func<string, string, Task> update)
         {
             if (!NetworkCheckClass.NetworkStatus())
             {
@@ -475,7 +476,7 @@ namespace PelriNo.Views
                     if (health != null)
                     {
                         selectedHealthcenter = health.HEALTH_CENTER;
-                        await UpdateHealthCenter(PATNO, selectedHealthcenter);
+                        await update(PATNO, selectedHealthcenter);
                     }
                 }
             }
@@ -488,7 +489,7 @@ namespace PelriNo.Views
                     if (health != null)
                     {
                         selectedHealthcenter = health.HEALTH_CENTER;
-                        await UpdateHealthCenter(PATNO, selectedHealthcenter);
+                        await update(PATNO, selectedHealthcenter);
                     }
                 }
             }

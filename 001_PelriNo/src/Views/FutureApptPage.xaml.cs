@@ -74,7 +74,17 @@ namespace PelriNo.Views
         {
             LoderClass.showloader(new MyPopupPage());
             var RequestURI = new Uri(App.BaseUrl + "/api/Jallaza/Get_APPOINTMENT?PATNO=" + PATNO);
-            var Response = await Apiclient.GetAsync(RequestURI);
+            HttpResponseMessage Response;
+            try
+            {
+                Response = await Apiclient.GetAsync(RequestURI);
+            }
+            catch (Exception)
+            {
+                LoderClass.closeloader(new MyPopupPage());
+                await DisplayAlert(Messages.connectionErrorTitle, Messages.connectionErrorDescr, Messages.OK);
+                return;
+            }
             LoderClass.closeloader(new MyPopupPage());
             if (Response.IsSuccessStatusCode)
             {
@@ -147,7 +157,15 @@ namespace PelriNo.Views
             var RequestURI = new Uri(App.BaseUrl + "/api/Common/CheckResecheduleFutureAppointment");
             var stringContent = new StringContent(JsonConvert.SerializeObject(AppointmentInfo), Encoding.UTF8, "application/json");
             HttpResponseMessage Response = null;
-            Response = await Apiclient.PostAsync(RequestURI, stringContent);
+            try
+            {
+                Response = await Apiclient.PostAsync(RequestURI, stringContent);
+            }
+            catch (Exception)
+            {
+                await DisplayAlert(Messages.connectionErrorTitle, Messages.connectionErrorDescr, Messages.OK);
+                return;
+            }
             if (Response.IsSuccessStatusCode)
             {
                 var result = await Response.Content.ReadAsStringAsync();
@@ -249,7 +267,7 @@ namespace PelriNo.Views
                     if (Navigation.ModalStack.Count == 0)
                     {
 
-                        if (AppointmentInfo.APPT_MADE_BY == "JALLAZA")
+                        if (AppointmentInfo.APPT_MADE_BY.Trim().ToUpper() == "JALLAZA")
                         {
                             if(AppointmentInfo.DATE_ID.StartsWith("34OL"))
                             {
@@ -258,7 +276,7 @@ namespace PelriNo.Views
                             }
                             await Navigation.PushModalAsync(new NavigationPage(new ResecheduleAppointment(AppointmentInfo, lblName.Text, HOSPITAL, RABET_CODE)));
                         }
-                        else if (AppointmentInfo.APPT_MADE_BY == "MOBMGR" || AppointmentInfo.APPT_MADE_BY == "WEBPT1" || AppointmentInfo.APPT_MADE_BY == "IVRMGR")
+                        else if (AppointmentInfo.APPT_MADE_BY.Trim().ToUpper() == "MOBMGR" || AppointmentInfo.APPT_MADE_BY.Trim().ToUpper() == "WEBPT1" || AppointmentInfo.APPT_MADE_BY.Trim().ToUpper() == "IVRMGR")
                         {
                             await Navigation.PushModalAsync(new NavigationPage(new ResecheduleAppointmentNew(AppointmentInfo, lblName.Text, HOSPITAL, RABET_CODE)));
                         }

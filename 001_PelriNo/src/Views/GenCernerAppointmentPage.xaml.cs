@@ -176,7 +176,8 @@ namespace PelriNo.Views
             }
             catch (Exception)
             {
-
+                LoderClass.closeloader(new MyPopupPage());
+                await DisplayAlert(Messages.AlertMessage, Messages.UnexpectedError, Messages.OK);
             }
         }
         public async Task RefreshAppointmentList()

@@ -30,6 +30,9 @@ public class MenuTests
         Assert.Equal("24.22", Field<Label>(calc, "lblBMIResult").Text);
         Assert.Equal("1671", Field<Label>(calc, "lblBMRResult").Text);
         Assert.Equal(Messages.NormalWeight, Field<Label>(calc, "lblCommentResult").Text);
+        Field<Entry>(calc, "TxtHeight").Text = "";
+        Field<Button>(calc, "BtnCalculate").SendClicked();
+        Assert.Equal("", Field<Label>(calc, "lblBMIResult").Text);
 
         s.MenuTap(MenuItemType.Faq);
         var faq = await s.WaitFor<Faqs>();

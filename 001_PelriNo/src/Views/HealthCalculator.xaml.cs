@@ -40,9 +40,11 @@ namespace PelriNo.Views
                 return;
             }
             string Gender = GenderList[PickerGender.SelectedIndex].Value;
-            int Age = Convert.ToInt32(TxtAge.Text);
-            int Height = Convert.ToInt32(TxtHeight.Text);
-            int Weight = Convert.ToInt32(TxtWeight.Text);
+            if (!int.TryParse(TxtAge.Text, out int Age) || !int.TryParse(TxtHeight.Text, out int Height)
+                || !int.TryParse(TxtWeight.Text, out int Weight) || Height == 0)
+            {
+                return;
+            }
             decimal CalHeight = decimal.Round(Height, 2, MidpointRounding.AwayFromZero) / 100;
             int CalWeight = Weight;
             decimal HeightSquare = (CalHeight * CalHeight);

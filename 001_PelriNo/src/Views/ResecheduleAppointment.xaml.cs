@@ -70,7 +70,17 @@ namespace PelriNo.Views
             LoderClass.showloader(new MyPopupPage());
             Uri RegUri = new Uri(App.BaseUrl + "/api/Rabet/Get_SCHEDULING_SLOTS_REBET?Hospital=" + RABET_CODE + "&APPT_DATE="
                 + AppDateYYYYMMDD + "&CLINIC_CODE=" + ClinicID);
-            var result = await Apiclient.GetAsync(RegUri);
+            HttpResponseMessage result;
+            try
+            {
+                result = await Apiclient.GetAsync(RegUri);
+            }
+            catch (Exception)
+            {
+                LoderClass.closeloader(new MyPopupPage());
+                await DisplayAlert(Messages.AlertMessage, Messages.UnexpectedError, Messages.OK);
+                return;
+            }
             LoderClass.closeloader(new MyPopupPage());
             if (result.IsSuccessStatusCode)
             {

@@ -43,6 +43,10 @@ public class ResultsTests
         var cell = (ViewCell)AppSession.Field<ListView>(detail, "ListviewLab").CreateCell(rows[1]);
         AppSession.Find<Button>(cell.View, b => b.IsVisible && b.Text == "\uf27a").SendClicked();
         await s.Alert("Mild anaemia.\nRepeat in 3 months.");
+        Xamarin.Essentials.Connectivity.SetNetworkAccess(Xamarin.Essentials.NetworkAccess.None);
+        detail.ToolbarItems[0].Activate();
+        await s.Alert(Messages.InternetConnection);
+        await s.WaitFor<NewLabPage>();
     }
 
     [Fact]

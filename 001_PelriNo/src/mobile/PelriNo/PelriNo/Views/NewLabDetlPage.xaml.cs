@@ -61,7 +61,17 @@ namespace PelriNo.Views
             var ACCESSIONNO = LAB_DETLSR.ACCESSION_NO;
             Uri getLabResult = new Uri(App.BaseUrl + "/api/Common/getNewPATLAB_DET_NOREQ_ID?"
                 + "PATNO=" + MRN + "&" + "ORDER_NO=" + ORDERNO + "&" + "ACCESSION_NO=" + ACCESSIONNO);
-            var retLabResultMsg = await Apiclient.GetAsync(getLabResult);
+            HttpResponseMessage retLabResultMsg;
+            try
+            {
+                retLabResultMsg = await Apiclient.GetAsync(getLabResult);
+            }
+            catch (Exception ex) when (ex is HttpRequestException || ex is TaskCanceledException)
+            {
+                LoderClass.closeloader(new MyPopupPage());
+                await DisplayAlert(Messages.AlertMessage, Messages.UnexpectedError, Messages.OK);
+                return;
+            }
             LoderClass.closeloader(new MyPopupPage());
 
             if (retLabResultMsg.IsSuccessStatusCode)
@@ -132,7 +142,6 @@ namespace PelriNo.Views
             if (!NetworkCheckClass.NetworkStatus())
             {
                 DisplayAlert(Messages.AlertMessage, Messages.InternetConnection, Messages.OK);
-                return;
             }
 
             Navigation.PopModalAsync();

@@ -65,7 +65,17 @@ namespace PelriNo.Views
             LoderClass.showloader(new MyPopupPage());
             var Uri = new Uri(App.BaseUrl + "/api/Common/getRadTestResults" + "?PATNO=" + PATNO);
             lblName.Text = Name;
-            var response = await Apiclient.GetAsync(Uri);
+            HttpResponseMessage response;
+            try
+            {
+                response = await Apiclient.GetAsync(Uri);
+            }
+            catch (Exception)
+            {
+                LoderClass.closeloader(new MyPopupPage());
+                await DisplayAlert(Messages.AlertMessage, Messages.UnexpectedError, Messages.OK);
+                return;
+            }
             LoderClass.closeloader(new MyPopupPage());
             if (response.IsSuccessStatusCode)
             {

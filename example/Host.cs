@@ -1,5 +1,6 @@
 // The phone host's part (what Xamarin.Forms on a device does around the app): settings, the version service,
 // the app's start, alerts and action sheets, and reading what the current page shows.
+using System.Collections.Concurrent;
 using System.Diagnostics;
 using System.Threading.Channels;
 using Plugin.Settings;
@@ -20,7 +21,12 @@ public class AppVersionAndBuild : IAppVersionAndBuild
 public sealed class MainThreadContext : SynchronizationContext
 {
     readonly Host host;
-    public MainThreadContext(Host host) { this.host = host; }
+    readonly BlockingCollection<(SendOrPostCallback, object)> queue = new();
+    public MainThreadContext(Host host)
+    {
+        this.host = host;
+        new Thread(() => { foreach (var (d, s) in queue.GetConsumingEnumerable()) Run(d, s); }) { IsBackground = true }.Start();
+    }
 
     /// <summary>Callbacks posted and not yet finished (0 = the app has nothing to run).</summary>
     public int Pending => pending;
@@ -29,7 +35,7 @@ public sealed class MainThreadContext : SynchronizationContext
     public override void Post(SendOrPostCallback d, object state)
     {
         Interlocked.Increment(ref pending);
-        ThreadPool.QueueUserWorkItem(_ => Run(d, state));
+        queue.Add((d, state));
     }
 
     public override void Send(SendOrPostCallback d, object state)

@@ -327,9 +327,8 @@ namespace PelriNo.Views
           if (response.IsSuccessStatusCode)
           {
             await PopupNavigation.Instance.PopAsync(true);
-            bool strResult = JsonConvert.DeserializeObject<bool>(await response.Content.ReadAsStringAsync());
-            bool flag = strResult;
-            if (flag)
+            bool isCurrentVersion = JsonConvert.DeserializeObject<bool>(await response.Content.ReadAsStringAsync());
+            if (isCurrentVersion)
             {
               try
               {
@@ -358,9 +357,9 @@ namespace PelriNo.Views
                   if (this.WebAuthResult.Properties.TryGetValue("x", out value) && !string.IsNullOrEmpty(value))
                     encodedToken = value ?? "";
                   string token = Security.Decrypt(encodedToken, "");
-                  string iglmUnencryptedToken = Security.Encrypt(token, "<ENCRYPTION_KEY>");
+                  string encryptedToken = Security.Encrypt(token, "<ENCRYPTION_KEY>");
                   string password = Security.Encrypt("<IAM_LOGIN_PASSWORD>", "<ENCRYPTION_KEY>");
-                  await this.ValidatePatSuccessByNationalIdToken(iglmUnencryptedToken, password);
+                  await this.ValidatePatSuccessByNationalIdToken(encryptedToken, password);
                 }
               }
               catch (TaskCanceledException)
@@ -372,8 +371,8 @@ namespace PelriNo.Views
             }
             else
             {
-              bool flag1 = await this.DisplayAlert(Messages.AlertMessage, Messages.VersionUpdate, Messages.dentalyes, Messages.dentalno);
-              if (flag1)
+              bool openStore = await this.DisplayAlert(Messages.AlertMessage, Messages.VersionUpdate, Messages.dentalyes, Messages.dentalno);
+              if (openStore)
                 await Launcher.TryOpenAsync(appStoreLink);
             }
           }

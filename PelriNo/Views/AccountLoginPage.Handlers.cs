@@ -273,7 +273,7 @@ namespace PelriNo.Views
                         "Success"
               }, StringSplitOptions.RemoveEmptyEntries);
               if (strResultList.Count<string>() > 2)
-                await PopupNavigation.Instance.PushAsync(new PelriNo.PopupViews.PopUpOtpPageReg(strResultList[0].ToString(), strResultList[1].ToString(), strResultList[2].ToString(), data.Password, data.Email), true);
+                await PopupNavigation.Instance.PushAsync(new PelriNo.PopupViews.PopUpOtpPageReg(strResultList[0], strResultList[1], strResultList[2], data.Password, data.Email), true);
               else
                 await this.DisplayAlert(Messages.AlertMessage, Messages.patnumbernotexist, Messages.OK);
             }
@@ -335,19 +335,17 @@ namespace PelriNo.Views
                 string platform = Device.RuntimePlatform;
                 if (platform == iOS)
                 {
-                  WebAuthenticatorResult webAuthenticatorResult = await WebAuthenticator.AuthenticateAsync(new WebAuthenticatorOptions()
+                  this.WebAuthResult = await WebAuthenticator.AuthenticateAsync(new WebAuthenticatorOptions()
                   {
                     Url = new Uri(authenticationUrl),
                     CallbackUrl = new Uri(redirectUrl),
                     PrefersEphemeralWebBrowserSession = true
                   });
-                  this.WebAuthResult = webAuthenticatorResult;
                   App.SIGNEDBY = "SSO";
                 }
                 else if (platform == Android)
                 {
-                  WebAuthenticatorResult webAuthenticatorResult = await WebAuthenticator.AuthenticateAsync(new Uri(authenticationUrl), new Uri(redirectUrl));
-                  this.WebAuthResult = webAuthenticatorResult;
+                  this.WebAuthResult = await WebAuthenticator.AuthenticateAsync(new Uri(authenticationUrl), new Uri(redirectUrl));
                   App.SIGNEDBY = "SSO";
                 }
                 if (this.WebAuthResult != null)

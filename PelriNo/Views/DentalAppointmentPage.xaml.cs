@@ -19,7 +19,7 @@ namespace PelriNo.Views
         CookieContainer Cookies;
         HttpClient Apiclient;
         string ClinicID = "";
-        int Height =5;
+        int listHeight =5;
         public static string RABET_CODE { get; set; }
         public static string HOSPITAL { get; set; }
         public DentalBookingResponse DentalBookingResponse { get; private set; }
@@ -43,7 +43,7 @@ namespace PelriNo.Views
             lblAge.Text = AGE;
             lblGender.Text = GENDER;
             TxtApptDate.Text = "";
-            ListViewDental.HeightRequest = Height;
+            ListViewDental.HeightRequest = listHeight;
             if (Messages.LanguageCheck.ToUpper() != "EN")
             {
                 TxtApptDate.Placeholder = "الرجاء إختيار تاريخ الموعد"; 
@@ -172,8 +172,8 @@ namespace PelriNo.Views
                     {
                         lbllistHeader.Text = Messages.GenApptHeader;
                     }
-                    Height = DentalSlots.Count * 55;
-                    ListViewDental.HeightRequest = Height;
+                    listHeight = DentalSlots.Count * 55;
+                    ListViewDental.HeightRequest = listHeight;
                     ListViewDental.ItemsSource = null;
                     ListViewDental.ItemsSource = DentalSlots;
                 });
@@ -212,8 +212,8 @@ namespace PelriNo.Views
                     {
                         lbllistHeader.Text = Messages.GenApptHeader;
                     }
-                    Height = DentalSlots.Count * 55;
-                    ListViewDental.HeightRequest = Height;
+                    listHeight = DentalSlots.Count * 55;
+                    ListViewDental.HeightRequest = listHeight;
                     ListViewDental.ItemsSource = null;
                     ListViewDental.ItemsSource = DentalSlots;
                 });
@@ -322,12 +322,12 @@ namespace PelriNo.Views
                         {
                             lbllistHeader.Text = Messages.GenApptHeader;
                         }
-                        Height = DentalSlots.Count * 55;
+                        listHeight = DentalSlots.Count * 55;
                         if (DentalSlots.Count > 8)
                         {
-                            Height = DentalSlots.Count * 36;
+                            listHeight = DentalSlots.Count * 36;
                         }
-                        ListViewDental.HeightRequest = Height;
+                        ListViewDental.HeightRequest = listHeight;
                         ListViewDental.ItemsSource = "";
                         ListViewDental.ItemsSource = DentalSlots;
                         // Continuity of Care

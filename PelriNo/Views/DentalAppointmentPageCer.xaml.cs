@@ -32,7 +32,7 @@ namespace PelriNo.Views
         HttpClient Apiclient;
         Task DoAsyncTask;
 
-        int Height = 5;
+        int listHeight = 5;
 
         public DentalAppointmentPageCer(DentalPatient dentalPatient,
         string PATNO, string PATNAME, string AGE, string GENDER, string Hospitalcode, string RabetCode)
@@ -49,7 +49,7 @@ namespace PelriNo.Views
             lblAge.Text = AGE;
             lblGender.Text = GENDER;
             TxtApptDate.Text = "";
-            ListViewDental.HeightRequest = Height;
+            ListViewDental.HeightRequest = listHeight;
             BindDentalAppointmentDate();
         }
         public void BindDentalClinics(string AGE)
@@ -182,8 +182,8 @@ namespace PelriNo.Views
                     {
                         lbllistHeader.Text = Messages.GenApptHeader;
                     }
-                    Height = DentalSlots.Count * 55;
-                    ListViewDental.HeightRequest = Height;
+                    listHeight = DentalSlots.Count * 55;
+                    ListViewDental.HeightRequest = listHeight;
                     ListViewDental.ItemsSource = null;
                     ListViewDental.ItemsSource = DentalSlots;
                 });
@@ -216,8 +216,8 @@ namespace PelriNo.Views
                     {
                         lbllistHeader.Text = Messages.GenApptHeader;
                     }
-                    Height = DentalSlots.Count * 55;
-                    ListViewDental.HeightRequest = Height;
+                    listHeight = DentalSlots.Count * 55;
+                    ListViewDental.HeightRequest = listHeight;
                     ListViewDental.ItemsSource = null;
                     ListViewDental.ItemsSource = DentalSlots;
                 });
@@ -321,12 +321,12 @@ namespace PelriNo.Views
                             lbllistHeader.Text = Messages.GenApptHeader;
                         }
 
-                        Height = DentalSlots.Count * 55;
+                        listHeight = DentalSlots.Count * 55;
                         if (DentalSlots.Count > 8)
                         {
-                            Height = DentalSlots.Count * 36;
+                            listHeight = DentalSlots.Count * 36;
                         }
-                        ListViewDental.HeightRequest = Height;
+                        ListViewDental.HeightRequest = listHeight;
                         ListViewDental.ItemsSource = "";
                         ListViewDental.ItemsSource = DentalSlots;
                         if (!DentalApptSlotsMobile.OLPC_STATUS.IS_FOLLOWUP)
@@ -396,14 +396,14 @@ namespace PelriNo.Views
             }
 
         }
-        public async Task BookAppointMent(SCHEDULING Response)
+        public async Task BookAppointMent(SCHEDULING slot)
         {
-            APPOINTMENT obj2 = new APPOINTMENT();
-            obj2.MRN = lblMRN.Text;
-            obj2.SCHED_ID = Response.SCHED_ID;
-            obj2.APPT_DATE = Response.APPT_DATE;
-            obj2.APPT_TIME = Response.START_TIME;
-            obj2.APPT_MADE_BY = "MOBMGR";
+            APPOINTMENT appointment = new APPOINTMENT();
+            appointment.MRN = lblMRN.Text;
+            appointment.SCHED_ID = slot.SCHED_ID;
+            appointment.APPT_DATE = slot.APPT_DATE;
+            appointment.APPT_TIME = slot.START_TIME;
+            appointment.APPT_MADE_BY = "MOBMGR";
             Uri uri = new Uri(App.BaseUrl + $"/api/Rabet/Submit_APPOINTMENT");
             MyPopupPage loader = new MyPopupPage();
             LoderClass.showloader(loader);
@@ -413,13 +413,13 @@ namespace PelriNo.Views
                 {
                     DateTimeZoneHandling = DateTimeZoneHandling.Utc
                 };
-                StringContent stringContent = new StringContent(JsonConvert.SerializeObject(obj2, settings), UnicodeEncoding.UTF8, "application/json");
-                HttpResponseMessage UserLoginResponse = null;
-                UserLoginResponse = await Apiclient.PostAsync(uri, stringContent);
+                StringContent stringContent = new StringContent(JsonConvert.SerializeObject(appointment, settings), UnicodeEncoding.UTF8, "application/json");
+                HttpResponseMessage bookingResponse = null;
+                bookingResponse = await Apiclient.PostAsync(uri, stringContent);
                 LoderClass.closeloader(new MyPopupPage());
-                if (UserLoginResponse.IsSuccessStatusCode)
+                if (bookingResponse.IsSuccessStatusCode)
                 {
-                    string TransactionResult = JsonConvert.DeserializeObject<string>(await UserLoginResponse.Content.ReadAsStringAsync());
+                    string TransactionResult = JsonConvert.DeserializeObject<string>(await bookingResponse.Content.ReadAsStringAsync());
 
                     if (TransactionResult.ToUpper().Trim() == "APPOINTMENT BOOKED SUCCESSFULLY")
                     {

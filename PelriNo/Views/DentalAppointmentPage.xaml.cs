@@ -140,22 +140,22 @@ namespace PelriNo.Views
             {
                 if (ClinicValue == "R")
                 {
-                    ClinicID = "34OL" + ClinicValue + 3.ToString();
+                    ClinicID = "34OL" + ClinicValue + "3";
                 }
                 else if (ClinicValue == "H")
                 {
-                    ClinicID = "34OL" + ClinicValue + 2.ToString();
+                    ClinicID = "34OL" + ClinicValue + "2";
                 }
             }
             else if (lblGender.Text == "F" || lblGender.Text == "Female" || lblGender.Text.Contains("أنثى") || lblGender.Text == Messages.Text_Female)
             {
                 if (ClinicValue == "R")
                 {
-                    ClinicID = "34OL" + ClinicValue + 1.ToString();
+                    ClinicID = "34OL" + ClinicValue + "1";
                 }
                 else if (ClinicValue == "H")
                 {
-                    ClinicID = "34OL" + ClinicValue + 1.ToString();
+                    ClinicID = "34OL" + ClinicValue + "1";
                 }
             }
             if (ClinicValue == "P")
@@ -242,9 +242,7 @@ namespace PelriNo.Views
                     {
                         if (related.Appointments.DATE_ID.Substring(6, 8) == APPDATE) 
                         {
-                            Appointment related_appt = new Appointment();
-                            related_appt = related;
-                            relatedapptlist.Add(related_appt);
+                            relatedapptlist.Add(related);
                         }
                     }
                 }
@@ -264,9 +262,7 @@ namespace PelriNo.Views
                     {
                         if (related.Appointments.DATE_ID.Substring(6, 8) == APPDATE) 
                         {
-                            Appointment related_appt = new Appointment();
-                            related_appt = related;
-                            relatedapptlist.Add(related_appt);
+                            relatedapptlist.Add(related);
                         }
                     }
                 }

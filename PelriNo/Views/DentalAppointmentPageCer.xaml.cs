@@ -246,9 +246,7 @@ namespace PelriNo.Views
                 {
                     if (appt.Appointments.DATE_ID.Substring(6, 8) == APPDATE)
                     {
-                        var today = new Appointment();
-                        today = appt;
-                        RelatedAppt.Add(today);
+                        RelatedAppt.Add(appt);
                     }
                 }
             }
@@ -263,9 +261,7 @@ namespace PelriNo.Views
                 {
                     if (appt.Appointments.DATE_ID.Substring(6, 8) == APPDATE)
                     {
-                        var today = new Appointment();
-                        today = appt;
-                        RelatedAppt.Add(today);
+                        RelatedAppt.Add(appt);
                     }
                 }
             }

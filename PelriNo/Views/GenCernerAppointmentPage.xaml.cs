@@ -114,17 +114,17 @@ namespace PelriNo.Views
                 await DisplayAlert(Messages.AlertMessage, Messages.InternetConnection, Messages.OK);
             }
         }
-        public async Task BookAppointMent(SCHEDULING Response)
+        public async Task BookAppointMent(SCHEDULING slot)
         {
             APPOINTMENT CommitAppt = new APPOINTMENT();
             CommitAppt.MRN = PATNUMBER;
-            CommitAppt.SCHED_ID = Response.SCHED_ID;
-            CommitAppt.APPT_DATE = Response.APPT_DATE;
-            CommitAppt.APPT_TIME = Response.START_TIME;
+            CommitAppt.SCHED_ID = slot.SCHED_ID;
+            CommitAppt.APPT_DATE = slot.APPT_DATE;
+            CommitAppt.APPT_TIME = slot.START_TIME;
             CommitAppt.APPT_MADE_BY = "MOBMGR";
-            CommitAppt.CLINIC_CODE = Response.CLINIC_CODE;
-            CommitAppt.DAILY_DOCTOR_SES = Response.DAILY_DOCTOR_SES;
-            CommitAppt.DOCTOR_CODE = Response.DOCTOR_CODE;
+            CommitAppt.CLINIC_CODE = slot.CLINIC_CODE;
+            CommitAppt.DAILY_DOCTOR_SES = slot.DAILY_DOCTOR_SES;
+            CommitAppt.DOCTOR_CODE = slot.DOCTOR_CODE;
             System.Uri _Uri = new System.Uri(App.BaseUrl + "/api/Rabet/Submit_APPOINTMENT_RABET");
             LoderClass.showloader(new MyPopupPage());
             try

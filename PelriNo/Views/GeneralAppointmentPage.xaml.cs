@@ -126,36 +126,36 @@ namespace PelriNo.Views
             else
                 await DisplayAlert(Messages.AlertMessage, Messages.InternetConnection, Messages.OK);
         }
-        public async Task BookGeneralAppointment(Slot Response, Get_Available_ApptSlots_Bussiness _ApptSlots_Bussinesses)
+        public async Task BookGeneralAppointment(Slot slot, Get_Available_ApptSlots_Bussiness _ApptSlots_Bussinesses)
         {
             Thread.CurrentThread.CurrentCulture = new System.Globalization.CultureInfo("en-GB");
             GeneralBookingResponse BookingResponse = new GeneralBookingResponse();
             var serverdatetime = App.TODAYSERVERDATE;
-            string appttimeid = Response.Daily_Doctor_Ses.Substring(14, 6) + "10MOBMGR" + serverdatetime.ToString("MMddHHmm");
+            string appttimeid = slot.Daily_Doctor_Ses.Substring(14, 6) + "10MOBMGR" + serverdatetime.ToString("MMddHHmm");
             var apptmadeonDate = serverdatetime.ToString("yyyyMMdd");
             APS_APPT_DETL_OM data = new APS_APPT_DETL_OM();
             data.PATNO = PATNUMBER;
-            data.DOCTOR_ID = Response.Doctor_ID;
-            data.DATE_ID = Response.Date_ID;
+            data.DOCTOR_ID = slot.Doctor_ID;
+            data.DATE_ID = slot.Date_ID;
             data.APPT_MADE_BY = "MOBMGR";
             data.APPT_MADE_ON = apptmadeonDate;
             data.APPT_TYPE = "N";
             data.DOC_INITIATED = "NN";
-            data.DAILY_DOCTOR_SES = Response.Daily_Doctor_Ses;
+            data.DAILY_DOCTOR_SES = slot.Daily_Doctor_Ses;
             data.NO_OF_SLOTS = "01";
             data.SERIAL_NO = "";
             data.TELEPH_NO = "";
             data.APPT_TIME_ID = appttimeid;
             data.TRANSFER_FLAG = "";
-            data.APPT_TIME = Response.Appointment_Start_Time;
+            data.APPT_TIME = slot.Appointment_Start_Time;
             Uri uri = new Uri(App.BaseUrl + "/api/Common/GeneralBookappointment");
             LoderClass.showloader(new MyPopupPage());
             try
             {
                 var json = JsonConvert.SerializeObject(data);
-                var Content = new StringContent(json, System.Text.Encoding.UTF8, "application/json");
+                var body = new StringContent(json, System.Text.Encoding.UTF8, "application/json");
                 HttpResponseMessage responsebookappt = null;
-                responsebookappt = await Apiclient.PostAsync(uri, Content);
+                responsebookappt = await Apiclient.PostAsync(uri, body);
                 LoderClass.closeloader(new MyPopupPage());
                 if (responsebookappt.IsSuccessStatusCode)
                 {

@@ -149,50 +149,50 @@ namespace PelriNo.Views
                 await DisplayAlert(Messages.AlertMessage, Messages.InternetConnection, Messages.OK);
             }
         }
-        public async Task BookAppointMent(SCHEDULING Response)
+        public async Task BookAppointMent(SCHEDULING slot)
         {
-            APPOINTMENT ApptSlot = new APPOINTMENT();
-            ApptSlot.MRN = PATNUMBER;
-            ApptSlot.SCHED_ID = Response.SCHED_ID;
-            ApptSlot.APPT_DATE = Response.APPT_DATE;
-            ApptSlot.APPT_TIME = Response.START_TIME;
-            ApptSlot.APPT_MADE_BY = "MOBMGR";
-            ApptSlot.CLINIC_CODE = Response.CLINIC_CODE;
-            ApptSlot.DAILY_DOCTOR_SES = Response.DAILY_DOCTOR_SES;
-            ApptSlot.DOCTOR_CODE = Response.DOCTOR_CODE;
+            APPOINTMENT appointment = new APPOINTMENT();
+            appointment.MRN = PATNUMBER;
+            appointment.SCHED_ID = slot.SCHED_ID;
+            appointment.APPT_DATE = slot.APPT_DATE;
+            appointment.APPT_TIME = slot.START_TIME;
+            appointment.APPT_MADE_BY = "MOBMGR";
+            appointment.CLINIC_CODE = slot.CLINIC_CODE;
+            appointment.DAILY_DOCTOR_SES = slot.DAILY_DOCTOR_SES;
+            appointment.DOCTOR_CODE = slot.DOCTOR_CODE;
             var RequestUri = new Uri(App.BaseUrl + "/api/Cerner/Submit_APPOINTMENT_RABET");
             LoderClass.showloader(new MyPopupPage());
             try
             {
-                var JsonResult = JsonConvert.SerializeObject(ApptSlot, new JsonSerializerSettings { DateTimeZoneHandling = DateTimeZoneHandling.Utc });
-                var content = new StringContent(JsonResult, Encoding.UTF8, "application/json");
+                var json = JsonConvert.SerializeObject(appointment, new JsonSerializerSettings { DateTimeZoneHandling = DateTimeZoneHandling.Utc });
+                var content = new StringContent(json, Encoding.UTF8, "application/json");
                 HttpResponseMessage response = null;
                 response = await Apiclient.PostAsync(RequestUri, content);
                 LoderClass.closeloader(new MyPopupPage());
                 if (response.IsSuccessStatusCode)
                 {
                     var SubmitResult = await response.Content.ReadAsStringAsync();
-                    var Json = JsonConvert.DeserializeObject<string>(SubmitResult);
-                    if (Json.ToUpper().Trim() == "YOU ALREADY HAVE A FUTURE APPOINTMENT WITH THIS CLINIC")
+                    var status = JsonConvert.DeserializeObject<string>(SubmitResult);
+                    if (status.ToUpper().Trim() == "YOU ALREADY HAVE A FUTURE APPOINTMENT WITH THIS CLINIC")
                     {
                         await DisplayAlert(Messages.AlertMessage, Messages.HasFutureAppointment, Messages.OK);
                         return;
                     }
-                    else if (Json.ToUpper().Trim() == "APPOINTMENT BOOKED SUCCESSFULLY")
+                    else if (status.ToUpper().Trim() == "APPOINTMENT BOOKED SUCCESSFULLY")
                     {
                         await DisplayAlert(Messages.successalert, Messages.SuccessBookedMsg, Messages.OK);
                         string ApptDate = PelriNo.CommonClass.HelperClass.convertoDate(lblAppDate.Text, "dd/MM/yyyy").ToString("yyyyMMdd");
                         await LoadAppointmentList(ApptDate);
                         return;
                     }
-                    else if (Json.ToUpper().Trim() == "FAILED TO BOOK AN APPOINTMENT")
+                    else if (status.ToUpper().Trim() == "FAILED TO BOOK AN APPOINTMENT")
                     {
                         await DisplayAlert(Messages.warningalert, Messages.TransactionFailed, Messages.OK);
                         string ApptDate = PelriNo.CommonClass.HelperClass.convertoDate(lblAppDate.Text, "dd/MM/yyyy").ToString("yyyyMMdd");
                         await LoadAppointmentList(ApptDate);
                         return;
                     }
-                    else if (Json.ToUpper().Trim() == "THIS SLOT IS ALREADY BOOKED.TRY BOOKING ANOTHER AVAILABLE SLOT")
+                    else if (status.ToUpper().Trim() == "THIS SLOT IS ALREADY BOOKED.TRY BOOKING ANOTHER AVAILABLE SLOT")
                     {
                         await DisplayAlert(Messages.warningalert, Messages.SlotAlreadyBooked, Messages.OK);
                         string ApptDate = PelriNo.CommonClass.HelperClass.convertoDate(lblAppDate.Text, "dd/MM/yyyy").ToString("yyyyMMdd");
@@ -232,8 +232,8 @@ namespace PelriNo.Views
             if (response.IsSuccessStatusCode)
             {
                 var result = await response.Content.ReadAsStringAsync();
-                var Json = JsonConvert.DeserializeObject<GeneralApptSlotsSechedule>(result);
-                ApptSlots_Bussinesses = Json.slot;
+                var schedule = JsonConvert.DeserializeObject<GeneralApptSlotsSechedule>(result);
+                ApptSlots_Bussinesses = schedule.slot;
                 if (ApptSlots_Bussinesses.Count() > 0)
                 {
                     foreach (SCHEDULING obj in ApptSlots_Bussinesses)

@@ -126,8 +126,8 @@ namespace PelriNo.Views
             if (response.IsSuccessStatusCode)
             {
                 string content = await response.Content.ReadAsStringAsync();
-                var JSONObj = JsonConvert.DeserializeObject<List<APPT_TYPES_ABBREVIATIONS>>(content);
-                ClinicList = JSONObj.OrderBy(x => x.ABBREVIATION_CODE).ToList();
+                var clinics = JsonConvert.DeserializeObject<List<APPT_TYPES_ABBREVIATIONS>>(content);
+                ClinicList = clinics.OrderBy(x => x.ABBREVIATION_CODE).ToList();
                 if (ClinicList.Count() > 0)
                 {
                     if (Convert.ToInt16(AGE) > 14)
@@ -259,42 +259,42 @@ namespace PelriNo.Views
             }
         }
 
-        public async Task BookAppointMent(SCHEDULING Response)
+        public async Task BookAppointMent(SCHEDULING slot)
         {
-            APPOINTMENT apptobj = new APPOINTMENT();
-            apptobj.MRN = PATNUMBER;
-            apptobj.SCHED_ID = Response.SCHED_ID;
-            apptobj.APPT_DATE = Response.APPT_DATE;
-            apptobj.APPT_TIME = Response.START_TIME;
-            apptobj.APPT_MADE_BY = "MOBMGR";
-            apptobj.CLINIC_CODE = Response.CLINIC_CODE;
-            apptobj.DAILY_DOCTOR_SES = Response.DAILY_DOCTOR_SES;
-            apptobj.DOCTOR_CODE = Response.DOCTOR_CODE;
-            apptobj.CLINIC_TYPE = lblClinicCode.Text;
+            APPOINTMENT appointment = new APPOINTMENT();
+            appointment.MRN = PATNUMBER;
+            appointment.SCHED_ID = slot.SCHED_ID;
+            appointment.APPT_DATE = slot.APPT_DATE;
+            appointment.APPT_TIME = slot.START_TIME;
+            appointment.APPT_MADE_BY = "MOBMGR";
+            appointment.CLINIC_CODE = slot.CLINIC_CODE;
+            appointment.DAILY_DOCTOR_SES = slot.DAILY_DOCTOR_SES;
+            appointment.DOCTOR_CODE = slot.DOCTOR_CODE;
+            appointment.CLINIC_TYPE = lblClinicCode.Text;
             Uri uri = new Uri(App.BaseUrl + "/api/Cerner/Submit_APPOINTMENT_RABET");
             LoderClass.showloader(new MyPopupPage());
             try
             {
-                var SerializObject = JsonConvert.SerializeObject(apptobj, new JsonSerializerSettings
+                var json = JsonConvert.SerializeObject(appointment, new JsonSerializerSettings
                 {
                     DateTimeZoneHandling = DateTimeZoneHandling.Utc
                 });
-                StringContent stringContent = new StringContent(SerializObject, Encoding.UTF8, "application/json");
+                StringContent stringContent = new StringContent(json, Encoding.UTF8, "application/json");
                 HttpResponseMessage response = null;
                 response = await Apiclient.PostAsync(uri, stringContent);
                 LoderClass.closeloader(new MyPopupPage());
                 if (response.IsSuccessStatusCode)
                 {
                     var content = await response.Content.ReadAsStringAsync();
-                    var JSONObj = JsonConvert.DeserializeObject<string>(content);
+                    var status = JsonConvert.DeserializeObject<string>(content);
 
-                    if (JSONObj.ToUpper().Trim() == "YOU ALREADY HAVE A FUTURE APPOINTMENT WITH THIS CLINIC")
+                    if (status.ToUpper().Trim() == "YOU ALREADY HAVE A FUTURE APPOINTMENT WITH THIS CLINIC")
                     {
                         await DisplayAlert(Messages.AlertMessage, Messages.HasFutureAppointment, Messages.OK);
                         return;
                     }
 
-                    if (JSONObj.ToUpper().Trim() == "APPOINTMENT BOOKED SUCCESSFULLY")
+                    if (status.ToUpper().Trim() == "APPOINTMENT BOOKED SUCCESSFULLY")
                     {
                         if (lblClinicCode.Text.Contains("VR"))
                             await DisplayAlert(Messages.successalert, Messages.GeneralVRApptMsg, Messages.OK);
@@ -306,14 +306,14 @@ namespace PelriNo.Views
                         return;
                     }
 
-                    if (JSONObj.ToUpper().Trim() == "FAILED TO BOOK AN APPOINTMENT")
+                    if (status.ToUpper().Trim() == "FAILED TO BOOK AN APPOINTMENT")
                     {
                         await DisplayAlert(Messages.warningalert, Messages.TransactionFailed, Messages.OK);
                         string apptDate = HelperClass.convertoDate(lblAppDate.Text, "dd/MM/yyyy").ToString("yyyyMMdd");
                         await LoadAppointmentList(apptDate);
                         return;
                     }
-                    if (JSONObj.ToUpper().Trim() == "THIS SLOT IS ALREADY BOOKED.TRY BOOKING ANOTHER AVAILABLE SLOT")
+                    if (status.ToUpper().Trim() == "THIS SLOT IS ALREADY BOOKED.TRY BOOKING ANOTHER AVAILABLE SLOT")
                     {
                         await DisplayAlert(Messages.warningalert, Messages.SlotAlreadyBooked, Messages.OK);
                         string apptDate = HelperClass.convertoDate(lblAppDate.Text, "dd/MM/yyyy").ToString("yyyyMMdd");
@@ -349,10 +349,10 @@ namespace PelriNo.Views
             if (response.IsSuccessStatusCode)
             {
                 string content = await response.Content.ReadAsStringAsync();
-                GeneralApptSlotsSechedule JSONObj = JsonConvert.DeserializeObject<GeneralApptSlotsSechedule>(content);
+                GeneralApptSlotsSechedule schedule = JsonConvert.DeserializeObject<GeneralApptSlotsSechedule>(content);
                 
                
-                ApptSlots_Bussinesses = JSONObj.slot;
+                ApptSlots_Bussinesses = schedule.slot;
 
                 if (ApptSlots_Bussinesses.Count() > 0)
                 {

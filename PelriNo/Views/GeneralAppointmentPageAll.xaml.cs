@@ -50,7 +50,7 @@ namespace PelriNo.Views
             
             if (AppointmentInfo.slot.Count > 0)
             {
-                lblAppDate.Text = Convert.ToDateTime(AppointmentInfo.slot[0].APPT_DATE.Value).ToShortDateString();
+                lblAppDate.Text = AppointmentInfo.slot[0].APPT_DATE.Value.ToShortDateString();
             }
 
             lblAppDate.Text = HelperClass.GetStringDateddMMYYYY(AppointmentInfo.ServerDateTime.TomorrowDate);
@@ -285,8 +285,7 @@ namespace PelriNo.Views
             if (response.IsSuccessStatusCode)
             {
                 var result = await response.Content.ReadAsStringAsync();
-                var Json = JsonConvert.DeserializeObject<List<SCHEDULING>>(result);
-                ApptSlots_Bussinesses = Json;
+                ApptSlots_Bussinesses = JsonConvert.DeserializeObject<List<SCHEDULING>>(result);
                 if (ApptSlots_Bussinesses.Count() > 0)
                 {
                     foreach (SCHEDULING obj in ApptSlots_Bussinesses)

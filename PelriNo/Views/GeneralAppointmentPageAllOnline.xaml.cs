@@ -414,8 +414,7 @@ namespace PelriNo.Views
             if (response.IsSuccessStatusCode)
             {
                 string content = await response.Content.ReadAsStringAsync();
-                List<SCHEDULING> JSONObj = JsonConvert.DeserializeObject<List<SCHEDULING>>(content);
-                ApptSlots_Bussinesses = JSONObj;
+                ApptSlots_Bussinesses = JsonConvert.DeserializeObject<List<SCHEDULING>>(content);
                 if (ApptSlots_Bussinesses.Count() > 0)
                 {
                     foreach (var i in ApptSlots_Bussinesses)

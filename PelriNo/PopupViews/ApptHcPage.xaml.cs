@@ -92,13 +92,13 @@ namespace PelriNo.PopupViews
                 if (response.IsSuccessStatusCode)
                 {
                     var jsonStr = await response.Content.ReadAsStringAsync();
-                    string deserializedPerson = JsonConvert.DeserializeObject<string>(jsonStr);
+                    string status = JsonConvert.DeserializeObject<string>(jsonStr);
 
-                    if (deserializedPerson == "Success")
+                    if (status == "Success")
                     { 
                         await Navigation.PushAsync(new FutureApptPageCer(AppointmentReceived.PATNO, PATNAME, "", ""));
                     }
-                    else if (deserializedPerson == "You can cancel the appointment 4 hours in advance.")
+                    else if (status == "You can cancel the appointment 4 hours in advance.")
                     {
                         LoderClass.closeloader(new MyPopupPage());
                         await DisplayAlert(Messages.successalert, "Appointment Cancelled successfully", Messages.OK);

@@ -195,14 +195,14 @@ namespace PelriNo.Views
 
                     try
                     {
-                        var RequestURI2 = new Uri(App.BaseUrl + "/api/Rabet/CancellFutureAppointmentCerner");
-                        var stringContent2 = new StringContent(JsonConvert.SerializeObject(AppointmentInfo), Encoding.UTF8, "application/json");
-                        HttpResponseMessage Response2 = null;
-                        Response2 = await Apiclient.PostAsync(RequestURI2, stringContent2);
-                        if (Response2.IsSuccessStatusCode)
+                        var cancelUri = new Uri(App.BaseUrl + "/api/Rabet/CancellFutureAppointmentCerner");
+                        var cancelContent = new StringContent(JsonConvert.SerializeObject(AppointmentInfo), Encoding.UTF8, "application/json");
+                        HttpResponseMessage cancelResponse = null;
+                        cancelResponse = await Apiclient.PostAsync(cancelUri, cancelContent);
+                        if (cancelResponse.IsSuccessStatusCode)
                         {
-                            var response = JsonConvert.DeserializeObject<string>(await Response2.Content.ReadAsStringAsync());
-                            if (response == "Success")
+                            var status = JsonConvert.DeserializeObject<string>(await cancelResponse.Content.ReadAsStringAsync());
+                            if (status == "Success")
                             {
                                 await Task.Delay(2000);
                                 await DisplayAlert(Messages.successalert, Messages.apptcancelmsg1, Messages.OK);
@@ -210,11 +210,11 @@ namespace PelriNo.Views
                                 Application.Current.MainPage = new MasterPage();
 
                             }
-                            else if (response == "The appointment cannot be modified on the same day.")
+                            else if (status == "The appointment cannot be modified on the same day.")
                             {
                                 await DisplayAlert(Messages.AlertMessage, Messages.MessageEditable, Messages.OK);
                             }
-                            else if (response == "You can cancel the appointment 4 hours in advance.")
+                            else if (status == "You can cancel the appointment 4 hours in advance.")
                             {
                                 await DisplayAlert(Messages.AlertMessage, Messages.MessageEditable4hours, Messages.OK);
                             }

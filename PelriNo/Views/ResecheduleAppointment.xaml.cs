@@ -68,12 +68,12 @@ namespace PelriNo.Views
         {
             Viewbookingslots.Header = Messages.GenApptHeader;
             LoderClass.showloader(new MyPopupPage());
-            Uri RegUri = new Uri(App.BaseUrl + "/api/Rabet/Get_SCHEDULING_SLOTS_REBET?Hospital=" + RABET_CODE + "&APPT_DATE="
+            Uri slotsUri = new Uri(App.BaseUrl + "/api/Rabet/Get_SCHEDULING_SLOTS_REBET?Hospital=" + RABET_CODE + "&APPT_DATE="
                 + AppDateYYYYMMDD + "&CLINIC_CODE=" + ClinicID);
             HttpResponseMessage result;
             try
             {
-                result = await Apiclient.GetAsync(RegUri);
+                result = await Apiclient.GetAsync(slotsUri);
             }
             catch (Exception)
             {
@@ -177,14 +177,14 @@ namespace PelriNo.Views
                 NewApptData = NewAppointment
 
             };
-            Uri RegUri = new Uri(App.BaseUrl + "/api/Rabet/ResecheduleFutureAppointmentCerner");
+            Uri rescheduleUri = new Uri(App.BaseUrl + "/api/Rabet/ResecheduleFutureAppointmentCerner");
             LoderClass.showloader(new MyPopupPage());
 
             try
             {
-                var resultContent = new StringContent(Newtonsoft.Json.JsonConvert.SerializeObject(APPOINTMENT_RESCHEDULE_CERNER), Encoding.UTF8, "application/json");
+                var requestContent = new StringContent(Newtonsoft.Json.JsonConvert.SerializeObject(APPOINTMENT_RESCHEDULE_CERNER), Encoding.UTF8, "application/json");
                 System.Net.Http.HttpResponseMessage result = null;
-                result = await Apiclient.PostAsync(RegUri, resultContent);
+                result = await Apiclient.PostAsync(rescheduleUri, requestContent);
                 LoderClass.closeloader(new MyPopupPage());
                 if (result.IsSuccessStatusCode)
                 {

@@ -66,8 +66,8 @@ namespace PelriNo.Views
             {
                 Viewbookingslots.Header = Messages.GenApptHeader;
                 CommonClass.LoderClass.showloader(new MyPopupPage());
-                Uri uriDelApioRequest = new Uri(App.BaseUrl + @"/api/Common/Get_Available_ApptSlots?ClinicID=" + ClinicID + "&AppDateYYYYMMDD=" + AppDateYYYYMMDD);
-                HttpResponseMessage apiResponse = await Apiclient.GetAsync(uriDelApioRequest);
+                Uri slotsUri = new Uri(App.BaseUrl + @"/api/Common/Get_Available_ApptSlots?ClinicID=" + ClinicID + "&AppDateYYYYMMDD=" + AppDateYYYYMMDD);
+                HttpResponseMessage apiResponse = await Apiclient.GetAsync(slotsUri);
                 CommonClass.LoderClass.closeloader(new MyPopupPage());
                 if (apiResponse.IsSuccessStatusCode)
                 {
@@ -183,7 +183,7 @@ namespace PelriNo.Views
             Appointment_Reschedule.NewApptData = NewApptData;
 
 
-            Uri uriDelApioRequest = new Uri(App.BaseUrl + @"/api/Common/ResecheduleFutureAppointment");
+            Uri rescheduleUri = new Uri(App.BaseUrl + @"/api/Common/ResecheduleFutureAppointment");
             CommonClass.LoderClass.showloader(new MyPopupPage());
             try
             {
@@ -191,7 +191,7 @@ namespace PelriNo.Views
                 var content = new StringContent(json, Encoding.UTF8, "application/json");
                 HttpResponseMessage apiResponse = null;
 
-                apiResponse = await Apiclient.PostAsync(uriDelApioRequest, content);
+                apiResponse = await Apiclient.PostAsync(rescheduleUri, content);
 
                 CommonClass.LoderClass.closeloader(new MyPopupPage());
                 if (apiResponse.IsSuccessStatusCode)

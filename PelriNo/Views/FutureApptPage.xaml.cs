@@ -88,8 +88,7 @@ namespace PelriNo.Views
             LoderClass.closeloader(new MyPopupPage());
             if (Response.IsSuccessStatusCode)
             {
-                var data = await Response.Content.ReadAsStringAsync();
-                string content = data;
+                string content = await Response.Content.ReadAsStringAsync();
                 Device.BeginInvokeOnMainThread(() =>
                 {
                     List<APS_APPT_DETL_OM> FutureAppointment = JsonConvert.DeserializeObject<List<APS_APPT_DETL_OM>>(content)
@@ -252,8 +251,8 @@ namespace PelriNo.Views
                         string[] AppTiming;
                         string ResecheduleTiming;
                         AppTiming = FutureApptEditStatus.MessageApptTiming.Split('*');
-                        ResecheduleTiming = (Messages.ResecheduleAppTimingRestriction).Replace("[Start]", AppTiming[1].ToString());
-                        ResecheduleTiming = ResecheduleTiming.Replace("[End]", AppTiming[2].ToString());
+                        ResecheduleTiming = (Messages.ResecheduleAppTimingRestriction).Replace("[Start]", AppTiming[1]);
+                        ResecheduleTiming = ResecheduleTiming.Replace("[End]", AppTiming[2]);
                         if (Messages.LanguageCheck == "AR")
                         {
                             ResecheduleTiming = ResecheduleTiming.Replace("AM", Messages.AMIN);

@@ -6,7 +6,7 @@ namespace PelriNo.Animations
     public class ViewAnimations
     {
         // Brings the view in from its TranslationX (the dashboard grids start off-screen).
-        public static Task FadeAnimY(View view)
+        public static Task SlideInX(View view)
         {
             var done = new TaskCompletionSource<bool>();
             Device.BeginInvokeOnMainThread(() =>

@@ -40,17 +40,17 @@ namespace PelriNo.Views
             }
             if (response.IsSuccessStatusCode)
             {
-                List<APS_HEALTH_CENTER_M_OM> getHealthCenter;
+                List<APS_HEALTH_CENTER_M_OM> healthCenters;
                 string _content = await response.Content.ReadAsStringAsync();
-                getHealthCenter = JsonConvert.DeserializeObject<List<APS_HEALTH_CENTER_M_OM>>(_content);
+                healthCenters = JsonConvert.DeserializeObject<List<APS_HEALTH_CENTER_M_OM>>(_content);
                 var healthCenter = new APS_HEALTH_CENTER_M_OM();
-                HealthCenterList = new ObservableCollection<APS_HEALTH_CENTER_M_OM>(getHealthCenter);
+                HealthCenterList = new ObservableCollection<APS_HEALTH_CENTER_M_OM>(healthCenters);
                 string healthCenterSelected = "";
 
                 if (Messages.Culture.ToString() == "en")
                 {
-                    string action = await DisplayActionSheet(Messages.OneTimeHealthCenter, "Cancel", null, (from HealthCenterList in HealthCenterList
-                                                                                                            select HealthCenterList.HEALTH_CNTR_NAME).ToArray());
+                    string action = await DisplayActionSheet(Messages.OneTimeHealthCenter, "Cancel", null, (from centre in HealthCenterList
+                                                                                                            select centre.HEALTH_CNTR_NAME).ToArray());
                     if (!string.IsNullOrEmpty(action))
                     {
                         healthCenter = (from x in HealthCenterList where x.HEALTH_CNTR_NAME == action select x).SingleOrDefault();
@@ -64,8 +64,8 @@ namespace PelriNo.Views
                 }
                 else
                 {
-                    string action = await DisplayActionSheet(Messages.OneTimeHealthCenter, "Cancel", null, (from HealthCenterList in HealthCenterList
-                                                                                                            select HealthCenterList.HEALTH_CNTR_ARAB).ToArray());
+                    string action = await DisplayActionSheet(Messages.OneTimeHealthCenter, "Cancel", null, (from centre in HealthCenterList
+                                                                                                            select centre.HEALTH_CNTR_ARAB).ToArray());
                     if (!string.IsNullOrEmpty(action))
                     {
                         healthCenter = (from x in HealthCenterList where x.HEALTH_CNTR_ARAB == action select x).SingleOrDefault();

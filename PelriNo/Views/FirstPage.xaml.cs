@@ -62,8 +62,8 @@ namespace PelriNo.Views
             }
             else
             {
-                await ViewAnimations.FadeAnimY(PatDetail);
-                await ViewAnimations.FadeAnimY(grid);
+                await ViewAnimations.SlideInX(PatDetail);
+                await ViewAnimations.SlideInX(grid);
                 await DisplayAlert(Messages.AlertMessage, Messages.InternetConnection, Messages.OK);
             }
         }
@@ -140,8 +140,8 @@ namespace PelriNo.Views
                     Flag = "1";
                     Task.Run(async () =>
                     {
-                        await ViewAnimations.FadeAnimY(PatDetail);
-                        await ViewAnimations.FadeAnimY(grid);
+                        await ViewAnimations.SlideInX(PatDetail);
+                        await ViewAnimations.SlideInX(grid);
                     });
 
                 });
@@ -183,8 +183,8 @@ namespace PelriNo.Views
                 Flag = "1";
                 Task.Run(async () =>
                 {
-                    await ViewAnimations.FadeAnimY(PatDetail);
-                    await ViewAnimations.FadeAnimY(grid);
+                    await ViewAnimations.SlideInX(PatDetail);
+                    await ViewAnimations.SlideInX(grid);
                 });
 
             });
@@ -469,7 +469,7 @@ namespace PelriNo.Views
             var action = "";
             if (Messages.Culture.ToString() == "en")
             {
-                action = await DisplayActionSheet(Messages.OneTimeHealthCenter, "Cancel", null, HealthCenterList.Select(HealthCenterList => HealthCenterList.HEALTH_CNTR_NAME).ToArray());
+                action = await DisplayActionSheet(Messages.OneTimeHealthCenter, "Cancel", null, HealthCenterList.Select(centre => centre.HEALTH_CNTR_NAME).ToArray());
                 if (!string.IsNullOrEmpty(action))
                 {
                     health = AppointmentInfo.HealthCenterList.Where(x => x.HEALTH_CNTR_NAME == action).SingleOrDefault();
@@ -482,7 +482,7 @@ namespace PelriNo.Views
             }
             else
             {
-                action = await DisplayActionSheet(Messages.OneTimeHealthCenter, "Cancel", null, HealthCenterList.Select(HealthCenterList => HealthCenterList.HEALTH_CNTR_ARAB).ToArray());
+                action = await DisplayActionSheet(Messages.OneTimeHealthCenter, "Cancel", null, HealthCenterList.Select(centre => centre.HEALTH_CNTR_ARAB).ToArray());
                 if (!string.IsNullOrEmpty(action))
                 {
                     health = AppointmentInfo.HealthCenterList.Where(x => x.HEALTH_CNTR_ARAB == action).SingleOrDefault();

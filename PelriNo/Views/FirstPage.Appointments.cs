@@ -683,14 +683,14 @@ namespace PelriNo.Views
                         blockDNA = blockDNA.Replace("[ApptDate]", DentalPatientInfo.DNAInfo.MessageMj);
                         if (DentalPatientInfo.DNAInfo.Message == "TwoMonths")
                         {
-                            blockDNA = blockDNA.Replace("[BlockedPeriod]", Messages.TwoMonths.ToString());
+                            blockDNA = blockDNA.Replace("[BlockedPeriod]", Messages.TwoMonths);
                         }
                         else if (DentalPatientInfo.DNAInfo.Message == "ThreeMonths")
                         {
-                            blockDNA = blockDNA.Replace("[BlockedPeriod]", Messages.ThreeMonths.ToString());
+                            blockDNA = blockDNA.Replace("[BlockedPeriod]", Messages.ThreeMonths);
                         }
                         else
-                            blockDNA = blockDNA.Replace("[BlockedPeriod]", Messages.OneMonth.ToString());
+                            blockDNA = blockDNA.Replace("[BlockedPeriod]", Messages.OneMonth);
                         await DisplayAlert(Messages.AlertMessage, blockDNA , Messages.OK);
                         return;
                     }

@@ -37,7 +37,6 @@ namespace PelriNo.Views
             InitializeComponent();
             Cookies = DependencyService.Get<IHttpClientService>().Cookies;
             Apiclient = DependencyService.Get<IHttpClientService>().Client;
-            var PATNO = App.PATNO;
             PatientInfo = new List<PatientDetail>();
         }
 

@@ -29,14 +29,14 @@ namespace PelriNo.PopupViews
                 _RESPONSE = data;
                 if (data.PATNO != null)
                 {
-                    string maskDigits = data.MOBILENO.Substring(data.MOBILENO.Length - 4);
+                    string lastFourDigits = data.MOBILENO.Substring(data.MOBILENO.Length - 4);
                     if (Messages.LanguageCheck == "AR")
                     {
-                        this.LblStar.Text = maskDigits + this.LblStar.Text;
+                        this.LblStar.Text = lastFourDigits + this.LblStar.Text;
                     }
                     else
                     {
-                        this.LblStar.Text = this.LblStar.Text + maskDigits;
+                        this.LblStar.Text = this.LblStar.Text + lastFourDigits;
                     }
                 }
             }

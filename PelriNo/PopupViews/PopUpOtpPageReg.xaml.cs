@@ -36,18 +36,18 @@ namespace PelriNo.PopupViews
             PASSCODE = PASSWORD;
             MAILID = EMAIL;
             MRN = PATNO;
-            string charactersToRemove = "";
+            string lastFourDigits = "";
             if (MOBILENO.Length > 4)
             {
-                charactersToRemove = MOBILENO.Substring(MOBILENO.Length - 4);
+                lastFourDigits = MOBILENO.Substring(MOBILENO.Length - 4);
             }
             if (Messages.LanguageCheck == "AR")
             {
-                LblStar.Text = charactersToRemove+ LblStar.Text;
+                LblStar.Text = lastFourDigits+ LblStar.Text;
             }
             else
             {
-                LblStar.Text = LblStar.Text +charactersToRemove;
+                LblStar.Text = LblStar.Text +lastFourDigits;
             }
             
             

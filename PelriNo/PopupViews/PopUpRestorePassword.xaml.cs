@@ -29,14 +29,14 @@ namespace PelriNo.PopupViews
                 _RESPONSE = data;
                 if (data.PATNO != null)
                 {
-                    string cr = data.MOBILENO.Substring(data.MOBILENO.Length - 4);
+                    string lastFourDigits = data.MOBILENO.Substring(data.MOBILENO.Length - 4);
                     if (Messages.LanguageCheck == "AR")
                     {
-                        LblStar.Text = cr + LblStar.Text;
+                        LblStar.Text = lastFourDigits + LblStar.Text;
                     }
                     else
                     {
-                        LblStar.Text = LblStar.Text + cr;
+                        LblStar.Text = LblStar.Text + lastFourDigits;
                     }
 
                     if (data.ISOTP == "false")

@@ -76,9 +76,9 @@ namespace PelriNo
                 MainPage = new NavigationPage(new AccountLoginPage());
             });
 
-            ViewModels.RegisterViewModel vrm = new ViewModels.RegisterViewModel();
+            ViewModels.RegisterViewModel registerViewModel = new ViewModels.RegisterViewModel();
             Services.DashboardServices DS = new DashboardServices();
-            Task.Run(async () => { await vrm.GetZiaratIQ(); }).Wait();
+            Task.Run(async () => { await registerViewModel.GetZiaratIQ(); }).Wait();
          
             if (CrossSettings.Current.GetValueOrDefault("IsLoginStatus", "false") == "true")
             {

@@ -12,15 +12,15 @@ namespace PelriNo.Views
         public TermsAndConditionPage()
         {
             InitializeComponent();
-            HtmlWebViewSource browserSourceUrl = new HtmlWebViewSource();
+            HtmlWebViewSource htmlSource = new HtmlWebViewSource();
             string filename = "TncPageAR.html";
 
             if(Xamarin.Forms.Localization.Current.CurrentCultureInfo.ToString() == "en")
             {
                 filename = "TncPageEN.html";
             }
-            browserSourceUrl.Html = GetFileContent(filename);
-            Browser.Source = browserSourceUrl;
+            htmlSource.Html = GetFileContent(filename);
+            Browser.Source = htmlSource;
         }
 
         public string GetFileContent(string fileName)

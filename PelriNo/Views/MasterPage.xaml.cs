@@ -68,7 +68,7 @@ namespace PelriNo.Views
         {
             if (!MenuPage.ContainsKey(id))
             {
-                if (id == 4)
+                if (id == (int)MenuItemType.Complaints)
                 {
                     await Task.Delay(100);
                     if (Application.Current.MainPage is MasterDetailPage)
@@ -92,7 +92,7 @@ namespace PelriNo.Views
         {
             if (!MenuPage.ContainsKey(id))
             {
-                if (id == 6)
+                if (id == (int)MenuItemType.Logout)
                 {
                     await Task.Delay(100);
                     if (Application.Current.MainPage is MasterDetailPage)

@@ -46,13 +46,12 @@ namespace PelriNo.Views
                 return;
             }
             decimal CalHeight = decimal.Round(Height, 2, MidpointRounding.AwayFromZero) / 100;
-            int CalWeight = Weight;
             decimal HeightSquare = (CalHeight * CalHeight);
-            decimal BMIamt = CalWeight / HeightSquare;
+            decimal BMIamt = Weight / HeightSquare;
             decimal RoundedBMI = decimal.Round(BMIamt, 2, MidpointRounding.AwayFromZero);
             decimal finalBMI = decimal.Round(BMIamt, 1, MidpointRounding.AwayFromZero);
-            double WomenBMR = (655 + (9.6 * CalWeight) + (1.8 * Height) - (4.7 * Age));
-            double MenBMR = (66 + (13.7 * CalWeight) + (5 * Height) - (6.8 * Age));
+            double WomenBMR = (655 + (9.6 * Weight) + (1.8 * Height) - (4.7 * Age));
+            double MenBMR = (66 + (13.7 * Weight) + (5 * Height) - (6.8 * Age));
             double finalBMR = (Gender == "1") ? MenBMR : WomenBMR;
             lblBMIResult.Text = RoundedBMI.ToString();
             lblBMRResult.Text = finalBMR.ToString();
@@ -74,7 +73,7 @@ namespace PelriNo.Views
             {
                 message = Messages.Obesity;
             }
-            lblCommentResult.Text = message.ToString();
+            lblCommentResult.Text = message;
         }
 
         private void PickerGender_SelectedIndexChanged(object sender, EventArgs e)

@@ -57,9 +57,9 @@ namespace PelriNo.Views
                 resultTexts = JsonConvert.DeserializeObject<List<getLabTestResultText>>(result);
                 if(resultTexts.Count>0)
                 {
-               foreach (var drughistory in resultTexts)
+               foreach (var line in resultTexts)
                {
-                 builder.AppendLine(drughistory.TEXT);
+                 builder.AppendLine(line.TEXT);
                }
                     Device.BeginInvokeOnMainThread(() =>
                     {

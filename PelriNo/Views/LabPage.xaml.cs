@@ -52,8 +52,8 @@ namespace PelriNo.Views
             LoderClass.closeloader(new MyPopupPage());
             if (response.IsSuccessStatusCode)
             {
-                var LabList = await response.Content.ReadAsStringAsync();
-                LabratoryList =  Newtonsoft.Json.JsonConvert.DeserializeObject<List<Models.OBR_CDR>>(LabList);
+                var json = await response.Content.ReadAsStringAsync();
+                LabratoryList =  Newtonsoft.Json.JsonConvert.DeserializeObject<List<Models.OBR_CDR>>(json);
                 if(LabratoryList.Count > 0)
                 {
                     lblNoRecord.IsVisible = false;

@@ -59,12 +59,12 @@ namespace PelriNo.Views
             var MRN = LAB_DETLSR.MRN;
             var ORDERNO = LAB_DETLSR.PLACER_ORDNO_IDEN;
             var ACCESSIONNO = LAB_DETLSR.ACCESSION_NO;
-            Uri getLabResult = new Uri(App.BaseUrl + "/api/Common/getNewPATLAB_DET_NOREQ_ID?"
+            Uri labResultUri = new Uri(App.BaseUrl + "/api/Common/getNewPATLAB_DET_NOREQ_ID?"
                 + "PATNO=" + MRN + "&" + "ORDER_NO=" + ORDERNO + "&" + "ACCESSION_NO=" + ACCESSIONNO);
-            HttpResponseMessage retLabResultMsg;
+            HttpResponseMessage response;
             try
             {
-                retLabResultMsg = await Apiclient.GetAsync(getLabResult);
+                response = await Apiclient.GetAsync(labResultUri);
             }
             catch (Exception ex) when (ex is HttpRequestException || ex is TaskCanceledException)
             {
@@ -74,12 +74,12 @@ namespace PelriNo.Views
             }
             LoderClass.closeloader(new MyPopupPage());
 
-            if (retLabResultMsg.IsSuccessStatusCode)
+            if (response.IsSuccessStatusCode)
             {
-                var restLabRstr = await retLabResultMsg.Content.ReadAsStringAsync();
+                var json = await response.Content.ReadAsStringAsync();
                 List<DETL_LAB_OBX> LAB_DETLS;
-                LAB_DETLS = JsonConvert.DeserializeObject<List<DETL_LAB_OBX>>(restLabRstr);
-                LABDETLRECEIVED = JsonConvert.DeserializeObject<List<DETL_LAB_OBX>>(restLabRstr);
+                LAB_DETLS = JsonConvert.DeserializeObject<List<DETL_LAB_OBX>>(json);
+                LABDETLRECEIVED = JsonConvert.DeserializeObject<List<DETL_LAB_OBX>>(json);
                 lblNoRecord.IsVisible = false;
                 foreach (var obx in LAB_DETLS)
                 {
@@ -110,15 +110,15 @@ namespace PelriNo.Views
             var ORDERNO = LAB_DETLSR.PLACER_ORDNO_IDEN;
             var ACCESSIONNO = LAB_DETLSR.ACCESSION_NO;
             
-            string restLabRstr=Constants.LabCernerDetails;
+            string json=Constants.LabCernerDetails;
 			if(ORDERNO== "868721381")
 			{
-				restLabRstr = Constants.LabCernerDetailstwo;
+				json = Constants.LabCernerDetailstwo;
 			}
             
             List<DETL_LAB_OBX> LAB_DETLS;
-            LAB_DETLS = JsonConvert.DeserializeObject<List<DETL_LAB_OBX>>(restLabRstr);
-            LABDETLRECEIVED = JsonConvert.DeserializeObject<List<DETL_LAB_OBX>>(restLabRstr);
+            LAB_DETLS = JsonConvert.DeserializeObject<List<DETL_LAB_OBX>>(json);
+            LABDETLRECEIVED = JsonConvert.DeserializeObject<List<DETL_LAB_OBX>>(json);
             lblNoRecord.IsVisible = false;
             foreach (var obx in LAB_DETLS)
             {

@@ -69,10 +69,10 @@ namespace PelriNo.Views
             string AccessionNo = LAB_DETLSR.ACCESSION_NO;
 
             Uri uri = new Uri(App.BaseUrl + "/api/Common/getNewPATRAD_DET_NOREQ_ID?PATNO=" + patno + "&ORDER_NO=" + ordno + "&ACCESSION_NO="+ AccessionNo);
-            HttpResponseMessage responsetwo;
+            HttpResponseMessage response;
             try
             {
-                responsetwo = await Apiclient.GetAsync(uri);
+                response = await Apiclient.GetAsync(uri);
             }
             catch (Exception)
             {
@@ -81,9 +81,9 @@ namespace PelriNo.Views
                 return;
             }
             LoderClass.closeloader(new MyPopupPage());
-            if (responsetwo.IsSuccessStatusCode)
+            if (response.IsSuccessStatusCode)
             {
-                var jsondata = await responsetwo.Content.ReadAsStringAsync();
+                var jsondata = await response.Content.ReadAsStringAsync();
                 LAB_DETLS = JsonConvert.DeserializeObject<List<DETL_LAB_OBX>>(jsondata);
                 LABDETLRECEIVED = JsonConvert.DeserializeObject<List<DETL_LAB_OBX>>(jsondata);
                 lblNoRecord.IsVisible = false;
@@ -178,8 +178,8 @@ namespace PelriNo.Views
             }
             else
             {
-                Button prmrtble = (Button)sender;
-                string Report = LABDETLRECEIVED.Where(x => x.SET_ID.ToString() == prmrtble.CommandParameter.ToString()).FirstOrDefault().OBS_VALUE;
+                Button button = (Button)sender;
+                string Report = LABDETLRECEIVED.Where(x => x.SET_ID.ToString() == button.CommandParameter.ToString()).FirstOrDefault().OBS_VALUE;
                 Report = HelperClass.ReplaceBRwithNewLine(Report);
                 DisplayAlert(Messages.Report, Report, Messages.OK);
             }

@@ -30,11 +30,11 @@ namespace PelriNo.Views
             {
                 if (App.IsDummyPat == true)
                 {
-                    GetLabTestResultTextDummy(radResults.REPORT_KEY, PATNO);
+                    GetRadTestResultTextDummy(radResults.REPORT_KEY, PATNO);
                 }
                 else
                 {
-                    GetLabTestResultText(radResults.REPORT_KEY, PATNO);
+                    GetRadTestResultText(radResults.REPORT_KEY, PATNO);
                 }
             }
             else
@@ -43,7 +43,7 @@ namespace PelriNo.Views
             }
         }
 
-        public async void GetLabTestResultTextDummy(string REPORT_KEY, string PATNO)
+        public async void GetRadTestResultTextDummy(string REPORT_KEY, string PATNO)
         {
             if (NetworkCheckClass.NetworkStatus())
             {
@@ -68,17 +68,17 @@ namespace PelriNo.Views
             }
         }
 
-        public async void GetLabTestResultText(string REPORT_KEY, string PATNO)
+        public async void GetRadTestResultText(string REPORT_KEY, string PATNO)
         {
             if (NetworkCheckClass.NetworkStatus())
             {
                 StringBuilder sb = new StringBuilder();
                 LoderClass.showloader(new MyPopupPage());
                 var jsonUri = new Uri(App.BaseUrl + "/api/Common/getRadTestResultsText?PATNO=" + PATNO + "&REPORT_KEY=" + REPORT_KEY);
-                HttpResponseMessage getLab;
+                HttpResponseMessage response;
                 try
                 {
-                    getLab = await Apiclient.GetAsync(jsonUri);
+                    response = await Apiclient.GetAsync(jsonUri);
                 }
                 catch (Exception)
                 {
@@ -87,9 +87,9 @@ namespace PelriNo.Views
                     return;
                 }
                 LoderClass.closeloader(new MyPopupPage());
-                if (getLab.IsSuccessStatusCode)
+                if (response.IsSuccessStatusCode)
                 {
-                    string strJson = await getLab.Content.ReadAsStringAsync();
+                    string strJson = await response.Content.ReadAsStringAsync();
                     resultTexts = Newtonsoft.Json.JsonConvert.DeserializeObject<List<RadTestResultsText>>(strJson);
                     if (resultTexts.Count > 0)
                     {

@@ -103,10 +103,10 @@ namespace PelriNo.Views
         }
         private async void ListviewLab_ItemSelected(object sender, SelectedItemChangedEventArgs e)
         {
-            RadioResult user = e.SelectedItem as RadioResult;
+            RadioResult result = e.SelectedItem as RadioResult;
             if (Navigation.ModalStack.Count == 0)
             {
-                await Navigation.PushModalAsync(new NavigationPage(new RadiologyDetailPage(user, PATNUM)));
+                await Navigation.PushModalAsync(new NavigationPage(new RadiologyDetailPage(result, PATNUM)));
             }
         }
         private void SearchLab_TextChanged(object sender, TextChangedEventArgs e)
@@ -126,10 +126,10 @@ namespace PelriNo.Views
 
         private async void ListviewLab_ItemTapped(object sender, ItemTappedEventArgs e)
         {
-            RadioResult user = e.Item as RadioResult;
+            RadioResult result = e.Item as RadioResult;
             if (Navigation.ModalStack.Count == 0)
             {
-                await Navigation.PushModalAsync(new NavigationPage(new RadiologyDetailPage(user, PATNUM)));
+                await Navigation.PushModalAsync(new NavigationPage(new RadiologyDetailPage(result, PATNUM)));
             }
         }
     }

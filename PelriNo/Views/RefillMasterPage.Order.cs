@@ -55,26 +55,26 @@ namespace PelriNo.Views
                     MedicationRefillOrder.CITY = (PickeSamsaCity.SelectedIndex == -1) ? (int?)0 : (int?)LookupCityList[PickeSamsaCity.SelectedIndex].CITY_ID;
                     MedicationRefillOrder.LOCATION = LocationList[PickerLocation.SelectedIndex].LocationName;
 
-                    var pickupLId = "0";
+                    var pickupLocationId = "0";
                     if (PickerLocation.Items[PickerLocation.SelectedIndex] == "Inside Riyadh")
                     {
-                        pickupLId = PrimarycareList[PickerPickupLocation.SelectedIndex].LOC_ID.ToString() == "2" ?
+                        pickupLocationId = PrimarycareList[PickerPickupLocation.SelectedIndex].LOC_ID.ToString() == "2" ?
                             PickupLocationList[PickerPrimarycare.SelectedIndex].LOC_ID :
                             PrimarycareList[PickerPickupLocation.SelectedIndex].LOC_ID.ToString();
                     }
-                    MedicationRefillOrder.PICKUP_LOCATION = pickupLId;
+                    MedicationRefillOrder.PICKUP_LOCATION = pickupLocationId;
                     MedicationRefillOrder.REQUEST_ID = Convert.ToInt64(RequestID);
                     MedicationRefillOrder.SOURCE_REFILL = 2;
                     Order_.REFILL_DRUG = lstRefillDrug;
                     Order_.MEDICATION_REFILL_ORDER = MedicationRefillOrder;
-                    var json_ = new JsonSerializerSettings
+                    var settings = new JsonSerializerSettings
                     {
                         DateTimeZoneHandling = DateTimeZoneHandling.Utc
                     };
-                    var json = new StringContent(JsonConvert.SerializeObject(Order_, json_), Encoding.UTF8, "application/json");
+                    var content = new StringContent(JsonConvert.SerializeObject(Order_, settings), Encoding.UTF8, "application/json");
 
                     HttpResponseMessage result = null;                    
-                    result = await Apiclient.PostAsync(url, json);
+                    result = await Apiclient.PostAsync(url, content);
                     {
                         CommonClass.LoderClass.closeloader(new MyPopupPage());
 
@@ -93,12 +93,12 @@ namespace PelriNo.Views
                                 }
                                 else if (PickerPrimarycare.SelectedIndex != -1)
                                 {
-                                    var pickupLid = PickupLocationList[PickerPrimarycare.SelectedIndex].LOC_ID;
-                                    var locId = PrimarycareList[PickerPickupLocation.SelectedIndex].LOC_ID;
-                                    if (pickupLid == "9")
-                                        Load_Refill(PATNO, pickupLid);                                   
+                                    var primaryCareLocId = PickupLocationList[PickerPrimarycare.SelectedIndex].LOC_ID;
+                                    var pickupPlaceLocId = PrimarycareList[PickerPickupLocation.SelectedIndex].LOC_ID;
+                                    if (primaryCareLocId == "9")
+                                        Load_Refill(PATNO, primaryCareLocId);                                   
                                     else
-                                        Load_Refill(PATNO, locId);                                    
+                                        Load_Refill(PATNO, pickupPlaceLocId);                                    
                                     EnableOrderButton();
                                 }
 

@@ -53,8 +53,8 @@ namespace PelriNo.Views
         }
         private void TabbedPage_CurrentPageChanged(object sender, EventArgs e)
         {
-            var index = ((TabbedPage)(sender)).CurrentPage;
-            if (index.Title.Contains(Messages.RefillOrder))
+            var currentPage = ((TabbedPage)(sender)).CurrentPage;
+            if (currentPage.Title.Contains(Messages.RefillOrder))
             {
 
             }
@@ -109,8 +109,8 @@ namespace PelriNo.Views
 
         private async void ListviewRefillOrder_ItemTapped(object sender, ItemTappedEventArgs e)
         {
-            MEDICATION_REFILL_ORDER_Info _Ref = e.Item as MEDICATION_REFILL_ORDER_Info;
-            await Navigation.PushAsync(new RefillOrderStatus(_Ref));
+            MEDICATION_REFILL_ORDER_Info order = e.Item as MEDICATION_REFILL_ORDER_Info;
+            await Navigation.PushAsync(new RefillOrderStatus(order));
         }
 
         private void SearchRefillOrder_TextChanged(object sender, TextChangedEventArgs e)
@@ -370,16 +370,16 @@ namespace PelriNo.Views
         {
             if (PickerPrimarycare.SelectedIndex != -1)
             {
-                string Id = PickupLocationList[PickerPrimarycare.SelectedIndex].LOC_ID;
-                string LId = PrimarycareList[PickerPickupLocation.SelectedIndex].LOC_ID;
+                string primaryCareLocId = PickupLocationList[PickerPrimarycare.SelectedIndex].LOC_ID;
+                string pickupLocId = PrimarycareList[PickerPickupLocation.SelectedIndex].LOC_ID;
                 selectedList = new System.Collections.ObjectModel.ObservableCollection<OP_RX_DETL>();
-                if (Id == "9")
+                if (primaryCareLocId == "9")
                 {
-                    Load_Refill(this.PATNO, Id);
+                    Load_Refill(this.PATNO, primaryCareLocId);
                 }
                 else
                 {
-                    Load_Refill(this.PATNO, LId);
+                    Load_Refill(this.PATNO, pickupLocId);
                 }
                 EnableOrderButton();
             }

@@ -710,30 +710,30 @@ namespace PelriNo.Views
 
                 };
 
-                StackLayout stackLayout1 = new StackLayout { BackgroundColor = Color.White, HorizontalOptions = LayoutOptions.StartAndExpand, VerticalOptions = LayoutOptions.CenterAndExpand };
-                stackLayout1.SetValue(Grid.ColumnProperty, 0);
-                Label label1 = new Label() { HorizontalOptions = LayoutOptions.StartAndExpand, FontSize = 14, FontAttributes = FontAttributes.Bold, VerticalOptions = LayoutOptions.FillAndExpand, TextColor = Color.Black };
-                label1.SetBinding(Label.TextProperty, "DRUG_DESC");
-                stackLayout1.Children.Add(label1);
-                RowGrid.Children.Add(stackLayout1);
+                StackLayout drugCell = new StackLayout { BackgroundColor = Color.White, HorizontalOptions = LayoutOptions.StartAndExpand, VerticalOptions = LayoutOptions.CenterAndExpand };
+                drugCell.SetValue(Grid.ColumnProperty, 0);
+                Label drugLabel = new Label() { HorizontalOptions = LayoutOptions.StartAndExpand, FontSize = 14, FontAttributes = FontAttributes.Bold, VerticalOptions = LayoutOptions.FillAndExpand, TextColor = Color.Black };
+                drugLabel.SetBinding(Label.TextProperty, "DRUG_DESC");
+                drugCell.Children.Add(drugLabel);
+                RowGrid.Children.Add(drugCell);
 
-                StackLayout stackLayout2 = new StackLayout { BackgroundColor = Color.White, HorizontalOptions = LayoutOptions.StartAndExpand, VerticalOptions = LayoutOptions.CenterAndExpand };
-                stackLayout2.SetValue(Grid.ColumnProperty, 1);
-                Label label2 = new Label() { HorizontalOptions = LayoutOptions.StartAndExpand, FontSize = 14, FontAttributes = FontAttributes.Bold, VerticalOptions = LayoutOptions.FillAndExpand, TextColor = Color.Black };
-                label2.SetBinding(Label.TextProperty, "EXPIRY_DATE_2");
-                stackLayout2.Children.Add(label2);
-                RowGrid.Children.Add(stackLayout2);
+                StackLayout expiryCell = new StackLayout { BackgroundColor = Color.White, HorizontalOptions = LayoutOptions.StartAndExpand, VerticalOptions = LayoutOptions.CenterAndExpand };
+                expiryCell.SetValue(Grid.ColumnProperty, 1);
+                Label expiryLabel = new Label() { HorizontalOptions = LayoutOptions.StartAndExpand, FontSize = 14, FontAttributes = FontAttributes.Bold, VerticalOptions = LayoutOptions.FillAndExpand, TextColor = Color.Black };
+                expiryLabel.SetBinding(Label.TextProperty, "EXPIRY_DATE_2");
+                expiryCell.Children.Add(expiryLabel);
+                RowGrid.Children.Add(expiryCell);
 
-                StackLayout stackLayout3 = new StackLayout { BackgroundColor = Color.White, HorizontalOptions = LayoutOptions.StartAndExpand, VerticalOptions = LayoutOptions.CenterAndExpand };
-                stackLayout3.SetValue(Grid.ColumnProperty, 2);
-                Label label3 = new Label() { HorizontalOptions = LayoutOptions.StartAndExpand, FontSize = 14, FontAttributes = FontAttributes.Bold, VerticalOptions = LayoutOptions.FillAndExpand };
-                label3.SetBinding(Label.TextColorProperty, "Color");
-                label3.SetBinding(Label.TextProperty, "REFILLVALIDITY");
-                stackLayout3.Children.Add(label3);
-                RowGrid.Children.Add(stackLayout3);
+                StackLayout validityCell = new StackLayout { BackgroundColor = Color.White, HorizontalOptions = LayoutOptions.StartAndExpand, VerticalOptions = LayoutOptions.CenterAndExpand };
+                validityCell.SetValue(Grid.ColumnProperty, 2);
+                Label validityLabel = new Label() { HorizontalOptions = LayoutOptions.StartAndExpand, FontSize = 14, FontAttributes = FontAttributes.Bold, VerticalOptions = LayoutOptions.FillAndExpand };
+                validityLabel.SetBinding(Label.TextColorProperty, "Color");
+                validityLabel.SetBinding(Label.TextProperty, "REFILLVALIDITY");
+                validityCell.Children.Add(validityLabel);
+                RowGrid.Children.Add(validityCell);
 
-                StackLayout stackLayout4 = new StackLayout { BackgroundColor = Color.White, HorizontalOptions = LayoutOptions.StartAndExpand, VerticalOptions = LayoutOptions.CenterAndExpand };
-                stackLayout4.SetValue(Grid.ColumnProperty, 3);
+                StackLayout checkCell = new StackLayout { BackgroundColor = Color.White, HorizontalOptions = LayoutOptions.StartAndExpand, VerticalOptions = LayoutOptions.CenterAndExpand };
+                checkCell.SetValue(Grid.ColumnProperty, 3);
 
                 CheckBox chkbox = new CheckBox();
                 chkbox.SetBinding(CheckBox.IsCheckedProperty, new Binding() { Mode = BindingMode.TwoWay, Path = "IsChecked" });
@@ -742,13 +742,13 @@ namespace PelriNo.Views
 
                 chkbox.Color = Color.SeaGreen;
 
-                stackLayout4.Children.Add(chkbox);
-                RowGrid.Children.Add(stackLayout4);
+                checkCell.Children.Add(chkbox);
+                RowGrid.Children.Add(checkCell);
 
-                StackLayout st = new StackLayout { IsVisible = true, BackgroundColor = Color.White, Orientation = StackOrientation.Vertical };
-                st.Children.Add(RowGrid);
+                StackLayout rowLayout = new StackLayout { IsVisible = true, BackgroundColor = Color.White, Orientation = StackOrientation.Vertical };
+                rowLayout.Children.Add(RowGrid);
 
-                var cellDataTemplate = new ViewCell { View = st };
+                var cellDataTemplate = new ViewCell { View = rowLayout };
 
                 return cellDataTemplate;
             });

@@ -21,7 +21,7 @@ namespace PelriNo.Views
         private SearchBar SearchRefillOrder;
 
         // Medication row of the order tab (CreateRefillItemTemplate).
-        private sealed class lz
+        private sealed class DemandItemTemplateLoader
         {
             internal object[] parentValues;
             internal RefillMasterPageMatrixCer root;
@@ -33,7 +33,7 @@ namespace PelriNo.Views
         }
 
         // Order row of the status tab: "View file" button (SEQID), request id, order date, arrow and status.
-        private sealed class ma
+        private sealed class RefillStatusTemplateLoader
         {
             internal object[] parentValues;
             internal RefillMasterPageMatrixCer root;
@@ -311,7 +311,7 @@ namespace PelriNo.Views
 
             var orderScroll = new ScrollView();
 
-            var demandTemplateLoader = new lz { root = this };
+            var demandTemplateLoader = new DemandItemTemplateLoader { root = this };
             var demandTemplate = new DataTemplate(demandTemplateLoader.LoadDataTemplate);
             demandTemplateLoader.parentValues = new object[]
             {
@@ -431,7 +431,7 @@ namespace PelriNo.Views
             ListviewRefillOrder.SetBinding(ListView.ItemsSourceProperty, "RefillStatusList");
             ListviewRefillOrder.ItemTapped += ListviewRefillOrder_ItemTapped;
 
-            var statusTemplateLoader = new ma { root = this };
+            var statusTemplateLoader = new RefillStatusTemplateLoader { root = this };
             var statusTemplate = new DataTemplate(statusTemplateLoader.LoadDataTemplate);
             statusTemplateLoader.parentValues = new object[]
             {

@@ -142,20 +142,20 @@ namespace PelriNo.Views
                     {
                         DateTimeZoneHandling = DateTimeZoneHandling.Local
                     };
-                    var json = new StringContent(JsonConvert.SerializeObject(submit, Settings), Encoding.UTF8, "application/json");
+                    var content = new StringContent(JsonConvert.SerializeObject(submit, Settings), Encoding.UTF8, "application/json");
 
                     LoderClass.closeloader(new MyPopupPage());
 
                     HttpResponseMessage response = null;
 
-                    response = await Apiclient.PostAsync(SubmitRefillOrder_URL, json);
+                    response = await Apiclient.PostAsync(SubmitRefillOrder_URL, content);
 
                     LoderClass.closeloader(new MyPopupPage());
                     if (response.IsSuccessStatusCode)
                     {
                         string result = await response.Content.ReadAsStringAsync();
-                        var rsltResult = JsonConvert.DeserializeObject<string>(result);
-                        if (rsltResult == "Success")
+                        var status = JsonConvert.DeserializeObject<string>(result);
+                        if (status == "Success")
                         {
                             selectedList = new System.Collections.ObjectModel.ObservableCollection<PharmacyMedication>();
                             if (App.ISCORONA == "true")
@@ -296,19 +296,19 @@ namespace PelriNo.Views
         public async Task<bool> IsRefillTiming()
         {
             bool IstimeOK = true;
-            var IsRefillT = new Uri(App.BaseUrl + "/api/Common/IsRefillTiming");
-            HttpResponseMessage respo;
+            var refillTimingUri = new Uri(App.BaseUrl + "/api/Common/IsRefillTiming");
+            HttpResponseMessage response;
             try
             {
-                respo = await Apiclient.GetAsync(IsRefillT);
+                response = await Apiclient.GetAsync(refillTimingUri);
             }
             catch (Exception)
             {
                 return IstimeOK;
             }
-            if (respo.IsSuccessStatusCode)
+            if (response.IsSuccessStatusCode)
             {
-                IstimeOK = JsonConvert.DeserializeObject<bool>(await respo.Content.ReadAsStringAsync());
+                IstimeOK = JsonConvert.DeserializeObject<bool>(await response.Content.ReadAsStringAsync());
 
             }
             return await Task.FromResult(IstimeOK);
@@ -321,10 +321,10 @@ namespace PelriNo.Views
                 DisplayAlert(Messages.AlertMessage, Messages.InternetConnection, Messages.OK);
                 return;
             }
-            Button b1 = (Button)sender;
-            if (b1.CommandParameter != null)
+            Button button = (Button)sender;
+            if (button.CommandParameter != null)
             {
-                string seqid = b1.CommandParameter.ToString();
+                string seqid = button.CommandParameter.ToString();
                 if (Navigation.NavigationStack.Count == 0 || Navigation.NavigationStack.Last().GetType() != typeof(ViewRefilPDF))
                 {
                     Navigation.PushAsync(new ViewRefilPDF(seqid));

@@ -492,13 +492,13 @@ namespace PelriNo.Views
                     HorizontalOptions = LayoutOptions.StartAndExpand,
                     VerticalOptions = LayoutOptions.CenterAndExpand
                 };
-                var label2 = new CheckBox { Color = Color.SeaGreen };
-                label2.SetBinding(CheckBox.IsCheckedProperty, new Binding("IsChecked", BindingMode.TwoWay));
-                label2.CheckedChanged += CheckBox_CheckedChanged;
-                label2.SetBinding(VisualElement.IsEnabledProperty, "ISVALIDREFILL");
+                var checkBox = new CheckBox { Color = Color.SeaGreen };
+                checkBox.SetBinding(CheckBox.IsCheckedProperty, new Binding("IsChecked", BindingMode.TwoWay));
+                checkBox.CheckedChanged += CheckBox_CheckedChanged;
+                checkBox.SetBinding(VisualElement.IsEnabledProperty, "ISVALIDREFILL");
 
                 Grid.SetColumn(stackLayout2, 3);
-                stackLayout2.Children.Add(label2);
+                stackLayout2.Children.Add(checkBox);
                 grid.Children.Add(stackLayout2);
 
                 return new ViewCell

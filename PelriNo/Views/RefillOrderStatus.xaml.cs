@@ -90,8 +90,8 @@ namespace PelriNo.Views
             if (response.IsSuccessStatusCode)
             {
                 var content = await response.Content.ReadAsStringAsync();
-                var json = Newtonsoft.Json.JsonConvert.DeserializeObject<List<REFILL_DRUG_Info>>(content);
-                if (json != null && json.Count > 0)
+                var drugs = Newtonsoft.Json.JsonConvert.DeserializeObject<List<REFILL_DRUG_Info>>(content);
+                if (drugs != null && drugs.Count > 0)
                 {
                     sb.Append(@"<html><head><style>
                         table {
@@ -117,28 +117,28 @@ namespace PelriNo.Views
                         }
                         </style></head><body>");
                     sb.Append("<table><thead><tr><td><b> " + Messages.GenericName + "</b></td><td><b> " + Messages.RefillStatus + "</b></td><td><b> " + Messages.cancelreason + "</b></td></tr></thead><tbody>");
-                    foreach (var item in json)
+                    foreach (var item in drugs)
                     {
-                        var varlan = Xamarin.Forms.Localization.Current.CurrentCultureInfo.ToString();
-                        var sta = varlan == "en" ? item.STATUS : item.STATUS_ARABIC;
-                        item.STATUS = varlan == "en" ? item.STATUS : item.STATUS_ARABIC;
+                        var cultureName = Xamarin.Forms.Localization.Current.CurrentCultureInfo.ToString();
+                        var statusText = cultureName == "en" ? item.STATUS : item.STATUS_ARABIC;
+                        item.STATUS = cultureName == "en" ? item.STATUS : item.STATUS_ARABIC;
                         item.CANCEL_REASON = (item.DRUG_STATUS==2)?"N.A": item.CANCEL_REASON;
                         if (item.DRUG_STATUS == 2)
                         {
-                            sb.Append("<tr><td>" + item.DRUG_DESC + "</td><td>" + sta + "</td><td>N.A</td></tr>");
+                            sb.Append("<tr><td>" + item.DRUG_DESC + "</td><td>" + statusText + "</td><td>N.A</td></tr>");
                             item.CANCEL_REASON = "N.A";
                         }
                         else
-                         sb.Append("<tr><td>" + item.DRUG_DESC + " </td><td>" + sta + "</td> <td>"+ item.CANCEL_REASON +"</td></tr>");
+                         sb.Append("<tr><td>" + item.DRUG_DESC + " </td><td>" + statusText + "</td> <td>"+ item.CANCEL_REASON +"</td></tr>");
 
                     }
                     sb.Append("</tbody></table></body></html>");
                     Device.BeginInvokeOnMainThread(() =>
                     {
-                        var price = 38;
-                        ListviewRefillOrder.HeightRequest = price * json.Count;
+                        var rowHeight = 38;
+                        ListviewRefillOrder.HeightRequest = rowHeight * drugs.Count;
                         ListviewRefillOrder.ItemsSource = null;
-                        ListviewRefillOrder.ItemsSource = json;
+                        ListviewRefillOrder.ItemsSource = drugs;
 
 
                     });

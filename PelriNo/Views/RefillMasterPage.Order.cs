@@ -49,7 +49,7 @@ namespace PelriNo.Views
                     }).ToList();
                     MedicationRefillOrder.PATNO = PATNO;
                     MedicationRefillOrder.ORDER_STATUS = 1;
-                    MedicationRefillOrder.COLLECTION_DATE = CollectionDate.IsVisible ? (DateTime?)CollectionDate.Date : Collectiondate;
+                    MedicationRefillOrder.COLLECTION_DATE = CollectionDate.IsVisible ? CollectionDate.Date : Collectiondate;
                     MedicationRefillOrder.MOBILE_NO_1 = TxtMob1.Text;
                     MedicationRefillOrder.MOBILE_NO_2 = TxtMob2.Text;
                     MedicationRefillOrder.CITY = (PickeSamsaCity.SelectedIndex == -1) ? (int?)0 : (int?)LookupCityList[PickeSamsaCity.SelectedIndex].CITY_ID;

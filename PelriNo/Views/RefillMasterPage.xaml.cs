@@ -398,8 +398,7 @@ namespace PelriNo.Views
         private void CheckBox_CheckedChanged(object sender, CheckedChangedEventArgs e)
         {
             selectedList = new System.Collections.ObjectModel.ObservableCollection<OP_RX_DETL>();
-            List<OP_RX_DETL> list = LifeDemandList.Where(x => x.IsChecked).ToList();
-            selectedList = new System.Collections.ObjectModel.ObservableCollection<OP_RX_DETL>(list);
+            selectedList = new System.Collections.ObjectModel.ObservableCollection<OP_RX_DETL>(LifeDemandList.Where(x => x.IsChecked).ToList());
             PlaceOrder.IsEnabled = false;
             if (selectedList.Count > 0)
             {
@@ -426,7 +425,6 @@ namespace PelriNo.Views
                         {
                             if (PickerPrimarycare.SelectedIndex != -1)
                             {
-                                var date = CollectionDate.Date;
                                 if (IsMobile_Valid(TxtMob1.Text)&& IsMobile_Valid(TxtMob2.Text))
                                 {
                                     PlaceOrder.IsEnabled = true;
@@ -435,7 +433,6 @@ namespace PelriNo.Views
                         }
                         else
                         {
-                            var date = CollectionDate.Date;
                             if (IsMobile_Valid(TxtMob1.Text) && IsMobile_Valid(TxtMob2.Text))
                             {
                                 PlaceOrder.IsEnabled = true;

@@ -547,8 +547,7 @@ namespace PelriNo.Views
                         Mindate = Mindate.AddDays(1);
                     }
 
-                    DateTime MaxDate = Mindate;
-                    MaxDate = MaxDate.AddDays(2);
+                    DateTime MaxDate = Mindate.AddDays(2);
                     if (MaxDate.DayOfWeek.ToString().ToUpper() == "FRIDAY")
                     {
                         MaxDate = MaxDate.AddDays(2);
@@ -673,7 +672,6 @@ namespace PelriNo.Views
 
         private void PickerPrimarycare_SelectedIndexChanged(object sender, EventArgs e)
         {
-            var index = PickerPrimarycare.SelectedIndex;
             EnableOrderButton();
         }
 
@@ -748,9 +746,7 @@ namespace PelriNo.Views
                 StackLayout rowLayout = new StackLayout { IsVisible = true, BackgroundColor = Color.White, Orientation = StackOrientation.Vertical };
                 rowLayout.Children.Add(RowGrid);
 
-                var cellDataTemplate = new ViewCell { View = rowLayout };
-
-                return cellDataTemplate;
+                return new ViewCell { View = rowLayout };
             });
         }
         #endregion

@@ -92,8 +92,7 @@ namespace PelriNo.Views
                 var SubmitRefillOrder_URL = new Uri(App.BaseUrl + "/api/Common/SubmitRefillOrder");
                 try
                 {
-                    CultureInfo culture2 = new CultureInfo("en-GB");
-                    Thread.CurrentThread.CurrentCulture = culture2;
+                    Thread.CurrentThread.CurrentCulture = new CultureInfo("en-GB");
 
                     DateTime? Collectiondate = null;
 
@@ -311,7 +310,7 @@ namespace PelriNo.Views
                 IstimeOK = JsonConvert.DeserializeObject<bool>(await response.Content.ReadAsStringAsync());
 
             }
-            return await Task.FromResult(IstimeOK);
+            return IstimeOK;
         }
 
         private void Button_Clicked(object sender, EventArgs e)

@@ -243,7 +243,7 @@ namespace PelriNo.Views
             }
             catch (Exception ex)
             {
-                await DisplayAlert(Messages.AlertMessage, ex.Message.ToString(), Messages.OK);
+                await DisplayAlert(Messages.AlertMessage, ex.Message, Messages.OK);
             }
 
         }
@@ -315,8 +315,7 @@ namespace PelriNo.Views
                     {
                         mindate = mindate.AddDays(1);
                     }
-                    maxdate = (DateTime)mindate;
-                    maxdate = maxdate.AddDays(2);
+                    maxdate = mindate.AddDays(2);
                     if (maxdate.DayOfWeek.ToString().ToUpper() == "FRIDAY")
                     {
                         maxdate = maxdate.AddDays(2);

@@ -52,8 +52,8 @@ namespace PelriNo.PopupViews
             }
 
             IReadOnlyList<Page> pages = ((MasterPage)Application.Current.MainPage).Detail.Navigation.NavigationStack;
-            Type page = (Type)pages[pages.Count - 1].GetType();
-            if (page != typeof(ViewAdmissionPDF))
+            Type topPageType = pages[pages.Count - 1].GetType();
+            if (topPageType != typeof(ViewAdmissionPDF))
             {
                 ViewAdmissionPDF admpdf = new ViewAdmissionPDF(lblMRN.Text, lblADMIT_DATE.Text, lbltransactioncode.Text);
                 await ((MasterPage)Application.Current.MainPage).Detail.Navigation.PushAsync(admpdf, true);

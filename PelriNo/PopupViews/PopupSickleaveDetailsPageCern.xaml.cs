@@ -19,12 +19,12 @@ namespace PelriNo.PopupViews
     public partial class PopupSickleaveDetailsPageCern : PopupPage
     {
         public SickLeave Data { get; private set; }
-        public PopupSickleaveDetailsPageCern(SickLeave View_Print_OM)
+        public PopupSickleaveDetailsPageCern(SickLeave sickLeave)
         {
             InitializeComponent();
             System.Threading.Thread.CurrentThread.CurrentCulture = new CultureInfo("en-GB");
 
-            Data = View_Print_OM;
+            Data = sickLeave;
         }
         protected override void OnAppearing()
         {
@@ -129,9 +129,9 @@ namespace PelriNo.PopupViews
 
 
                             }
-                            catch (Exception ecg)
+                            catch (Exception ex)
                             {
-                                ecg.ToString();
+                                ex.ToString();
                             }
                         }
                     }
@@ -149,9 +149,9 @@ namespace PelriNo.PopupViews
 
 
                         }
-                        catch (Exception ecg)
+                        catch (Exception ex)
                         {
-                            ecg.ToString();
+                            ex.ToString();
                         }
                     }
                 }
@@ -173,9 +173,9 @@ namespace PelriNo.PopupViews
 
 
                             }
-                            catch (Exception ecg)
+                            catch (Exception ex)
                             {
-                                ecg.ToString();
+                                ex.ToString();
                             }
                         }
 
@@ -194,9 +194,9 @@ namespace PelriNo.PopupViews
 
 
                         }
-                        catch (Exception ecg)
+                        catch (Exception ex)
                         {
-                            ecg.ToString();
+                            ex.ToString();
                         }
                     }
                 }

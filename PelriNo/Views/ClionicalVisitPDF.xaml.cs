@@ -67,8 +67,8 @@ namespace PelriNo.Views
                         {
                             try
                             {
-                                byte[] Base64Stream = Convert.FromBase64String(base64String);
-                                PdfDocumentStream = new MemoryStream(Base64Stream);
+                                byte[] bytes = Convert.FromBase64String(base64String);
+                                PdfDocumentStream = new MemoryStream(bytes);
                                 pdfViewerControl.LoadDocument(PdfDocumentStream);
                                 PdfDocumentStream.Flush();
                             }

@@ -152,8 +152,8 @@ namespace PelriNo.Views
         {
             if (Pdfbytes == null)
                 return;
-            string fileName2 = "filename" + DateTime.Now.ToString("yyyyMMddHHmmss") + ".pdf";
-            var filePath = System.IO.Path.Combine(FileSystem.CacheDirectory, fileName2);
+            string fileName = "filename" + DateTime.Now.ToString("yyyyMMddHHmmss") + ".pdf";
+            var filePath = System.IO.Path.Combine(FileSystem.CacheDirectory, fileName);
             System.IO.File.WriteAllBytes(filePath, Pdfbytes);
 
             await Share.RequestAsync(new ShareFileRequest

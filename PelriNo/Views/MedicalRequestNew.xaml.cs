@@ -496,11 +496,11 @@ namespace PelriNo.Views
                         SelectMRVisitsIP.Unfocus();
                         await BindIPVisits();
                     }
-                    EnableOrderButton();
+                    EnableSubmitButton();
                 }
             }            
         }
-        public void EnableOrderButton()
+        public void EnableSubmitButton()
         {
             BtnSubmitMR.IsEnabled = true;
             if (SelectMRReason.SelectedIndex < 0 || SelectMRType.SelectedIndex < 0 || SelectVisitType.SelectedIndex < 0)
@@ -509,8 +509,8 @@ namespace PelriNo.Views
             }
             else
             {
-                var visitIndex = ((MED_REPORT_REQ_TYPES)SelectVisitType.SelectedItem).ID;
-                if (visitIndex == 1)
+                var visitTypeId = ((MED_REPORT_REQ_TYPES)SelectVisitType.SelectedItem).ID;
+                if (visitTypeId == 1)
                 {
                     if (SelectMRVisitsOP.SelectedIndex < 0)
                     {
@@ -529,22 +529,22 @@ namespace PelriNo.Views
 
         private void SelectMRType_SelectedIndexChanged(object sender, EventArgs e)
         {
-            EnableOrderButton();
+            EnableSubmitButton();
         }
 
         private void SelectMRReason_SelectedIndexChanged(object sender, EventArgs e)
         {
-            EnableOrderButton();
+            EnableSubmitButton();
         }
 
         private void SelectMRVisitsOP_SelectedIndexChanged(object sender, EventArgs e)
         {
-            EnableOrderButton();
+            EnableSubmitButton();
         }
 
         private void SelectMRVisitsIP_SelectedIndexChanged(object sender, EventArgs e)
         {
-            EnableOrderButton();
+            EnableSubmitButton();
         }
     }
     

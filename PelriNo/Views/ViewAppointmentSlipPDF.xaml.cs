@@ -38,11 +38,11 @@ namespace PelriNo.Views
             {
                 if (App.IsDummyPat)
                 {
-                    GetClinicalVisitDummy();
+                    GetAppointmentSlipDummy();
                 }
                 else
                 {
-                    await GetClinicalVisit();
+                    await GetAppointmentSlip();
                 }
             }
             else
@@ -56,7 +56,7 @@ namespace PelriNo.Views
             return true;
         }
 
-        public async Task GetClinicalVisit()
+        public async Task GetAppointmentSlip()
         {
             try
             {
@@ -102,7 +102,7 @@ namespace PelriNo.Views
             }
         }
 
-        public void GetClinicalVisitDummy()
+        public void GetAppointmentSlipDummy()
         {
             var Data = CommonClass.Constants.cvaprint;
             string base64String = JsonConvert.DeserializeObject<string>(Data);
@@ -132,13 +132,13 @@ namespace PelriNo.Views
             if (Pdfbytes == null)
                 return;
 
-            string filename = "filename" + DateTime.Now.ToString("yyyyMMddHHmmss") + ".pdf";
-            var fileName = Path.Combine(FileSystem.CacheDirectory, filename);
-            File.WriteAllBytes(fileName, Pdfbytes);
+            string fileName = "filename" + DateTime.Now.ToString("yyyyMMddHHmmss") + ".pdf";
+            var filePath = Path.Combine(FileSystem.CacheDirectory, fileName);
+            File.WriteAllBytes(filePath, Pdfbytes);
             await Share.RequestAsync(new ShareFileRequest
             {
                 Title = this.Title,
-                File = new ShareFile(fileName)
+                File = new ShareFile(filePath)
             });
         }
     }

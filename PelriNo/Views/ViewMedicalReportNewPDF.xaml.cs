@@ -130,13 +130,13 @@ namespace PelriNo.Views
             if (Pdfbytes == null)
                 return;
 
-            string filename = "filename" + DateTime.Now.ToString("yyyyMMddHHmmss") + ".pdf";
-            var fileName = Path.Combine(FileSystem.CacheDirectory, filename);
-            File.WriteAllBytes(fileName, Pdfbytes);
+            string fileName = "filename" + DateTime.Now.ToString("yyyyMMddHHmmss") + ".pdf";
+            var filePath = Path.Combine(FileSystem.CacheDirectory, fileName);
+            File.WriteAllBytes(filePath, Pdfbytes);
             await Share.RequestAsync(new ShareFileRequest
             {
                 Title = this.Title,
-                File = new ShareFile(fileName)
+                File = new ShareFile(filePath)
             });
         }
     }

@@ -41,7 +41,7 @@ namespace PelriNo.Views
                     lblName.Text = PatName;
                     Device.BeginInvokeOnMainThread(async () =>
                     {
-                        await getMedicalReports();
+                        await getWatcherList();
                     });
                 }
             }
@@ -51,7 +51,7 @@ namespace PelriNo.Views
             }
         }
 
-        public async Task getMedicalReports()
+        public async Task getWatcherList()
         {
             if (!NetworkCheckClass.NetworkStatus())
             {

@@ -49,8 +49,7 @@ namespace PelriNo.Models
             {
                 if (!string.IsNullOrEmpty(DISCHARGE_DATE) && DISCHARGE_DATE.Length == 8)
                 {
-                    DateTime dt = HelperClass.convertoDate(DISCHARGE_DATE, "yyyyMMdd");
-                    return dt;
+                    return HelperClass.convertoDate(DISCHARGE_DATE, "yyyyMMdd");
                 }
                 return null;
             }
@@ -68,8 +67,7 @@ namespace PelriNo.Models
             {
                 if (!string.IsNullOrEmpty(ADMIT_DATE) && ADMIT_DATE.Length == 8)
                 {
-                    DateTime dt = HelperClass.convertoDate(ADMIT_DATE, "yyyyMMdd");
-                    return dt;
+                    return HelperClass.convertoDate(ADMIT_DATE, "yyyyMMdd");
                 }
                 return null;
             }
@@ -232,8 +230,7 @@ namespace PelriNo.Models
             {
                 if (!string.IsNullOrEmpty(APPT_DATE) && APPT_DATE.Length == 8)
                 {
-                    DateTime dt = HelperClass.convertoDate(APPT_DATE, "yyyyMMdd");   
-                    return dt;
+                    return HelperClass.convertoDate(APPT_DATE, "yyyyMMdd");
                 } 
                 return null;            
             }

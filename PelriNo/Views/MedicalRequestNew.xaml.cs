@@ -409,7 +409,7 @@ namespace PelriNo.Views
                 MR.REQ_SOURCE = "MOBILE";
                 MR.MRN = PATNO;
                 MR.VISIT_TYPE = SelectedVisitItem.ENG_DESC;
-                MR.STATUS_ID = 1;
+                MR.STATUS_ID = (long)ReportRequestStatus.InProgress;
                 MR.REPORT_TYPE = SelectedMRType.ID;
                 MR.REQ_REASON = SelectedMRReason.ID;
                 MR.NID = null;

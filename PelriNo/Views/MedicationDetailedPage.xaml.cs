@@ -16,7 +16,7 @@ namespace PelriNo.Views
             lblFormularyName.Text = SelectedMedication.FORMULARY;
             lblPeriod.Text = SelectedMedication.PERIOD.ToString() ;
             lblStatus.Text = SelectedMedication.STATUS; //حالة الصرف
-            lblDate.Text = SelectedMedication.ORD_DATE == null ? "" : Convert.ToDateTime(SelectedMedication.ORD_DATE).ToString("dd/MM/yyyy");
+            lblDate.Text = SelectedMedication.ORD_DATE == null ? "" : SelectedMedication.ORD_DATE.Value.ToString("dd/MM/yyyy");
         }
         private async void ToolbarItem_Clicked(object sender, EventArgs e)
         {

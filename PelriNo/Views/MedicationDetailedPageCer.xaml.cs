@@ -21,7 +21,7 @@ namespace PelriNo.Views
             lblFormularyName.Text = SelectedMedication.FORMULARY_NAME;
             lblPeriod.Text = SelectedMedication.PERIOD.ToString();
             lblStatus.Text = SelectedMedication.ORD_STATUS;
-            lblDate.Text = SelectedMedication.ORDER_DATE == null ? "" : Convert.ToDateTime(SelectedMedication.ORDER_DATE).ToString("dd/MM/yyyy");
+            lblDate.Text = SelectedMedication.ORDER_DATE == null ? "" : SelectedMedication.ORDER_DATE.Value.ToString("dd/MM/yyyy");
         }
 
         async void ToolbarItem_Clicked(object sender, EventArgs e)

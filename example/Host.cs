@@ -57,7 +57,7 @@ public sealed class MainThreadContext : SynchronizationContext
 /// <summary>Counts the app's HTTP requests that have no answer yet (from the HTTP handler's diagnostic events).</summary>
 sealed class OpenRequests : IObserver<DiagnosticListener>, IObserver<KeyValuePair<string, object>>
 {
-    public static readonly OpenRequests Count = Start();
+    public static readonly OpenRequests Instance = Start();
     public int Open;
 
     static OpenRequests Start()
@@ -101,12 +101,12 @@ public sealed class Host
     public MainThreadContext MainThread { get; private set; }
 
     /// <summary>The app runs nothing (but the caller itself) and waits for no answer of the API.</summary>
-    public bool Idle => MainThread.Pending <= 1 && Volatile.Read(ref OpenRequests.Count.Open) == 0;
+    public bool Idle => MainThread.Pending <= 1 && Volatile.Read(ref OpenRequests.Instance.Open) == 0;
 
     /// <summary>Points the app at the API, registers the host services and starts the app as the phone would.</summary>
     public static Host Start(string baseUrl)
     {
-        _ = OpenRequests.Count;
+        _ = OpenRequests.Instance;
         var host = new Host();
         host.MainThread = new MainThreadContext(host);
         SynchronizationContext.SetSynchronizationContext(host.MainThread);

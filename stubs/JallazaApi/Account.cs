@@ -283,7 +283,7 @@ public static partial class Api
         MapLogin(app, s);
     }
 
-    /// <summary>Login (AuthenticateJallazaUser), restore request (JallazaForgotPassword) and sign-on login (ValidatePatSuccessByNationalIdToken); paths and shapes of /work/notes/api-login.md.</summary>
+    /// <summary>Login (AuthenticateJallazaUser), restore request (JallazaForgotPassword) and sign-on login (ValidatePatSuccessByNationalIdToken).</summary>
     static void MapLogin(WebApplication app, State s)
     {
         var acc = s.Account;

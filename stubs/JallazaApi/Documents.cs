@@ -13,7 +13,7 @@ public partial class State
 /// <summary>Documents and requests of all patients (seed key "Documents").</summary>
 public class DocumentsData
 {
-    // Status ids of a medical report request: the app's enum PelriNo.Models.ReportRequestStatus (/work/notes/ids.md).
+    // Status ids of a medical report request: the app's enum PelriNo.Models.ReportRequestStatus.
     public const long Completed = 0, InProgress = 1, Rejected = 2;
 
     public List<DocSickLeave> SickLeaves { get; set; } = new();

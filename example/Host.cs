@@ -22,10 +22,12 @@ public sealed class MainThreadContext : SynchronizationContext
 {
     readonly Host host;
     readonly BlockingCollection<(SendOrPostCallback, object)> queue = new();
+    readonly Thread thread;
     public MainThreadContext(Host host)
     {
         this.host = host;
-        new Thread(() => { foreach (var (d, s) in queue.GetConsumingEnumerable()) Run(d, s); }) { IsBackground = true }.Start();
+        thread = new Thread(() => { foreach (var (d, s) in queue.GetConsumingEnumerable()) Run(d, s); }) { IsBackground = true };
+        thread.Start();
     }
 
     /// <summary>Callbacks posted and not yet finished (0 = the app has nothing to run).</summary>
@@ -38,10 +40,18 @@ public sealed class MainThreadContext : SynchronizationContext
         queue.Add((d, state));
     }
 
+    /// <summary>Runs the callback on the main thread and waits for it (at once when called there).</summary>
     public override void Send(SendOrPostCallback d, object state)
     {
-        Interlocked.Increment(ref pending);
-        Run(d, state);
+        if (Thread.CurrentThread == thread)
+        {
+            Interlocked.Increment(ref pending);
+            Run(d, state);
+            return;
+        }
+        using var done = new ManualResetEventSlim();
+        Post(_ => { try { d(state); } finally { done.Set(); } }, null);
+        done.Wait();
     }
 
     void Run(SendOrPostCallback d, object state)

@@ -124,8 +124,7 @@ public sealed class Host
         DependencyService.Register<IAppVersionAndBuild, AppVersionAndBuild>();
         MessagingCenter.Subscribe<Page, AlertArguments>(host.subscriber, Page.AlertSignalName, (p, a) => host.Dialogs.Writer.TryWrite(a));
         MessagingCenter.Subscribe<Page, ActionSheetArguments>(host.subscriber, Page.ActionSheetSignalName, (p, a) => host.Dialogs.Writer.TryWrite(a));
-        host.App = new App();
-        host.App.SendStart();
+        host.MainThread.Send(_ => { host.App = new App(); host.App.SendStart(); }, null);
         return host;
     }
 

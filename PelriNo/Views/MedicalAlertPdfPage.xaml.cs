@@ -63,9 +63,9 @@ namespace PelriNo.Views
                     string base64String = JsonConvert.DeserializeObject<string>(responseResult);
                     if (!string.IsNullOrEmpty(base64String))
                     {
+                        byte[] bytes = Convert.FromBase64String(base64String);
                         Device.BeginInvokeOnMainThread(() =>
                         {
-                            byte[] bytes = Convert.FromBase64String(base64String);
                             PdfDocumentStream = new MemoryStream(bytes);
                             pdfViewerControl.LoadDocument(PdfDocumentStream);
                             PdfDocumentStream.Flush();

@@ -62,9 +62,9 @@ namespace PelriNo.Views
                        string base64String = JsonConvert.DeserializeObject<string>(content);
                         if (!string.IsNullOrEmpty(base64String))
                         {
+                            byte[] bytes = Convert.FromBase64String(base64String);
                             Device.BeginInvokeOnMainThread(() =>
                             {
-                                byte[] bytes = Convert.FromBase64String(base64String);
                                 PdfDocumentStream = new MemoryStream(bytes);
                                 pdfViewerControl.LoadDocument(PdfDocumentStream);
                                 PdfDocumentStream.Flush();

@@ -66,8 +66,8 @@ namespace PelriNo.Views
                     string base64String = Newtonsoft.Json.JsonConvert.DeserializeObject<String>(data);
                     if (!string.IsNullOrEmpty(base64String))
                     {
+                        byte[] bytes = Convert.FromBase64String(base64String);
                         Device.BeginInvokeOnMainThread(() => {
-                            byte[] bytes = Convert.FromBase64String(base64String);
                             PdfDocumentStream = new MemoryStream(bytes);
                             pdfViewerControl.LoadDocument(PdfDocumentStream);
                             PdfDocumentStream.Flush();

@@ -29,8 +29,12 @@ namespace Xamarin.Forms
 
         public static bool IsInvokeRequired => false;
 
-        // There is no UI thread here: the action runs at once on the calling thread.
-        public static void BeginInvokeOnMainThread(Action action) => action();
+        // Queued on the main thread's context (the host's) when there is one, as a phone queues it; else run at once.
+        public static void BeginInvokeOnMainThread(Action action)
+        {
+            if (System.Threading.SynchronizationContext.Current is { } main) main.Post(_ => action(), null);
+            else action();
+        }
 
         public static Task InvokeOnMainThreadAsync(Action action)
         {

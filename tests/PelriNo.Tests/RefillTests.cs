@@ -1,4 +1,5 @@
 using JallazaApi;
+using Microsoft.AspNetCore.Builder;
 using PelriNo.Models;
 using PelriNo.Views;
 using Rg.Plugins.Popup.Services;
@@ -47,6 +48,23 @@ public class RefillTests
         Assert.Contains("Request ID: " + order.REQUEST_ID, pdf);
         Assert.Contains("1. " + Atorvastatin + " - Pending", pdf);
         Assert.Contains("2. " + Metformin + " - Pending", pdf);
+        Assert.Empty(s.Host.Errors);
+    }
+
+    [Fact]
+    public async Task An_order_pdf_that_is_no_base64_is_reported()
+    {
+        await using var s = await RefillStartAsync();
+        var page = await s.RefillOpenAsync();
+        var orders = Field<ListView>(page, "ListviewRefillOrder");
+        var row = await Until(() => (orders.ItemsSource as List<MEDICATION_REFILL_ORDER_Info>)?.FirstOrDefault(o => o.SEQID == 5001), "the seeded order");
+        await using var server = WebApplication.Create(new[] { "--urls", "http://127.0.0.1:0" });
+        server.MapGet("/api/Common/GetREFILLPDF", () => Microsoft.AspNetCore.Http.Results.Json("no pdf"));
+        await server.StartAsync();
+        Plugin.Settings.CrossSettings.Current.AddOrUpdateValue("BaseUrl", server.Urls.First());
+        var view = Find<Button>(((ViewCell)orders.CreateCell(row)).View, b => b.Text == Messages.ViewFile);
+        s.Host.MainThread.Send(_ => view.SendClicked(), null);
+        await s.Alert(Messages.connectionErrorDescr);
         Assert.Empty(s.Host.Errors);
     }
 

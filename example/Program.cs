@@ -1,4 +1,4 @@
-// The start: points the app at the API stand-in and starts it as the phone host would, then prints what it shows.
+// The start: points the app at the API stand-in and starts it as the phone host would, then prints what it shows once it is idle.
 using PelriNo.Example;
 using Xamarin.Forms.Internals;
 
@@ -24,6 +24,8 @@ _ = Task.Run(async () =>
             s.SetResult(choice);
         }
 });
+for (int idle = 0; idle < 10; idle = host.Idle ? idle + 1 : 0)
+    await Task.Delay(20);
 foreach (var line in Host.Describe(host.Shown))
     Console.WriteLine(line);
 return 0;

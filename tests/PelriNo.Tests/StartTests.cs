@@ -39,6 +39,18 @@ public class StartTests
     }
 
     [Fact]
+    public async Task The_start_prints_the_page_the_app_settles_on()
+    {
+        await using var s = await Start();
+        await s.LoginAsync();
+        var (console, printed) = (Console.Out, new StringWriter());
+        Console.SetOut(printed);
+        try { typeof(PelriNo.Example.Host).Assembly.EntryPoint.Invoke(null, new object[] { new[] { s.Server.Url } }); }
+        finally { Console.SetOut(console); }
+        Assert.StartsWith("== FirstPage", printed.ToString());
+    }
+
+    [Fact]
     public async Task Login_refusals_keep_the_login_page()
     {
         await using var s = await Start();

@@ -113,6 +113,13 @@ public sealed class Host
     /// <summary>The app runs nothing (but the caller itself) and waits for no answer of the API.</summary>
     public bool Idle => MainThread.Pending <= 1 && Volatile.Read(ref OpenRequests.Instance.Open) == 0;
 
+    /// <summary>Waits until the app has been idle for a while (ten readings 20 ms apart), or until the end.</summary>
+    public async Task SettleAsync(DateTime end)
+    {
+        for (int idle = 0; idle < 10 && DateTime.UtcNow < end; idle = Idle ? idle + 1 : 0)
+            await Task.Delay(20);
+    }
+
     /// <summary>Points the app at the API, registers the host services and starts the app as the phone would.</summary>
     public static Host Start(string baseUrl)
     {

@@ -24,8 +24,7 @@ _ = Task.Run(async () =>
             s.SetResult(choice);
         }
 });
-for (int idle = 0; idle < 10; idle = host.Idle ? idle + 1 : 0)
-    await Task.Delay(20);
+await host.SettleAsync(DateTime.MaxValue);
 foreach (var line in Host.Describe(host.Shown))
     Console.WriteLine(line);
 return 0;

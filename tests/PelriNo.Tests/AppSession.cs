@@ -42,12 +42,7 @@ public sealed partial class AppSession : IAsyncDisposable
     /// running reaches the next test; the API stand-in stays up until the test process ends.</summary>
     public async ValueTask DisposeAsync()
     {
-        var end = DateTime.UtcNow + Timeout;
-        for (int idle = 0; idle < 10 && DateTime.UtcNow < end; )
-        {
-            await Task.Delay(20);
-            idle = Idle ? idle + 1 : 0;
-        }
+        if (Host != null) await Host.SettleAsync(DateTime.UtcNow + Timeout);
         Host?.Stop();
     }
 

@@ -1,5 +1,4 @@
 // Test harness: the API stand-in in-process on a free loopback port, and the app started by the example's host.
-using System.Globalization;
 using System.Reflection;
 using JallazaApi;
 using PelriNo.Example;
@@ -32,9 +31,7 @@ public sealed partial class AppSession : IAsyncDisposable
         if (PopupNavigation.Instance.PopupStack.Count > 0) PopupNavigation.Instance.PopAllAsync(false);
         var session = new AppSession { Server = Task.Run(() => Api.StartAsync()).GetAwaiter().GetResult() };
         arrange?.Invoke(session.State);
-        var culture = (CultureInfo.CurrentCulture, CultureInfo.CurrentUICulture);
         session.Host = Host.Start(session.Server.Url);
-        (CultureInfo.CurrentCulture, CultureInfo.CurrentUICulture) = culture;
         return Task.FromResult(session);
     }
 
